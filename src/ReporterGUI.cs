@@ -1,0 +1,8 @@
+using UnityEngine;
+/// <summary>
+/// Empty MonoBehaviour that can still be attached in scenes.
+/// </summary>
+public class ReporterGUI : MonoBehaviour
+{
+
+}
