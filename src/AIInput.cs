@@ -31,7 +31,7 @@ public class AIInput : MonoBehaviour {
     }
 
     public void Init(BoardLookup board, GameMode game) {
-        moveFinder = new PossibleMoveFinder(board, readOnly: true);
+        moveFinder = new PossibleMoveFinder(board, useRandomOrder: true);
         this.game = game;
         // An "ai_type" of 0 or less selects practice mode; when the key is absent the default of 1
         // selects the full AI.

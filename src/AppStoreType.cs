@@ -1,5 +1,3 @@
-using DALTARIX_Commons;
-
 public class AppStoreType {
 	public enum Type {
 		NONE				= 0,

@@ -686,7 +686,7 @@ public class CompleteTutorial : RequestHandler
 		{
 			// This is parsed as a tutorial game result. A null return from the parser means the
 			// reply could not be read.
-			var result = RequestGameResult.GameResultImpl.Parse(scores, response, isTutorial: true);
+			var result = RequestGameResult.GameResultImpl.Parse(scores, response, resultForScore: true);
 			if (result == null)
 			{
 				onFail(new GameServerError(GameServerError.Defined.PARSE_ERROR, code));

@@ -55,13 +55,13 @@ public class AssetBundleDownloader : MonoBehaviour
     {
         // Check server Addresss
         if(string.IsNullOrEmpty(serverAddress)) {
-            onDownloadFinished();
+            onDownloadFinished.Invoke();
             yield break;
         }
 
         // Already initialized, or there is no server address: report done without downloading.
         if(SingletonWithoutMono<AssetBundleManager>.Instance.isInitialized) {
-            onDownloadFinished();
+            onDownloadFinished.Invoke();
             yield break;
         }
 
@@ -93,7 +93,7 @@ public class AssetBundleDownloader : MonoBehaviour
 
         SingletonWithoutMono<AssetBundleManager>.Instance.Init(
             manifest, downloadedBundles);
-        onDownloadFinished();
+        onDownloadFinished.Invoke();
 
         // The object is kept across scene loads only until the download completes.
         Destroy(gameObject);
@@ -116,7 +116,7 @@ public class AssetBundleDownloader : MonoBehaviour
 
         AssetBundle bundle = null;
 
-        onStartBundleDownload("manifest");
+        onStartBundleDownload.Invoke("manifest");
 
         yield return StartDownload(url, new Hash128(), out_bundle =>
         {
@@ -137,7 +137,7 @@ public class AssetBundleDownloader : MonoBehaviour
 
         AssetBundle bundle = null;
 
-        onStartBundleDownload(bundleId.name);
+        onStartBundleDownload.Invoke(bundleId.name);
 
         yield return StartDownload(url, bundleId.hash, out_bundle => {
             bundle = out_bundle;
@@ -169,7 +169,7 @@ public class AssetBundleDownloader : MonoBehaviour
         while (!www.isDone) {
             yield return null;
 
-            onDownloadProgress(www.progress, 1.0f);
+            onDownloadProgress.Invoke(www.progress, 1.0f);
         }
 
         using (www) {
@@ -250,7 +250,7 @@ public class AssetBundleDownloader : MonoBehaviour
         // Stops the whole download sequence before reporting the error.
         StopAllCoroutines();
 
-        onErrorOccured(message);
+        onErrorOccured.Invoke(message);
     }
 
     private static class PossibleError

@@ -21,6 +21,8 @@ public class AuthenticateManager : MonoBehaviour
 	/// </summary>
 	IEnumerator Start ()
 	{
+		startBundle.Invoke ();
+		yield return new WaitUntil (() => bundleDownloadFinished);
 		GenericSingleton<DefaultSocialPlatform>.Instance .Init ();
 		LanguageSelector.Init ();
 		sns.Init ();

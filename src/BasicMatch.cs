@@ -62,55 +62,55 @@ public class BasicMatch : EraseOperation {
         table.Add(Block.Type.WRAPPED, Block.Type.WRAPPED, Bomb);
 
         // Bee + LINE_H
-        table.Add(Block.Type.BEE, Block.Type.STRIPE_H, FireProjectileH);
+        table.Add(Block.Type.FISH, Block.Type.STRIPE_H, FireProjectileH);
 
         // Bee + LINE_V
-        table.Add(Block.Type.BEE, Block.Type.STRIPE_V, FireProjectileV);
+        table.Add(Block.Type.FISH, Block.Type.STRIPE_V, FireProjectileV);
 
         // Bee + WRAPPED
-        table.Add(Block.Type.BEE, Block.Type.WRAPPED, FireProjectileBomb);
+        table.Add(Block.Type.FISH, Block.Type.WRAPPED, FireProjectileBomb);
 
         // Bee + Bee
-        table.Add(Block.Type.BEE, Block.Type.BEE, FireProjectile3);
+        table.Add(Block.Type.FISH, Block.Type.FISH, FireProjectile3);
 
         // Mirror + Normal item
-        table.Add(Block.Type.MIRROR, Block.Type.NORMAL, DeleteColor);
+        table.Add(Block.Type.MIRROR_BALL, Block.Type.NORMAL, DeleteColor);
 
         // Mirror + Mirror
-        table.Add(Block.Type.MIRROR, Block.Type.MIRROR, DeleteAll);
+        table.Add(Block.Type.MIRROR_BALL, Block.Type.MIRROR_BALL, DeleteAll);
 
         // Mirror + Cornice
-        table.Add(Block.Type.MIRROR, Block.Type.CORNICE, DeleteAll);
+        table.Add(Block.Type.MIRROR_BALL, Block.Type.PAINT_BALL, DeleteAll);
 
         // Cornice + Normal item
-        table.Add(Block.Type.CORNICE, Block.Type.NORMAL, PaintColor);
+        table.Add(Block.Type.PAINT_BALL, Block.Type.NORMAL, PaintColor);
 
         // Cornice + Cornice
-        table.Add(Block.Type.CORNICE, Block.Type.CORNICE, PaintAll);
+        table.Add(Block.Type.PAINT_BALL, Block.Type.PAINT_BALL, PaintAll);
 
         // Mirror + LINE_H
-        table.Add(Block.Type.MIRROR, Block.Type.STRIPE_H, ChangeAndDeleteColor);
+        table.Add(Block.Type.MIRROR_BALL, Block.Type.STRIPE_H, ChangeAndDeleteColor);
 
         // Mirror + LINE_V
-        table.Add(Block.Type.MIRROR, Block.Type.STRIPE_V, ChangeAndDeleteColor);
+        table.Add(Block.Type.MIRROR_BALL, Block.Type.STRIPE_V, ChangeAndDeleteColor);
 
         // Mirror + WRAPPED
-        table.Add(Block.Type.MIRROR, Block.Type.WRAPPED, ChangeAndDeleteColor);
+        table.Add(Block.Type.MIRROR_BALL, Block.Type.WRAPPED, ChangeAndDeleteColor);
 
         // Mirror + Bee
-        table.Add(Block.Type.MIRROR, Block.Type.BEE, ChangeAndDeleteColor);
+        table.Add(Block.Type.MIRROR_BALL, Block.Type.FISH, ChangeAndDeleteColor);
 
         // Cornice + LINE_H
-        table.Add(Block.Type.CORNICE, Block.Type.STRIPE_H, ChangeAndDeleteColor);
+        table.Add(Block.Type.PAINT_BALL, Block.Type.STRIPE_H, ChangeAndDeleteColor);
 
         // Cornice + LINE_V
-        table.Add(Block.Type.CORNICE, Block.Type.STRIPE_V, ChangeAndDeleteColor);
+        table.Add(Block.Type.PAINT_BALL, Block.Type.STRIPE_V, ChangeAndDeleteColor);
 
         // Cornice + WRAPPED
-        table.Add(Block.Type.CORNICE, Block.Type.WRAPPED, ChangeAndDeleteColor);
+        table.Add(Block.Type.PAINT_BALL, Block.Type.WRAPPED, ChangeAndDeleteColor);
 
         // Cornice + Bee
-        table.Add(Block.Type.CORNICE, Block.Type.BEE, ChangeAndDeleteColor);
+        table.Add(Block.Type.PAINT_BALL, Block.Type.FISH, ChangeAndDeleteColor);
     }
 
     public BasicMatch(BoardCoordinate source, BoardCoordinate destination) {
@@ -218,7 +218,7 @@ public class BasicMatch : EraseOperation {
         var spawner = new BeeSpawner(input.center.color, ConvertToBlockType(direction));
         var targetFinder = RandomPositionSelector.GetDelegate(1);
         var explode = new FireProjectile.ExplodeOperation((position, explodeTime) =>
-            DeleteLines.ByDefaultBlock(input.matchOwner, direction, position, explodeTime, isEffective: true));
+            DeleteLines.ByDefaultBlock(input.matchOwner, direction, position, explodeTime, useSound: true));
 
         return new FireProjectile(startTime, input.center.position, targetFinder, spawner, explode);
     }
@@ -242,7 +242,7 @@ public class BasicMatch : EraseOperation {
         var spawner = new BeeSpawner(input.center.color, Block.Type.WRAPPED);
         var targetFinder = RandomPositionSelector.GetDelegate(1);
         var explode = new FireProjectile.ExplodeOperation((position, explodeTime) =>
-            DeleteAround.ByDefaultBlock(input.matchOwner, position, input.center.color, explodeTime, isEffective: true));
+            DeleteAround.ByDefaultBlock(input.matchOwner, position, input.center.color, explodeTime, useSound: true));
 
         return new FireProjectile(startTime, input.center.position, targetFinder, spawner, explode);
     }
@@ -251,7 +251,7 @@ public class BasicMatch : EraseOperation {
     /// Two bees together launch three plain bees with no line or bomb payload.
     /// </summary>
     static EraseOperation FireProjectile3(BoardController board, SpecialCombinationTable.Inputs input, ScheduledTime startTime) {
-        return FireProjectile.NormalBees(input.center.position, input.center.color, input.matchOwner, beeCount: 3, startTime: startTime);
+        return FireProjectile.NormalBees(input.center.position, input.center.color, input.matchOwner, numBees: 3, startTime: startTime);
     }
 
     /// <summary>

@@ -60,9 +60,9 @@ public class BoardBackground : MonoBehaviour
 			statue2pRenderer = statue2p.GetComponent<SpriteRenderer>();
 		}
 
-		back( backSprite );
-		bottom( bottomSprite );
-		top( topImage1p );
+		back.Invoke( backSprite );
+		bottom.Invoke( bottomSprite );
+		top.Invoke( topImage1p );
 	}
 
 	/// <summary>
@@ -73,7 +73,7 @@ public class BoardBackground : MonoBehaviour
 	{
 		if ( toOpponentTurn )
 		{
-			top( topImage2p );
+			top.Invoke( topImage2p );
 			if( statue2p != null )
 			{
 				if( isInit )
@@ -89,7 +89,7 @@ public class BoardBackground : MonoBehaviour
 		}
 		else
 		{
-			top( topImage1p );
+			top.Invoke( topImage1p );
 			if( statue1p != null )
 			{
 				if( isInit )

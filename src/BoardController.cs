@@ -15,12 +15,12 @@ public interface BoardController : BoardHighlighter, BoardLookup
     /// <param name="b">교화할 두 번째 타일의 위치</param>
     /// <param name="animDuration">애니메이션 재생 시간</param>
     /// <param name="delay">애니메이션 지연 시간</param>
-    void SwapBlocks(BoardCoordinate a, BoardCoordinate b, float animDuration, float delay);
+    void SwapBlocks(BoardCoordinate a, BoardCoordinate b, float animDuration, float delay = 0f);
 
     /// <summary>
     /// 해당 블록을 파괴합니다.
     /// </summary>
-    void DestroyBlock(Tile.Owner tileOwner, BoardCoordinate p, DamageType type, float destroyDelay);
+    void DestroyBlock(Tile.Owner tileOwner, BoardCoordinate p, DamageType type, float destroyDelay = 0f);
 
     /// <summary>
     /// The color is picked at random, unlike SpawnBlock, where the caller supplies it.

@@ -14,7 +14,7 @@ public class CardInDeck : SimpleListElementPresenter<int> {
 	public const int locked = -1;
 
 	public void NewSlot() {
-		newSlot(true);
+		newSlot.Invoke(true);
 	}
 
     /// <summary>
@@ -28,7 +28,7 @@ public class CardInDeck : SimpleListElementPresenter<int> {
 		}
 
 		var isEmpty = cardType == empty;
-		onEmpty(isEmpty);
+		onEmpty.Invoke(isEmpty);
 		if(isEmpty) {
 			return;
 		}
@@ -53,14 +53,14 @@ public class CardInDeck : SimpleListElementPresenter<int> {
                 }
             }
 
-            levelUp(levelUpAvailable);
+            levelUp.Invoke(levelUpAvailable);
         }
     }
 
 	private void PresentAsLocked(int index) {
-		onEmpty(true);
+		onEmpty.Invoke(true);
 		var level = StaticData.DeckSizeTable.GetUnlockLevel(index);
-		presentUnlockLevel(level);
+		presentUnlockLevel.Invoke(level);
 	}
 
 	public void OnButtonClicked() {

@@ -12,7 +12,7 @@ public interface CardItemInfo : System.Collections.Generic.IEnumerable<Individua
 }
 
 /// <summary>
-/// Grades run from Diamond at 0 down to Normal, with None last.
+/// Grades run from Diamond at 0 down to Normal, with None and then UNDEFINED last.
 /// </summary>
 public enum CardGrade
 {
@@ -20,5 +20,6 @@ public enum CardGrade
     Gold,
     Silver,
     Normal,
-    None
+    None,
+    UNDEFINED
 }

@@ -75,8 +75,7 @@ public class CardLevelUpInfoPopup : UIPopupBase
 		cardEffect.SetKey(localName[info.type] + level + "_EFFECT");
 		cardText.SetKey(localName[cardInfo.type] + level + "_TEXT");
 
-		var levelUpArchive = StaticData.CardLevelInfoResDataArchive;
-		var spriteName = levelUpArchive.GetResourceName(info.type, level);
+		var spriteName = StaticData.CardLevelInfoResDataArchive.GetResourceName(info.type, level);
 		var filepath = spriteFilePath + spriteName;
 
 		Sprite searchedSprite = SingletonWithoutMono<AssetBundleManager>.Instance.GetAssetBundleData<Sprite>(filepath, false, ".png");

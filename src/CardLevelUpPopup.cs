@@ -91,8 +91,7 @@ public class CardLevelUpPopup : UIPopupBase
 		rewardCardEffect.SetKey(localName[cardInfo.type] + (cardInfo.level + 1) + "_EFFECT");
 		cardEffectText.SetKey(localName[cardInfo.type] + (cardInfo.level + 1) + "_TEXT");
 
-		var levelUpArchive = StaticData.CardLevelInfoResDataArchive;
-		var spriteName = levelUpArchive.GetResourceName(cardInfo.type, cardInfo.level);
+		var spriteName = StaticData.CardLevelInfoResDataArchive.GetResourceName(cardInfo.type, cardInfo.level);
 		var filepath = spriteFilePath + spriteName;
 
 		Sprite searchedSprite = SingletonWithoutMono<AssetBundleManager>.Instance.GetAssetBundleData<Sprite>(filepath, false, ".png");

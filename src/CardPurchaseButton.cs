@@ -30,13 +30,13 @@ public class CardPurchaseButton : MonoBehaviour
 	void Refresh()
 	{
 		amountToPurchase = GetAmount(target.remainedAmount);
-		presentAmount(amountToPurchase);
+		presentAmount.Invoke(amountToPurchase);
 		totalPrice = target.GetTotalPrice(amountToPurchase);
-		presentPrice(totalPrice);
+		presentPrice.Invoke(totalPrice);
 		// Once set, the deal stays over until Set is called again, even if a later refresh finds
 		// stock.
 		isDealOver = isDealOver || amountToPurchase <= 0;
-		onDealIsOver(isDealOver);
+		onDealIsOver.Invoke(isDealOver);
 	}
 
 	/// <summary>
@@ -46,7 +46,7 @@ public class CardPurchaseButton : MonoBehaviour
 	public void DealIsOver()
 	{
 		isDealOver = true;
-		onDealIsOver(isDealOver);
+		onDealIsOver.Invoke(isDealOver);
 	}
 
 	int GetAmount(int remainedAmount)

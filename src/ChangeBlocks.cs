@@ -29,7 +29,7 @@ public class ChangeBlocks : SwapOperation {
 
             var durability = GetDurability(blockColor);
 
-            board.SpawnBlock(owner, pos, blockColor, changeTo, startTime: 0f, durability: durability);
+            board.SpawnBlock(owner, pos, blockColor, changeTo, delay: 0f, durability: durability);
         }
             
         // Only card-item uses that grant an extra turn raise this event.

@@ -11,5 +11,7 @@ public enum DamageType
     Merge,
     Adjacent,
     Remove,
-    ChangeAndDeleteColor
+    ChangeAndDeleteColor,
+    RemoveWithoutAnimation,
+    Slingshot
 }

@@ -1,5 +1,3 @@
-using Puzzle;
-
 /// <summary>
 /// A pattern read from text rows, where one digit marks the tile to select and the direction it is
 /// swapped; other symbols go to the base parser.

@@ -19,7 +19,7 @@ public class DefaultSocialPlatform : GenericSingleton<DefaultSocialPlatform>
 
     public System.Collections.Generic.IList<SnsFriend> friends { get; private set; }
 
-    public void Init(System.Action<bool> callback)
+    public void Init(System.Action<bool> callback = null)
     {
         // Activates the Play Games platform; the callback is never invoked.
         PlayGamesPlatform.Activate();

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using valnono.Modules.DuelCore;
-using valnono.Modules.DuelCore.Memorys;
 
 /// <summary>
 /// Steps the parent TutorialPopup forward once the target object, or one named component on it,

@@ -43,7 +43,7 @@ public class DestroyEffectSpawner : SingletonWithoutMono<DestroyEffectSpawner>
         manager.Register(anim, startDelay);
     }
 
-    public void SpawnDefault(BoardCoordinate position, int color, Block.Type type, float startDelay)
+    public void SpawnDefault(BoardCoordinate position, int color, Block.Type type, float startDelay = 0f)
     {
         if (allowDefaultAnim.DoesAllow(type))
         {

@@ -24,16 +24,16 @@ public class DisplayedCardPresenter : SimpleListElementPresenter< SpecialDealLis
 
 	void Refresh()
 	{
-		presentType(source.id.type);
-		presentBlockColor(source.id.color);
-		presentAmount(source.remainedAmount);
+		presentType.Invoke(source.id.type);
+		presentBlockColor.Invoke(source.id.color);
+		presentAmount.Invoke(source.remainedAmount);
 		PresentExp(source.id);
 		// Price of the next single card, which depends on how many were already bought.
-		presentSinglePrice(source.GetTotalPrice(1));
-		presentTotalPrice(source.GetTotalPrice(source.remainedAmount));
+		presentSinglePrice.Invoke(source.GetTotalPrice(1));
+		presentTotalPrice.Invoke(source.GetTotalPrice(source.remainedAmount));
 		// Passes true while stock remains, so the sold-out toggle is on when the deal can still be
 		// bought.
-		presentSoldOut(source.remainedAmount > 0);
+		presentSoldOut.Invoke(source.remainedAmount > 0);
 	}
 
 	void PresentExp(CardId cardId)
@@ -43,11 +43,11 @@ public class DisplayedCardPresenter : SimpleListElementPresenter< SpecialDealLis
 		// A card not owned or at level 0 counts as new and shows progress toward level 1 instead
 		// of its own exp.
 		bool isNew = (card == null) || (card.level == 0);
-		presentIsNew(isNew);
+		presentIsNew.Invoke(isNew);
 
 		if(!isNew)
 		{
-			presentExp(card.exp, card.requireExp);
+			presentExp.Invoke(card.exp, card.requireExp);
 			return;
 		}
 
@@ -55,7 +55,7 @@ public class DisplayedCardPresenter : SimpleListElementPresenter< SpecialDealLis
 		int basicPrice;
 		StaticData.CardItemDataArchive.GetExpAndPrice(cardId.type, 1, out basicExp, out basicPrice);
 
-		presentExp(0, basicExp);
+		presentExp.Invoke(0, basicExp);
 	}
 
 	public void OnButtonClicked()

@@ -16,9 +16,9 @@ public class DisplayedChestPresenter : SimpleListElementPresenter< StaticData.Sh
 	public override void Set (int index, StaticData.ShopSaleList.ShopChest source)
 	{
 		this.source = source;
-		presentItemType((int)source.type);
-		presentPrice(source.costToOpen);
-		presentArenaIndex(StaticData.ArenaArchive.GetIndex(source.arena));
+		presentItemType.Invoke((int)source.type);
+		presentPrice.Invoke(source.costToOpen);
+		presentArenaIndex.Invoke(StaticData.ArenaArchive.GetIndex(source.arena));
 	}
 
 	public void OnButtonClicked()

@@ -18,16 +18,16 @@ public class DisplayedMoneyBundlePresenter : SimpleListElementPresenter< Display
 	{
 		this.data = data;
 
-		presentAmount(data.source.amount);
-		presentPrice(data.source.price);
+		presentAmount.Invoke(data.source.amount);
+		presentPrice.Invoke(data.source.price);
 		// The icon is chosen by list position, so reordering the bundle list changes the icons.
-		presentIcon(index);
+		presentIcon.Invoke(index);
 
 		// Bundles with an entry in realGemPrice show that text price instead of the numeric one.
 		if(StaticData.ShopSaleList.realGemPrice != null)
 		{
 			var isString = StaticData.ShopSaleList.realGemPrice.ContainsKey(data.source.id);
-			isStringPrice(isString);
+			isStringPrice.Invoke(isString);
 
 			if(stringPrice != null)
 			{

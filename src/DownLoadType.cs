@@ -4,5 +4,7 @@
 public enum DownLoadType //FileDownLoadType
 {
     INSTANT,//즉시
-    PERIOD//주기적
+    PERIOD,//주기적
+    FORCE_DOWNLOAD,
+    RETRY
 }

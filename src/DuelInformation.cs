@@ -36,7 +36,7 @@ public class DuelInformation
     /// isMyTurnFirst is derived once here, so firstPlayerId and userId must both be final when this
     /// runs.
     /// </summary>
-    public DuelInformation(int duelId, int userId, int opponentId, string opponentNickname, int opponentTrophy, int gameSeed, int firstPlayerId, GameType gameMode, int arenaId, List<object> opponentItems, List<object> myItems, bool isReplay)
+    public DuelInformation(int duelId, int userId, int opponentId, string opponentNickname, int opponentTrophy, int gameSeed, int firstPlayerId, GameType gameMode, int arenaId, List<object> opponentItems, List<object> myItems, bool isReplay = false)
     {
         myId = userId;
         this.duelId = duelId;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Util.Language;
 
 [System.Serializable]
 public struct FontData

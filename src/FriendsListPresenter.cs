@@ -55,11 +55,11 @@ public class FriendsListPresenter : MonoBehaviour, FriendLoader.Listener {
 
 		if(friends.IsNullOrEmpty()) {
 			numFriends = 0;
-			presentNumFriends(0, 0);
+			presentNumFriends.Invoke(0, 0);
 		} else {
 			numFriends = friends.Count;
 			var numGameFriends = CountGameFriend(friends);
-			presentNumFriends(numGameFriends, numFriends);
+			presentNumFriends.Invoke(numGameFriends, numFriends);
 		}
 
 		takeGoldAllBtn.isEnabled = isExistTakeGold();

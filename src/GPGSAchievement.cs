@@ -19,7 +19,7 @@ public class GPGSAchievement
     /// <summary>
     /// Does nothing, and never invokes the callback, when the user is not signed in.
     /// </summary>
-    public void GPGSAchievementCheck(AchievementType type, int count, Action<bool> callback)
+    public void GPGSAchievementCheck(AchievementType type, int count, Action<bool> callback = null)
     {
         if (Social.localUser.authenticated == true)
         {
@@ -234,7 +234,7 @@ public class GPGSAchievement
     /// <summary>
     /// Trophies are posted only for a signed-in user; otherwise the callback is not invoked.
     /// </summary>
-    public void GPGSLeaderBorad(int trophy, Action<bool> callback)
+    public void GPGSLeaderBorad(int trophy, Action<bool> callback = null)
     {
         if (Social.localUser.authenticated == true)
         {

@@ -7,7 +7,6 @@ using UnityEngine.SceneManagement;
 using StaticData;
 using Object = System.Object;
 using Random = UnityEngine.Random;
-using InstanceDic = Util.InstanceDic;
 
 public class GamePlayManager : MonoBehaviour
 {

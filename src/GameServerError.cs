@@ -70,6 +70,7 @@ public class GameServerError
         this.type = type;
     }
 
+    public GameServerError(Defined type) : this(type, (int)type) { }
 
     static Defined ConvertToEnum(int code)
     {

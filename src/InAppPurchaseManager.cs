@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System;
 
 using MiniJSON;
-using DALTARIX_Commons;
 
 class InAppPurchaseManager : GenericSingleton<InAppPurchaseManager>
 {

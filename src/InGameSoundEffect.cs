@@ -62,7 +62,7 @@ public class InGameSoundEffect : EffectAnimation
 		yield break;
 	}
 
-	public static void Reserve(string assetName, float delay)
+	public static void Reserve(string assetName, float delay = 0f)
 	{
 		GenericSingleton<EffectManager>.Instance.RegisterSoundEffect(assetName, delay);
 	}

@@ -1,4 +1,3 @@
-using valnono.Modules.DuelCore.Providers;
 using System.Collections.Generic;
 using UnityEngine;
 

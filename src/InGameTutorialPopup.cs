@@ -1,5 +1,4 @@
 using UnityEngine;
-using valnono.Modules.DuelCore;
 using UnityEngine.Events;
 
 /// <summary>

@@ -32,7 +32,7 @@ public class InviteSuccessPopup : UIPopupBase {
 		gemGroup.SetActive(data.gem > 0);
 		gemValue.SetValue(data.gem);
 
-		message(data.jackpot <= 0);
+		message.Invoke(data.jackpot <= 0);
 		if(data.jackpot > 0) {
 			jackpotMessage.SetKey("INVITE_SUCCESS_JACKPOT{0}");
 			// The shown jackpot value is ten times the server value, so a jackpot of 5 displays

@@ -49,7 +49,7 @@ public class ItemButton : SimpleListElementPresenter<InventoryItem>
 
 	void Present(int type)
 	{
-		presentItemType(type);
+		presentItemType.Invoke(type);
 	}
 
 	void OnToggleChange()
@@ -103,20 +103,20 @@ public class ItemButton : SimpleListElementPresenter<InventoryItem>
 		switch (newStatus)
 		{
 			case InventoryItem.Status.Idle:
-				onActive(false);
-				onBlock(false);
+				onActive.Invoke(false);
+				onBlock.Invoke(false);
 				break;
 			case InventoryItem.Status.Active:
-				onActive(true);
-				onBlock(false);
+				onActive.Invoke(true);
+				onBlock.Invoke(false);
 				break;
 			case InventoryItem.Status.Blocked:
-				onActive(false);
-				onBlock(true);
+				onActive.Invoke(false);
+				onBlock.Invoke(true);
 				break;
 			// A used-up button turns itself off, so later UpdateButtonStatus calls return early.
 			case InventoryItem.Status.Disabled:
-				onUse();
+				onUse.Invoke();
 				enabled = false;
 				break;
 		}

@@ -1,5 +1,3 @@
-using GameDataEditor;
-using Solronix;
 using System.Collections;
 using System.Linq;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using valnono.Modules.DuelCore;
 using IgaworksUnityAOS;
 
 /// <summary>

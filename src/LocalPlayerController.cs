@@ -39,4 +39,6 @@ public interface LocalPlayerController : LobbyPlayerInfo
     Coroutine TakeGold(GameFriend friend);
     Coroutine TakeGoldAll(List<int> friendsList);
     Coroutine InviteFriendCount(int inviteCount);
+    static LocalPlayerController Instance => PassiveSingleton<LocalPlayerController>.Instance;
+    static bool hasInstance => PassiveSingleton<LocalPlayerController>.hasInstance;
 }

@@ -17,7 +17,7 @@ public class MarketItemPurchasePopup : UIPopupBase
 	{
 		itemInfo = info;
 
-		item( info.type );
+		item.Invoke( info.type );
 
 		// During tutorial step 3 the first copy of an item is free, and the price reads free.
 		if(IsTutorial(info))

@@ -17,12 +17,12 @@ public class MoneyPurchasePopup : UIPopupBase
 		moneyInput = input;
 
 		// The bundle id must be a numeric string; it selects the displayed money graphic.
-		money(int.Parse(input.source.id));
-		amount(input.source.amount);
-		price(input.source.price);
+		money.Invoke(int.Parse(input.source.id));
+		amount.Invoke(input.source.amount);
+		price.Invoke(input.source.price);
 
 		var isString = StaticData.ShopSaleList.realGemPrice.ContainsKey(input.source.id);
-		isStringPrice(isString);
+		isStringPrice.Invoke(isString);
 
 		if(stringPrice != null)
 		{

@@ -138,7 +138,7 @@ public class OperationQueue : PassiveSingleton<OperationRequester>, OperationReq
     /// <summary>
     /// Coroutine. The callback gets false when nothing is queued and true when the erase succeeds.
     /// </summary>
-    public IEnumerator ApplyFirstOperation(BoardController board, Action<bool> resultCallback)
+    public IEnumerator ApplyFirstOperation(BoardController board, Action<bool> resultCallback = null)
     {
         if (resultCallback == null)
         {

@@ -56,7 +56,7 @@ public class PathSegment {
     /// Each derived point becomes one node; a node's distanceToNextNode is the straight-line gap to
     /// the following point, e.g. points at z=0, 3, 7 give 3, 4 and 0, so TOTAL_LENGTH is 7.
     /// </summary>
-    public PathSegment(List<PointWithOrientation> derivedPoints, PathProperty property) {
+    public PathSegment(List<PointWithOrientation> derivedPoints, PathProperty property = null) {
         NODES = new PathNode[derivedPoints.Count];
         TOTAL_LENGTH = 0;
 

@@ -1,5 +1,3 @@
-using Puzzle;
-
 // 選択可能な移動データ
 public class PossibleMove : FoundPattern<PossibleMovePattern> {
 

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using Puzzle;
-
 /// <summary>
 /// Searches the board with the pattern archive and sorts the hits into a hint or a computer move.
 /// </summary>

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 public static class RandomPositionSelector
 {
-    public static FireProjectile.FindTargets GetDelegate(int numProjectiles, IEnumerable<System.Predicate<BlockLookup>> estimates)
+    public static FireProjectile.FindTargets GetDelegate(int numProjectiles, IEnumerable<System.Predicate<BlockLookup>> estimates = null)
     {
         return new FireProjectile.FindTargets((BoardLookup board) => {
             return GetTargets(board, numProjectiles, estimates);

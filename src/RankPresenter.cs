@@ -18,7 +18,7 @@ public class RankPresenter : SimpleListElementPresenter<RankData>
     {
         this.rankData = rankData;
         int backgroundType = GetBackgroundType(index);
-        presentBackground(backgroundType);
+        presentBackground.Invoke(backgroundType);
         PresentProfile(rankData);
     }
 
@@ -49,10 +49,10 @@ public class RankPresenter : SimpleListElementPresenter<RankData>
             return;
         }
 
-        rankNumber(rankData.ranking);
-        userId(rankData.nickname);
-        trophy(rankData.user_trophy.ToString());
-        reward(rankData.user_reward.ToString());
+        rankNumber.Invoke(rankData.ranking);
+        userId.Invoke(rankData.nickname);
+        trophy.Invoke(rankData.user_trophy.ToString());
+        reward.Invoke(rankData.user_reward.ToString());
 
         // The local player's own row is drawn with a black background.
         if(rankData.user_id == PassiveSingleton<LocalPlayerController>.Instance.id)

@@ -62,7 +62,7 @@ public class RequestCardButton : MonoBehaviour {
             foreach(var card in cardItem) {
 
                 // Only cards of epic grade or higher can be requested.
-                var epic = StaticData.CardItemDataArchive.GetGrade(card.type) >= EquipGrade.EPIC;
+                var epic = StaticData.CardItemDataArchive.GetGrade(card.type) <= (CardGrade)EquipGrade.EPIC;
                 if(!epic) {
                     continue;
                 }

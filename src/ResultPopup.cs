@@ -80,8 +80,8 @@ public class ResultPopup : UIPopupBase
 
 		//[Ads]
 		RefreshAdCount();
-		if (result.winner == Tile.Owner.Neutral) { drawGame(true); }
-		else { winGame(result.winner == Tile.Owner.My); }
+		if (result.winner == Tile.Owner.Neutral) { drawGame.Invoke(true); }
+		else { winGame.Invoke(result.winner == Tile.Owner.My); }
 
 		SetProfile(left, result.GetPlayerInfo(Tile.Owner.My), result.winner == Tile.Owner.My);
 		SetProfile(right, result.GetPlayerInfo(Tile.Owner.Opponent), result.winner == Tile.Owner.Opponent);
@@ -99,10 +99,10 @@ public class ResultPopup : UIPopupBase
 		if (result.hasReward)
 		{
 			chestRange.SetChestRange(result.chestRange, (int)result.chest);
-			presentChest(((int)result.chest));
+			presentChest.Invoke(((int)result.chest));
 		}
 
-		if (result.isFriendlyMatch) { friendlyMatch(true); }
+		if (result.isFriendlyMatch) { friendlyMatch.Invoke(true); }
 
 		Open();
 		if (result.hasReward)

@@ -6,7 +6,7 @@ public static class ScrollViewExtension
 	/// Scrolls the nearest clipped panel so the target ends up in view. A centering component on
 	/// the same panel takes priority; otherwise the panel springs there at strength 6.
 	/// </summary>
-	public static void LookAt(GameObject target)
+	public static void LookAt(this GameObject target)
 	{
 		bool flag = true;
 		UICenterOnChild componentInParent = NGUITools.FindInParents<UICenterOnChild>(target);
@@ -53,7 +53,7 @@ public static class ScrollViewExtension
 		return vector;
 	}
 
-	public static void SetScrollPosition(GameObject target)
+	public static void SetScrollPosition(this GameObject target)
 	{
 		UIPanel componentInParent = NGUITools.FindInParents<UIPanel>(target);
 		SetScrollPosition(componentInParent, target.transform);

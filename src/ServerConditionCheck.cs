@@ -1,5 +1,4 @@
 using System;
-using Solronix;
 using UnityEngine;
 
 public class ServerConditionCheck : RequestHandler

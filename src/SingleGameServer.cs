@@ -1,4 +1,3 @@
-using GameData;
 using MiniJSON;
 using System;
 using System.Collections.Generic;

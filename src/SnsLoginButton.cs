@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Collections;
 
-using Facebook;
-
 /// <summary>
 /// Button shown or hidden depending on social login state; activateInLogin picks which state shows
 /// it.

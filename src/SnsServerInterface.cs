@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public interface SnsServerInterface
 {
-    void Init(Action<bool> callback);
+    void Init(Action<bool> callback = null);
     void Login(bool automate, Action<string> result);
     void JustLogin(Action<string> result);
     void Logout();

@@ -125,7 +125,7 @@ public class SoundManager : GenericSingleton<SoundManager>
         }
     }
 
-    public void PlaySoundEffect( string name, bool playOnce )
+    public void PlaySoundEffect( string name, bool playOnce = true )
     {
         this.Play( SoundType.EFFECT, name, playOnce );
     }

@@ -1,4 +1,3 @@
-using Puzzle;
 
 /// <summary>
 /// Matches two special blocks that sit next to each other in a fixed direction; the swap itself

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using valnono.Modules.DuelCore;
-using valnono.Modules.DuelCore.Providers;
 using IgaworksUnityAOS;
 
 /// <summary>

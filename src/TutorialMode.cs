@@ -46,7 +46,7 @@ public class TutorialMode : SpreadColorMode
 	public List<object> GetItems()
 	{
 		List<EquippedItem> list = new List<EquippedItem>(this.GetItemList());
-		return list.ConvertAll((EquippedItem item) => item.ToJsonObject());
+		return list.ConvertAll<object>((EquippedItem item) => item.ToJsonObject());
 	}
 
 	private IEnumerable<EquippedItem> GetItemList()

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Collections;
-using valnono.Modules.DuelCore;
 
 /// <summary>
 /// Skip button that confirms, reports Tutorial_Skip to the server, then leaves tutorial mode.

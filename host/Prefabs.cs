@@ -1,0 +1,31 @@
+// The host's prefabs: what the asset bundles' prefabs hold, built for each path the code loads.
+using UnityEngine;
+
+namespace Host
+{
+	public static partial class Prefabs
+	{
+		public static void Register()
+		{
+			EngineHost.RegisterPrefab("GUI/Notification Popup", NotificationPopup);
+			RegisterLobby();
+			RegisterGame();
+		}
+
+		static GameObject NotificationPopup()
+		{
+			var b = new SceneBuilder("Notification Popup");
+			var popup = b.Root<NotificationPopup>();
+			popup.oneButton = new GameObject("oneButton");
+			popup.oneButton.transform.SetParent(b.rootObject.transform, false);
+			popup.twoButtons = new GameObject("twoButtons");
+			popup.twoButtons.transform.SetParent(b.rootObject.transform, false);
+			popup.singleButtonLabel = b.Button("OkButton", popup.Close, popup.oneButton.transform).gameObject.AddComponent<UILocalize>();
+			popup.leftButtonLabel = b.Button("OkButton", popup.Close, popup.twoButtons.transform).gameObject.AddComponent<UILocalize>();
+			popup.rightButtonLabel = b.Button("CancelButton", popup.Cancel, popup.twoButtons.transform).gameObject.AddComponent<UILocalize>();
+			foreach (var label in b.rootObject.GetComponentsInChildren<UILocalize>(true))
+				label.gameObject.AddComponent<UILabel>();
+			return b.Finish();
+		}
+	}
+}

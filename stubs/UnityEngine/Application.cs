@@ -1,0 +1,140 @@
+// Stand-in for the Unity engine's Application, SystemInfo, Screen, PlayerPrefs (a JSON file under
+// Application.persistentDataPath), QualitySettings and the related enums.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+	public enum SystemLanguage { English = 10, Indonesian = 20, Korean = 23, Portuguese = 28, Spanish = 34, Thai = 36, Unknown = 42 }
+
+	public static class Application
+	{
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+		public static event LogCallback logMessageReceived;
+		internal static void RaiseLog(string condition, string stackTrace, LogType type)
+		{
+			try { logMessageReceived?.Invoke(condition, stackTrace, type); }
+			catch (Exception e) { Console.Error.WriteLine(e); }
+		}
+		internal static void ResetEvents() { logMessageReceived = null; }
+
+		static string s_Persistent;
+		public static string persistentDataPath
+		{
+			get
+			{
+				if (s_Persistent == null) s_Persistent = Path.Combine(Path.GetTempPath(), "unity-standin", "persistent");
+				Directory.CreateDirectory(s_Persistent);
+				return s_Persistent;
+			}
+			set { s_Persistent = value; PlayerPrefs.Unload(); }
+		}
+		public static string dataPath { get; set; } = AppContext.BaseDirectory;
+		public static string temporaryCachePath => Path.Combine(persistentDataPath, "cache");
+		public static string version { get; set; } = "1.0.0";
+		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
+		public static bool isEditor => false;
+		public static bool isPlaying => true;
+		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+		public static int targetFrameRate { get; set; } = -1;
+		public static bool runInBackground { get; set; }
+		public static void Quit() { EngineHost.RequestQuit(); }
+		public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); Console.Out.Flush(); }
+	}
+
+	public static class SystemInfo
+	{
+		public static string deviceUniqueIdentifier { get; set; } = "standin-device-0001";
+		public static string deviceModel { get; set; } = "StandIn Phone";
+		public static string deviceName { get; set; } = "standin";
+		public static string operatingSystem { get; set; } = "Android OS 7.0 / API-24";
+	}
+
+	public static class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+		public const int SystemSetting = -2;
+	}
+
+	public static class Screen
+	{
+		public static int width { get; set; } = 720;
+		public static int height { get; set; } = 1280;
+		public static float dpi { get; set; } = 320f;
+		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+	}
+
+	public static class QualitySettings
+	{
+		public static int vSyncCount { get; set; } = 1;
+	}
+
+	/// <summary>Kept in persistentDataPath/playerprefs.json: a JSON object of key -> number or string; written on each change.</summary>
+	public static class PlayerPrefs
+	{
+		static Dictionary<string, object> s_Data;
+		static readonly object s_Lock = new object();
+		static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.json");
+		internal static void Unload() { lock (s_Lock) s_Data = null; }
+
+		static Dictionary<string, object> Data
+		{
+			get
+			{
+				if (s_Data != null) return s_Data;
+				s_Data = new Dictionary<string, object>();
+				try
+				{
+					if (File.Exists(FilePath))
+						using (var doc = JsonDocument.Parse(File.ReadAllText(FilePath)))
+							foreach (var p in doc.RootElement.EnumerateObject())
+							{
+								if (p.Value.ValueKind == JsonValueKind.String) s_Data[p.Name] = p.Value.GetString();
+								else if (p.Value.ValueKind == JsonValueKind.Number)
+									s_Data[p.Name] = p.Value.GetRawText().IndexOfAny(new[] { '.', 'e', 'E' }) < 0 && p.Value.TryGetInt32(out var i) ? (object)i : (float)p.Value.GetDouble();
+							}
+				}
+				catch (Exception e) { Console.Error.WriteLine("PlayerPrefs: " + e.Message); }
+				return s_Data;
+			}
+		}
+		static void Put(string key, object value) { lock (s_Lock) { Data[key] = value; Write(); } }
+		static void Write()
+		{
+			var sb = new System.Text.StringBuilder("{");
+			bool first = true;
+			foreach (var kv in Data)
+			{
+				if (!first) sb.Append(','); first = false;
+				sb.Append(JsonSerializer.Serialize(kv.Key)).Append(':');
+				if (kv.Value is int i) sb.Append(i);
+				else if (kv.Value is float f)
+				{
+					var t = float.IsFinite(f) ? f.ToString("R", System.Globalization.CultureInfo.InvariantCulture) : "0";
+					sb.Append(t.IndexOfAny(new[] { '.', 'E' }) < 0 ? t + ".0" : t);
+				}
+				else sb.Append(JsonSerializer.Serialize((string)kv.Value));
+			}
+			sb.Append('}');
+			File.WriteAllText(FilePath, sb.ToString());
+		}
+
+		public static void SetInt(string key, int value) => Put(key, value);
+		public static void SetFloat(string key, float value) => Put(key, value);
+		public static void SetString(string key, string value) => Put(key, value ?? "");
+		public static int GetInt(string key) => GetInt(key, 0);
+		public static int GetInt(string key, int defaultValue) { lock (s_Lock) return Data.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
+		public static float GetFloat(string key) => GetFloat(key, 0f);
+		public static float GetFloat(string key, float defaultValue) { lock (s_Lock) return Data.TryGetValue(key, out var v) ? (v is float f ? f : v is int i ? i : defaultValue) : defaultValue; }
+		public static string GetString(string key) => GetString(key, "");
+		public static string GetString(string key, string defaultValue) { lock (s_Lock) return Data.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
+		public static bool HasKey(string key) { lock (s_Lock) return Data.ContainsKey(key); }
+		public static void DeleteKey(string key) { lock (s_Lock) { if (Data.Remove(key)) Write(); } }
+		public static void DeleteAll() { lock (s_Lock) { Data.Clear(); Write(); } }
+		public static void Save() { lock (s_Lock) Write(); }
+	}
+}

@@ -1,0 +1,38 @@
+// Stand-in for the Unity engine's UnityEngine.SceneManagement: LoadScene switches at the end of the frame
+// to the scene the host registered (EngineHost.RegisterScene); GetActiveScene().name; sceneLoaded.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.SceneManagement
+{
+	public enum LoadSceneMode { Single = 0, Additive = 1 }
+
+	public struct Scene
+	{
+		readonly string m_Name;
+		internal Scene(string name) { m_Name = name; }
+		public string name => m_Name ?? "";
+		public bool isLoaded => m_Name != null && (m_Name == SceneManager.s_Active || m_Name == "DontDestroyOnLoad");
+		public bool IsValid() => m_Name != null;
+		public static bool operator ==(Scene a, Scene b) => a.m_Name == b.m_Name;
+		public static bool operator !=(Scene a, Scene b) => a.m_Name != b.m_Name;
+		public override bool Equals(object o) => o is Scene s && s == this;
+		public override int GetHashCode() => (m_Name ?? "").GetHashCode();
+	}
+
+	public static class SceneManager
+	{
+		internal static string s_Active;
+		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+		internal static void ResetEvents() { sceneLoaded = null; s_Active = null; }
+		internal static void RaiseLoaded(string name)
+		{
+			try { sceneLoaded?.Invoke(new Scene(name), LoadSceneMode.Single); }
+			catch (Exception e) { Engine.LogException(e); }
+		}
+
+		public static Scene GetActiveScene() => new Scene(s_Active);
+		public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
+		public static void LoadScene(string sceneName, LoadSceneMode mode) { Engine.pendingScene = sceneName; }
+	}
+}
