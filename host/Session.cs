@@ -20,6 +20,7 @@ namespace Host
 		public string version = "1.0.0";   // --version X: Application.version
 		public string device = "host-device";      // --device ID
 		public string assets;              // --assets DIR for the in-process server
+		public string pushToken = "host-push-token";   // --push-token T: the Firebase registration token ("" = none)
 
 		public static Options Parse(string[] args)
 		{
@@ -37,6 +38,7 @@ namespace Host
 					case "--version": o.version = v; break;
 					case "--device": o.device = v; break;
 					case "--assets": o.assets = v; break;
+					case "--push-token": o.pushToken = v; break;
 					default: throw new ArgumentException("unknown option " + args[i]);
 				}
 			}
@@ -56,8 +58,7 @@ namespace Host
 			if (options.server == null)
 			{
 				server = new GameServer.StandInServer();
-				if (options.assets != null)
-					server.assetsPath = options.assets;
+				server.assetsPath = Scenes.AssetsFolder(options);
 				server.Start();
 				serverAddress = server.Address;
 			}
@@ -65,12 +66,14 @@ namespace Host
 				serverAddress = options.server.EndsWith("/") ? options.server : options.server + "/";
 
 			EngineHost.Reset();
+			GameStatics.Reset();
 			EngineHost.virtualClock = virtualClock;
 			Directory.CreateDirectory(options.data);
 			EngineHost.persistentDataPath = options.data;
 			EngineHost.version = options.version;
 			EngineHost.deviceId = options.device;
 			StandIns.SignIn(options);
+			Store.Register();
 			Scenes.Register(this);
 		}
 
@@ -95,13 +98,14 @@ namespace Host
 					case "wait" when words.Length == 2:
 						EngineHost.RunFor(float.Parse(words[1], CultureInfo.InvariantCulture));
 						return "ok";
+					case "back": EngineHost.KeyDown(KeyCode.Escape); EngineHost.RunFrame(); return "ok";
 					case "quit": Application.Quit(); EngineHost.RunFrame(); return "bye";
 				}
 			}
 			catch (FormatException)
 			{
 			}
-			return "error: unknown command '" + line.Trim() + "' (show, tap NAME, type NAME TEXT, swipe C1 R1 C2 R2, wait SECONDS, quit)";
+			return "error: unknown command '" + line.Trim() + "' (show, tap NAME, type NAME TEXT, swipe C1 R1 C2 R2, wait SECONDS, back, quit)";
 		}
 
 		/// <summary>The active object called name, or a path ending in name ("Parent/Child"); null with an error when none or several.</summary>
@@ -120,9 +124,7 @@ namespace Host
 			var go = Find(name, out var error);
 			if (go == null)
 				return error;
-			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			UICamera.Click(go);
 			EngineHost.RunFrame();
 			return "tapped " + PathOf(go);
 		}

@@ -276,7 +276,7 @@ public class IXVONOServer : MonoBehaviour, LobbyServerInterface, DuelServerInter
     }
     public Coroutine FriendlyMatchCancel(int friendId, Action<bool> onSuccess, ErrorResponse onError) {
         FriendlyMatchCancel request = new FriendlyMatchCancel(userId, friendId, onSuccess, onError);
-        return StartCoroutine(SendRequestWithConditionCheck(request, LobbyServerNotification));
+        return StartCoroutine(PollingRequest(request, LobbyServerNotification));
     }
 
     public Coroutine QuitUser(Action<bool> onSuccess, ErrorResponse onError) {

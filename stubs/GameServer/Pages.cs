@@ -347,8 +347,7 @@ namespace GameServer
 		{
 			var p = P(r);
 			if (p == null) return NoUser;
-			Duel d;
-			duels.TryGetValue(Int(r, "duel_idx"), out d);
+			var d = FinishedDuel(r, p);
 			int s = d == null ? -1 : d.Side(p.idx);
 			if (s < 0 || d.chest[s] == 0 || d.chestOpened[s]) return R(5100, Gems(p, 0));
 			int type = d.chest[s];
@@ -445,10 +444,10 @@ namespace GameServer
 			int[] prices = isSlot ? new[] { Tables.SlotValue(grade) * 10 } : Tables.ShopPrices(grade);
 			int n = Math.Min(Math.Max(Int(r, "amount"), 0), prices.Length - deal.purchased);
 			int total = prices.Skip(deal.purchased).Take(n).Sum();
-			int status = 0;
-			if (n > 0 && p.gold >= total)
+			int status = 0, gems = Math.Max(0, (total - p.gold + 17) / 18);   // gold short: gems cover it, 18 gold a gem
+			if (n > 0 && p.SpendGems(gems))
 			{
-				p.gold -= total; deal.purchased += n;
+				p.gold += gems * 18 - total; deal.purchased += n;
 				var cc = p.Card(type).colors[color];
 				if (isSlot) { cc.slot = true; cc.level = Math.Max(cc.level, 1); } else cc.exp += n;
 				status = 1;
@@ -508,12 +507,22 @@ namespace GameServer
 			p.adCount[1]++; c.openAt = c.openAt.AddMinutes(-30);
 			return R(6600, D("status", 1));
 		}
+
+		// A duel against the AI is played under duel number 0 (ProxyDuelInformation.SinglePlay): the player's latest one.
+		Duel FinishedDuel(Dictionary<string, object> r, Player p)
+		{
+			Duel d;
+			int idx = Int(r, "duel_idx");
+			if (idx == 0) return duels.Values.LastOrDefault(x => x.finished && x.ai && x.Side(p.idx) >= 0);
+			duels.TryGetValue(idx, out d);
+			return d;
+		}
+
 		Reply AdTrophy(Dictionary<string, object> r)
 		{
 			var p = P(r);
 			if (p == null) return NoUser;
-			Duel d;
-			duels.TryGetValue(Int(r, "duel_idx"), out d);
+			var d = FinishedDuel(r, p);
 			int s = d == null ? -1 : d.Side(p.idx);
 			if (s < 0 || d.trophyDiff[s] >= 0 || d.adTrophy[s] || p.adCount[2] >= Tables.adMaxCount[2]) return R(6700, D("status", 0));
 			d.adTrophy[s] = true; p.adCount[2]++;
@@ -540,7 +549,7 @@ namespace GameServer
 				var given = GoldRecord(p.idx, q.idx);
 				var received = GoldRecord(q.idx, p.idx);
 				return (object)D("idx", q.idx, "id", q.socialId, "level", q.level, "trophy", q.trophy, "gold_donation", given != null ? 1 : 0,
-					"give_gold", received != null ? 1 : 0, "give_yet", received != null && received[1] != 0 ? 1 : 0, "is_new", 0, "is_online", Online(q) ? 1 : 0);
+					"give_gold", received != null ? 1 : 0, "give_yet", received != null && received[1] != 0 ? 1 : 0, "is_new", friendsListed.Add(p.idx + ":" + q.idx) ? 1 : 0, "is_online", Online(q) ? 1 : 0);
 			}).ToList();
 			int givenToday = players.Keys.Count(q => GoldRecord(p.idx, q) != null);
 			return R(2500, D("available_give_count", Math.Max(0, FriendGiveLimit - givenToday), "friends", list));

@@ -1,5 +1,6 @@
 // Stand-in for the game's servers: console start. Usage: --port N (0 = a free port), --assets DIR,
-// --version X.Y.Z, --ai-wait SECONDS, --server-down. Listens on 127.0.0.1 only; Enter or Ctrl+C stops it.
+// --version X.Y.Z, --ai-wait SECONDS, --tutorial N (new accounts' tutorial progress), --server-down.
+// Listens on 127.0.0.1 only; Enter or Ctrl+C stops it.
 using System;
 using System.Threading;
 
@@ -20,6 +21,7 @@ namespace GameServer
 				case "--assets": server.assetsPath = next; i++; break;
 				case "--version": server.version = next; i++; break;
 				case "--ai-wait": server.aiWaitSeconds = double.Parse(next, System.Globalization.CultureInfo.InvariantCulture); i++; break;
+				case "--tutorial": server.startTutorialProgress = int.Parse(next); i++; break;
 				case "--server-down": server.serverCondition = false; break;
 				default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
 				}

@@ -51,6 +51,7 @@ namespace GameServer
 		public readonly List<Waiting> waiting = new List<Waiting>();
 		public readonly List<Challenge> challenges = new List<Challenge>();
 		public readonly Dictionary<string, int[]> friendGold = new Dictionary<string, int[]>();   // "giver:receiver" -> {day, taken}
+		public readonly HashSet<string> friendsListed = new HashSet<string>();   // "player:friend" once listed; is_new until then
 		public readonly Dictionary<int, string[]> purchases = new Dictionary<int, string[]>();    // purchase id -> {user, product, state}
 
 		public int Port { get; private set; }

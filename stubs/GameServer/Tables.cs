@@ -57,8 +57,9 @@ namespace GameServer
 		public static readonly int[] chestWeights = { 50, 30, 10, 7, 3 };
 		public static readonly int[] rewardChestTypes = { SilverChest, GoldChest, Emerald, Sapphire, DiamondChest, Tutorial1, Tutorial2, Tutorial3 };
 		// Gold bought with gems, gems bought with money (price in cents; the store is never paid).
-		public static readonly object[][] goldBundles = { new object[] { "gold_1", 1000, 60 }, new object[] { "gold_2", 5000, 280 }, new object[] { "gold_3", 20000, 1000 } };
-		public static readonly object[][] gemBundles = { new object[] { "gem_1", 80, 99 }, new object[] { "gem_2", 500, 499 }, new object[] { "gem_3", 1200, 999 }, new object[] { "gem_4", 2500, 1999 }, new object[] { "gem_5", 6500, 4999 } };
+		// Product ids are numbers: the client parses them to pick the bundle's picture (MoneyPurchasePopup).
+		public static readonly object[][] goldBundles = { new object[] { "1", 1000, 60 }, new object[] { "2", 5000, 280 }, new object[] { "3", 20000, 1000 } };
+		public static readonly object[][] gemBundles = { new object[] { "4", 80, 99 }, new object[] { "5", 500, 499 }, new object[] { "6", 1200, 999 }, new object[] { "7", 2500, 1999 }, new object[] { "8", 6500, 4999 } };
 		public static readonly Dictionary<int, int> shopChestPrices = new Dictionary<int, int> { { ShopEmerald, 200 }, { ShopSapphire, 450 }, { ShopDiamond, 900 } };
 
 		// Per grade: card level table (cards needed, gold, user exp per level), shop prices, slot value, gift value/exp, request max.

@@ -267,6 +267,8 @@ public class UICamera : MonoBehaviour
 	/// <summary>A tap on go: press and release without moving.</summary>
 	public static void Click(GameObject go)
 	{
+		var col = go == null ? null : go.GetComponent<Collider>();
+		if (col != null && !col.enabled) return;   // a touch does not hit an object whose collider is off
 		Press(go, lastEventPosition);
 		Release(lastEventPosition);
 	}

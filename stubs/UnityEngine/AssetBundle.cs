@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's AssetBundle, AssetBundleManifest, AssetBundleRequest, Hash128 and Caching.
+// Stand-in for the Unity engine's AssetBundle, AssetBundleManifest, Hash128 and Caching.
 //
 // A bundle is a zip of one folder of assets/; file paths inside the zip are relative to that folder.
 // LoadAsset matches names case-insensitively against the path inside the zip, with or without extension,
@@ -9,8 +9,11 @@
 //                      name or number; a string in an Object-typed field is an asset path, loaded from this bundle
 //                      or any other loaded one). A "$type" key names the class when the requested type is abstract.
 //   Sprite, Texture2D, Texture, AudioClip - blank placeholders named like the file (same object on each load)
+//   Sprite[]         - LoadAssetWithSubAssets of an image: one blank sprite per line of "<image file>.sprites" beside it
+//                      (e.g. "tiles.png.sprites"), in order; without that file, the one sprite named like the image
 //   GameObject       - the prefab the host registered with EngineHost.RegisterPrefab for the .prefab file's path
-//                      (path inside the bundle folder, extension optional; null if none is registered)
+//                      (tried as "<bundle name>/<path inside the bundle>" and as the path inside the bundle; a bundle
+//                      from WWW is named after the last segment of its URL; null if none is registered)
 //
 // Manifest format: the manifest bundle (named after the platform) is a zip holding "manifest.txt": one bundle
 // name per line, optionally followed by whitespace and a 32-hex-digit hash (no hash: Hash128 is not valid and the
@@ -33,6 +36,7 @@ namespace UnityEngine
 		internal static readonly List<AssetBundle> s_Loaded = new List<AssetBundle>();
 		readonly Dictionary<string, byte[]> m_Files = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
 		readonly Dictionary<string, Object> m_Cache = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+		readonly Dictionary<string, Object[]> m_Sheets = new Dictionary<string, Object[]>(StringComparer.OrdinalIgnoreCase);
 		bool m_Unloaded;
 
 		AssetBundle() { }
@@ -144,9 +148,9 @@ namespace UnityEngine
 			else if (type == typeof(TextAsset)) o = new TextAsset(data) { name = fileName };
 			else if (typeof(ScriptableObject).IsAssignableFrom(type))
 			{
-				var t = type.IsAbstract ? DeclaredType(data) : type;
+				var t = type.IsAbstract || type == typeof(ScriptableObject) ? DeclaredType(data) : type;
 				if (t == null || t.IsAbstract || !type.IsAssignableFrom(t)) return null;
-				var so = ScriptableObject.CreateInstance(t);
+				var so = (ScriptableObject)Activator.CreateInstance(t, true);
 				so.name = fileName;
 				m_Cache[key] = so;
 				try
@@ -155,6 +159,8 @@ namespace UnityEngine
 						JsonFields.Fill(so, doc.RootElement, this);
 				}
 				catch (Exception e) { Engine.LogError("Asset " + path + ": " + e.Message); }
+				Engine.CallPlain(so, "Awake");
+				Engine.CallPlain(so, "OnEnable");
 				return so;
 			}
 			if (o != null) m_Cache[key] = o;
@@ -167,7 +173,22 @@ namespace UnityEngine
 			m_Unloaded ? new Object[0] : m_Files.Keys.Where(p => p != "manifest.txt").Select(p => LoadAsset(p, type)).Where(o => o != null).ToArray();
 		public Object[] LoadAssetWithSubAssets(string name) => LoadAssetWithSubAssets(name, typeof(Object));
 		public T[] LoadAssetWithSubAssets<T>(string name) where T : Object => LoadAssetWithSubAssets(name, typeof(T)).Cast<T>().ToArray();
-		public Object[] LoadAssetWithSubAssets(string name, Type type) { var o = LoadAsset(name, type); return o == null ? new Object[0] : new[] { o }; }
+		/// <summary>For an image with a "&lt;file&gt;.sprites" file beside it (one sprite name a line): those sprites, in order.</summary>
+		public Object[] LoadAssetWithSubAssets(string name, Type type)
+		{
+			if (m_Unloaded) return new Object[0];
+			if (type == typeof(Sprite) || type == typeof(Object))
+				foreach (var path in Match(name).OrderBy(p => p.Length))
+					if (s_Images.Contains(Ext(path)) && m_Files.TryGetValue(path + ".sprites", out var list))
+					{
+						var key = path + "|sprites";
+						if (!m_Sheets.TryGetValue(key, out var sheet))
+							m_Sheets[key] = sheet = Encoding.UTF8.GetString(list).Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0).Select(l => (Object)new Sprite { name = l }).ToArray();
+						return sheet;
+					}
+			var o = LoadAsset(name, type);
+			return o == null ? new Object[0] : new[] { o };
+		}
 
 		/// <summary>Resolves an asset path written in a .asset file: this bundle first, then every loaded one.</summary>
 		internal Object Resolve(string path, Type type)

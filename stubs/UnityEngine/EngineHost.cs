@@ -1,7 +1,9 @@
 // Stand-in only (no such class in the Unity engine): how the host and the tests drive the engine stand-in.
 //
-//   static void Reset()                                   - clears all state: objects, scene, registrations, time,
-//                                                           input, coroutines, Invoke, PlayerPrefs cache, Java stand-ins
+//   static void Reset()                                   - clears all state: objects, scene, scene/prefab registrations,
+//                                                           time, input, coroutines, Invoke, loaded bundles, PlayerPrefs
+//                                                           cache, event subscribers, Java stand-ins, Social.Active; keeps
+//                                                           virtualClock and the Application/SystemInfo/Screen settings
 //   static void RegisterScene(string name, Action build)  - build creates the scene's objects (messages wait until it returns)
 //   static void RegisterPrefab(string assetPath, Func<GameObject> build)
 //                                                         - the prefab asset for a path ("Folder/Name", ".prefab" and a
@@ -15,16 +17,19 @@
 //                                                           that a frame waits (up to dt, in real time) for pending WWWs
 //   static bool isQuitting { get; }                       - Application.Quit was called (OnApplicationQuit has been sent)
 //   static bool LoadScene(string name)                    - switches scene now (false if no builder is registered)
-//   static void RunFrame(float dt = 1/30f)                - one frame: input, Start, Update, Invoke, coroutines,
-//                                                           LateUpdate, end-of-frame coroutines, destroys, scene switch
-//   static void RunFor(float seconds, float dt = 1/30f)   - frames until that much (scaled-independent) time has passed
+//   static void RunFrame(float dt = 1/30f)                - one frame: input, Start, Update, Invoke, coroutines, LateUpdate,
+//                                                           then destroys and a requested scene switch (real clock: sleeps
+//                                                           until dt has passed since the last frame)
+//   static void RunFor(float seconds, float dt = 1/30f)   - frames until that much unscaled time has passed
 //   static bool RunUntil(Func<bool> condition, float maxSeconds, float dt = 1/30f) - frames until condition (true) or timeout
 //   static void PointerDown(Vector2 screen) / PointerMove(Vector2 screen) / PointerUp(Vector2 screen)
 //                                                         - a touch (and mouse button 0) at a screen point; one per frame
 //   static void KeyDown(KeyCode key)                      - Input.GetKeyDown(key) is true for the next frame
 //   static Vector2 WorldToScreen(Vector3 world)           - through Camera.main (or the fixed mapping without a camera)
-//   static void SendApplicationPause(bool paused) / SendApplicationFocus(bool focused)
-//   static IEnumerable<GameObject> AllObjects(bool includeInactive = true) - live scene objects, hierarchy order
+//   static void SendApplicationPause(bool paused) / SendApplicationFocus(bool focused) - the messages, to active objects
+// Camera.main is the first enabled Camera on an active object tagged "MainCamera".
+//   static IEnumerable<GameObject> AllObjects(bool includeInactive = true) - live scene objects (not prefab assets),
+//                                                           depth-first in hierarchy order
 //   static IEnumerable<GameObject> RootObjects()          - live scene root objects
 //   static string activeScene { get; }
 //   static int pendingRequests { get; }                   - WWWs not yet done

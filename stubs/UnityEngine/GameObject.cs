@@ -107,8 +107,9 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
 		{
-			if (!includeInactive && !activeInHierarchy) return new Component[0];
-			return SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
+			// The object called on is always searched (Unity's documented rule); its children by their own active flags.
+			return GetComponents(type).Concat(transform.m_Children.ToArray().SelectMany(ch => ch.gameObject.SelfAndDescendants(includeInactive))
+				.SelectMany(g => g.GetComponents(type))).ToArray();
 		}
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();

@@ -164,7 +164,7 @@ namespace UnityEngine
 		{
 			foreach (var f in SerializedFields(src.GetType()))
 			{
-				if (!IsSerializableType(f.FieldType)) continue;
+				if (!IsSerializableType(f.FieldType) && f.DeclaringType != typeof(Events.UnityEventBase)) continue;
 				f.SetValue(dst, Convert(f.GetValue(src), f.FieldType, map));
 			}
 		}
@@ -172,7 +172,8 @@ namespace UnityEngine
 		static bool IsSerializableType(Type t)
 		{
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType) return true;
-			if (typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t)) return true;
+			if (typeof(Delegate).IsAssignableFrom(t)) return false;
+			if (typeof(Object).IsAssignableFrom(t)) return true;
 			if (t.IsArray) return IsSerializableType(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializableType(t.GetGenericArguments()[0]);
 			return t.IsClass && !t.IsAbstract && (t.Attributes & TypeAttributes.Serializable) != 0 && !typeof(IDictionary).IsAssignableFrom(t);

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's WWW (and WWWForm): real HTTP through System.Net.Http, started at construction.
+// Stand-in for the Unity engine's WWW: real HTTP through System.Net.Http, started at construction.
 // GET without body, POST of bytes (form content type unless headers say otherwise). assetBundle reads the
 // response as a zip (see AssetBundle.cs). LoadFromCacheOrDownload keeps a copy under temporaryCachePath.
 using System;

@@ -1,9 +1,33 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Host;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
+	/// <summary>Jobs 1-8: the splash, the boot checks, the bundle download, the logins and quit (IntroScene).</summary>
 	public class IntroTests
 	{
+		const string LoginButtons = "LoginButtons/GuestLoginButton";
+
+		/// <summary>The app started again on the same device (its PlayerPrefs) against the same server, after the player quit.</summary>
+		static Session Restart(Play first, params string[] args)
+		{
+			first.Do("quit");
+			var options = Options.Parse(args);
+			options.server = first.server.Address;
+			options.data = first.session.options.data;
+			var again = new Session(options, virtualClock: true);
+			again.Start();
+			return again;
+		}
+
+		static bool InLobby(Play play) => play.Until(() => play.scene == "LobbyScene", 40f);
+
 		[Fact]
 		public void SplashShowsTheLogoThenIntro()
 		{
@@ -16,15 +40,169 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void BootDownloadsTheBundlesThenShowsVersionTermsAndLoginButtons()
+		{
+			using var play = new Play();
+			Assert.True(play.Until(() => play.Do("show").Contains("label UI Root/DownloadProgress: Downloading ")));
+			Assert.True(play.Until(() => play.Do("show").Contains(LoginButtons)));
+			play.Do("wait 1");
+			var show = play.Do("show");
+			Assert.Contains("versionLabel: v1.0.0", show);
+			Assert.Contains("label UI Root/Terms/textArea: Terms of Service", show);
+			Assert.Contains("AuthenticateManager.OnSocialLogin(false)", show);
+			Assert.DoesNotContain("DownloadProgress", show);
+			Assert.True(SingletonWithoutMono<AssetBundleManager>.Instance.isInitialized);
+			Assert.Empty(play.server.players);
+		}
+
+		[Fact]
+		public void ServerUnderMaintenancePopsServerCheckAndQuits()
+		{
+			using var play = new Play();
+			play.server.serverCondition = false;
+			Assert.True(play.Until(() => play.Do("show").Contains("The server is under maintenance")));
+			Assert.DoesNotContain(LoginButtons, play.Do("show"));
+			play.Do("tap OkButton");
+			Assert.True(play.session.quit);
+		}
+
+		[Theory]
+		[InlineData("0.9.9", "1.0.0", false)]
+		[InlineData("1.0.0", "1.0.0", true)]
+		[InlineData("1.0.1", "1.0.0", true)]
+		[InlineData("1.0.0", "1.1.0", false)]
+		public void AnOlderAppPopsNewApplicationAndOpensTheStore(string app, string server, bool current)
+		{
+			using var play = new Play("--version", app);
+			play.server.version = server;
+			Assert.True(play.Until(() => play.Do("show").Contains(current ? LoginButtons : "A new version is available")));
+			if (current)
+				return;
+			Assert.DoesNotContain(LoginButtons, play.Do("show"));
+			var console = Console.Out;
+			var output = new StringWriter();
+			Console.SetOut(output);
+			try { play.Do("tap OkButton"); }
+			finally { Console.SetOut(console); }
+			Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=", output.ToString());
+			Assert.False(play.session.quit);
+		}
+
+		[Fact]
+		public void ADownloadThatTheServerRefusesShowsTheError()
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			using var play = new Play("--server", "http://127.0.0.1:" + port + "/");
+			Assert.True(play.Until(() => play.Do("show").Contains("label UI Root/DownloadProgress: SERVER_CONNECTION_ERROR")));
+			play.Do("wait 5");
+			Assert.DoesNotContain(LoginButtons, play.Do("show"));
+			Assert.Equal("IntroScene", play.scene);
+			Assert.False(SingletonWithoutMono<AssetBundleManager>.Instance.isInitialized);
+		}
+
+		[Fact]
 		public void GuestLoginEndsInTheLobbyWithANewAccount()
 		{
 			using var play = new Play();
 			play.Do("wait 6");
 			play.Do("tap GuestLoginButton");
 			Assert.Contains("Play as a guest?", play.Do("show"));
+			play.Do("tap CancelButton");
+			play.Do("wait 2");
+			Assert.Equal("IntroScene", play.scene);
+			Assert.Empty(play.server.players);
+			play.Do("tap GuestLoginButton");
 			play.Do("tap OkButton");
-			Assert.True(play.Until(() => play.scene == "LobbyScene"));
-			Assert.Single(play.server.players);
+			Assert.True(InLobby(play));
+			var player = Assert.Single(play.server.players.Values);
+			Assert.Equal("host-device", player.deviceId);
+			Assert.Equal(LOGIN_TYPE.GUEST, LocalPropertyManager.GetLoginType());
+			Assert.True(play.Until(() => player.pushToken == "host-push-token"));
+		}
+
+		[Theory]
+		[InlineData("GuestLoginButton", new string[0])]
+		[InlineData("AuthenticateManager.OnSocialLogin(false)", new[] { "--google", "g-7" })]
+		[InlineData("AuthenticateManager.OnSocialLogin(true)", new[] { "--google", "g-7", "--facebook", "f-7" })]
+		public void TheSavedLoginTypeLogsInAgainAtTheNextStart(string button, string[] accounts)
+		{
+			using var play = new Play(accounts);
+			play.Do("wait 6");
+			play.Do("tap " + button);
+			if (button == "GuestLoginButton")
+				play.Do("tap OkButton");
+			Assert.True(InLobby(play));
+			var player = Assert.Single(play.server.players.Values);
+			// A challenge saved as waiting when the app went down is cancelled at the next start.
+			var friend = play.server.NewPlayer();
+			play.server.challenges.Add(new GameServer.Challenge { from = player.idx, to = friend.idx, state = 1 });
+			PlayerPrefs.SetInt("FRIENDLY_MATCH_WAIT", friend.idx);
+
+			var again = Restart(play, accounts);
+			Assert.True(EngineHost.RunUntil(() => EngineHost.activeScene == "LobbyScene", 40f));
+			Assert.DoesNotContain("GuestLoginButton", again.Show());
+			Assert.Equal(2, play.server.players.Count);
+			Assert.Equal(player.idx, PassiveSingleton<LocalPlayerController>.Instance.id);
+			Assert.Equal(2, play.server.challenges.Single().state);
+			Assert.False(PlayerPrefs.HasKey("FRIENDLY_MATCH_WAIT"));
+		}
+
+		[Fact]
+		public void GooglePlayLoginEndsInTheLobbyWithTheLinkedAccount()
+		{
+			using var play = new Play("--google", "g-100");
+			play.Do("wait 6");
+			play.Do("tap AuthenticateManager.OnSocialLogin(false)");
+			Assert.True(InLobby(play));
+			var player = Assert.Single(play.server.players.Values);
+			Assert.Equal("g-100", player.linkedId);
+			Assert.Equal(LOGIN_TYPE.GOOGLE_PLAY, LocalPropertyManager.GetLoginType());
+		}
+
+		[Theory]
+		[InlineData("AuthenticateManager.OnSocialLogin(true)", "--google", "g-5", "--facebook", "f-5", "g-5")]
+		[InlineData("AuthenticateManager.OnLoginButtonClick", "--facebook", "f-5", "", "", "")]
+		public void FacebookLoginEndsInTheLobbyWithTheSocialAccount(string button, string o1, string v1, string o2, string v2, string linked)
+		{
+			using var play = new Play(new[] { o1, v1, o2, v2 }.Where(a => a != "").ToArray());
+			play.Do("wait 6");
+			play.Do("tap " + button);
+			Assert.True(InLobby(play));
+			var player = Assert.Single(play.server.players.Values);
+			Assert.Equal("f-5", player.socialId);
+			Assert.Equal(linked, player.linkedId ?? "");
+			Assert.Equal(LOGIN_TYPE.FACEBOOK, LocalPropertyManager.GetLoginType());
+		}
+
+		[Theory]
+		[InlineData("AuthenticateManager.OnSocialLogin(false)", "No Google account")]
+		[InlineData("AuthenticateManager.OnSocialLogin(true)", "No Google account")]
+		[InlineData("AuthenticateManager.OnLoginButtonClick", "No Facebook account")]
+		public void ALoginWithoutAnAccountShowsTheErrorAndKeepsTheButtons(string button, string error)
+		{
+			using var play = new Play();
+			play.Do("wait 6");
+			play.Do("tap " + button);
+			var show = play.Do("show");
+			Assert.Contains("message: Login failed.[" + error, show);
+			play.Do("tap OkButton");
+			play.Do("wait 2");
+			Assert.Contains(LoginButtons, play.Do("show"));
+			Assert.Equal("IntroScene", play.scene);
+			Assert.Empty(play.server.players);
+			Assert.Equal(LOGIN_TYPE.NONE, LocalPropertyManager.GetLoginType());
+		}
+
+		[Fact]
+		public void QuitEndsTheProgram()
+		{
+			using var play = new Play();
+			play.Do("wait 6");
+			Assert.StartsWith("tapped", play.Do("tap AuthenticateManager.Quit"));
+			Assert.True(play.session.quit);
 		}
 	}
 }

@@ -21,6 +21,29 @@ namespace Game.Tests
 			session.Start();
 		}
 
+		/// <summary>
+		/// A new guest (server setting startTutorialProgress 4: tutorial finished, no welcome gift) who
+		/// logged in, named itself in the nickname popup and waits in LobbyScene with the lobby's start
+		/// done and the popups it opened (notices) closed with Back.
+		/// </summary>
+		public static Play Lobby(string nickname = "Tester", params string[] args)
+		{
+			var play = new Play(args);
+			play.server.startTutorialProgress = 4;
+			play.Do("wait 6");
+			play.Do("tap GuestLoginButton");
+			play.Do("tap OkButton");
+			play.Until(() => play.session.Find("NicknameInput", out _) != null);
+			foreach (var player in play.server.players.Values)
+				player.gifts.Clear();
+			play.Do("type NicknameInput " + nickname);
+			play.Do("tap NicknamePopup.NicknameChange");
+			play.Do("wait 3");
+			for (int i = 0; i < 5 && !play.Do("show").Contains("popups: -"); i++)
+				play.Do("back");
+			return play;
+		}
+
 		public GameServer.StandInServer server => session.server;
 
 		public string Do(string command) => session.Execute(command);

@@ -1,0 +1,264 @@
+// The host's lobby part for chests, cards and the shop (see LobbyScene.cs): the chest lists and popups,
+// the card inventory with its popups, the shop shelves (chests, deal cards, gold, gems, market items)
+// and the ad and card-request buttons. They hang under LobbyGUIManager, whose Refresh reaches them.
+// List templates start inactive (PresenterList activates its copies). Where a field's type is used by
+// several objects of the scene (buttons, labels, card sprites), it is set here, so that the builder
+// does not point it at another part's object.
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Events;
+using Object = UnityEngine.Object;
+
+namespace Host
+{
+	public static partial class Scenes
+	{
+		static partial void LobbyShop(SceneBuilder b)
+		{
+			var gui = lobbyGui;
+
+			// chests: free, block and reward chests, the chest popup, the shop's chests
+			Template<FreeChestPresenter>(b, b.Make<FreeChestListPresenter>("FreeChests", gui), "OnButtonClicked");
+			Template<BlockChestPresenter>(b, b.Make<BlockChestListPresenter>("BlockChest", gui), "OnButtonClicked");
+			var chestPopup = Popup<ChestOpenPopup>(b, "ChestOpenPopup", gui);
+			chestPopup.activateButton = Trigger("ActivateChestToUnlock", chestPopup);
+			chestPopup.openButton = Trigger("OpenChestWithGem", chestPopup);
+			chestPopup.adButton = Button("AdsChestDecrease", chestPopup, chestPopup, "AdsChestDecrease");
+			for (int i = 0; i < 4; i++)
+			{
+				var slot = Child("RewardChest" + i, gui).AddComponent<RewardChestSlot>();
+				slot.index = i;
+				slot.popup = chestPopup;
+				slot.gameObject.AddComponent<UILabel>();
+			}
+			Template<DisplayedChestPresenter>(b, b.Make<ChestShelf>("ChestShelf", gui), "OnButtonClicked");
+			var reward = Popup<RewardPopup>(b, "RewardPopup", gui);
+			reward.golds = Labels(Child("golds", reward).AddComponent<CurrencyRewardPresenter>());
+			reward.gems = Labels(Child("gems", reward).AddComponent<CurrencyRewardPresenter>());
+			reward.cardTemplate = Labels(Child("card", reward).AddComponent<CardRewardPresenter>());
+			reward.cardTemplate.presentCardInfo = Labels(Child("info", reward.cardTemplate).AddComponent<CardItemInfoPresenter>());
+			reward.cardTemplate.presentCardInfo.cardSprite = Labels(reward.cardTemplate.presentCardInfo.gameObject.AddComponent<CardItemSprite>());
+			reward.cardTemplate.gameObject.SetActive(false);
+
+			// cards: the deck, the card list and the card popups
+			var inventory = b.Make<LobbyCardInventoryPresenter>("CardInventory", gui);
+			inventory.deck = b.Make<CardDeckPresenter>("Deck", inventory);
+			DeckCard(Template<CardInDeck>(b, inventory.deck, "OnButtonClicked"));
+			inventory.wholeCards = b.Make<CardItemListPresenter>("Cards", inventory);
+			inventory.wholeCards.cardItemTemplate = Template<CardItemPresenter>(b, inventory.wholeCards, "OnButtonClicked");
+			inventory.wholeCards.cardItemTemplate.sprite = Labels(inventory.wholeCards.cardItemTemplate.gameObject.AddComponent<CardItemSprite>());
+			inventory.cardInfoPopup = Popup<CardItemInfoPopup>(b, "CardItemInfoPopup", gui);
+			Button("ShowLevelUpInfo", inventory.cardInfoPopup, inventory.cardInfoPopup, "ShowLevelUpInfo");
+			var info = inventory.cardInfoPopup.presenter = b.Make<CardItemInfoPresenter>("presenter", inventory.cardInfoPopup);
+			info.equipButton = Button("Equip", info, null, null);
+			info.cardSprite = Labels(Child("card", info).AddComponent<CardItemSprite>());
+			info.IndividualCardPresenterTemplate = Template<IndividualCardPresenter>(b, info, "OnButtonClicked");
+			var levelInfo = inventory.cardInfoPopup.levelUpInfoPopup = Popup<CardLevelUpInfoPopup>(b, "CardLevelUpInfoPopup", gui);
+			levelInfo.prevButton = Button("PrevLevel", levelInfo, levelInfo, "PrevLevel");
+			levelInfo.nextButton = Button("NextLevel", levelInfo, levelInfo, "NextLevel");
+			levelInfo.level = Child("level", levelInfo).AddComponent<UILabel>();
+			Button("LevelUp", Popup<CardLevelUpPopup>(b, "CardLevelUpPopup", gui), null, "OnButtonClicked");
+			inventory.equipCardPopup = SelectPopup(b, "EquipCardPopup", gui);
+			inventory.selectSlotPopup = SelectPopup(b, "SelectSlotPopup", gui);
+			Popup<PlayerLevelUpPopup>(b, "PlayerLevelUpPopup", gui);
+			var arenaCard = Popup<ArenaCardItemInfoPopup>(b, "ArenaCardItemInfoPopup", gui);
+			arenaCard.presenter = Labels(Child("card", arenaCard).AddComponent<CardItemSprite>());
+			// The arena lists' card (CardListPresenter's template) tells its ArenaCardItem the type it shows.
+			lobbyAfterFinish.Add(() =>
+			{
+				foreach (var list in gui.GetComponentsInChildren<CardListPresenter>(true))
+				{
+					var card = (CardItemSprite)typeof(CardListPresenter).GetField("template", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(list);
+					if (card == null || card.GetComponent<ArenaCardItem>() != null)
+						continue;
+					var arena = card.gameObject.AddComponent<ArenaCardItem>();
+					arena.popup = arenaCard;
+					card.presentType.AddListener(arena.SetType);
+					Click(arena, "OnClickEvent");
+				}
+			});
+			var request = b.Make<RequestCardButton>("RequestCardButton", gui);
+			request.popup = SelectPopup(b, "RequestCardPopup", gui);
+			request.onRequest = Labels(Child("request", request).AddComponent<CardRequestPresenter>());
+
+			// shop: deal cards, gold, gems, market items, the ad for gems
+			var cards = b.Make<CardShelf>("CardShelf", gui);
+			Labels(cards);
+			Button("CardShelf.OnShow", gui, cards, "OnShow");
+			Template<DisplayedCardPresenter>(b, cards, "OnButtonClicked");
+			cards.popup = Popup<CardPurchasePopup>(b, "CardPurchasePopup", gui);
+			Labels(cards.popup.GetComponent<DisplayedCardPresenter>());
+			cards.popup.purchaseButtons = new[] { PurchaseButton(b, cards.popup, "BuyOne", 1), PurchaseButton(b, cards.popup, "BuyAll", 0) };
+			cards.newCount = Child("newCount", cards).AddComponent<NewCount>();
+			cards.newCount.countLabel = cards.newCount.gameObject.AddComponent<UILabel>();
+			cards.newCount.enableObj = cards.newCount.gameObject;
+			var enough = Popup<EnoughGoldPopup>(b, "EnoughGoldPopup", gui);
+			enough.amountLabel = Child("amount", enough).AddComponent<UILabel>();
+			enough.amount = enough.amountLabel.gameObject.AddComponent<NumberPresenter>();
+			Button("ConfirmBuy", enough, enough, "ConfirmBuy");
+			var money = Popup<MoneyPurchasePopup>(b, "MoneyPurchasePopup", gui);
+			money.stringPrice = Child("stringPrice", money).AddComponent<UILabel>();
+			Button("Buy", money, money, "OnClickBuyButton");
+			foreach (var shelf in new MonoBehaviour[] { b.Make<GoldShelf>("GoldShelf", gui), b.Make<GemShelf>("GemShelf", gui) })
+			{
+				var bundle = Template<DisplayedMoneyBundlePresenter>(b, shelf, "OnButtonClicked");
+				bundle.popup = money;
+				bundle.stringPrice = Child("stringPrice", bundle).AddComponent<UILabel>();
+			}
+			Button("GemShelf.OnShow", gui, gui.GetComponentInChildren<GemShelf>(), "OnShow");
+			var market = gui.marketItemList = b.Make<MarketItemListPresenter>("marketItemList", gui);
+			market.focuser = Child("focuser", market).AddComponent<ScrollViewFocuser>();
+			market.focuser.targets = new GameObject[] { market.gameObject, null };
+			var item = Template<MarketItemPresenter>(b, market, null);
+			item.autoPurchase = Child("autoPurchase", item).AddComponent<UIToggle>();
+			item.purchase = Trigger("purchase", item);
+			Button("Buy", Popup<MarketItemPurchasePopup>(b, "MarketItemPurchasePopup", gui), null, "OnClickBuyButton");
+			if (Object.FindObjectOfType<AdsManager>() == null)   // kept from an earlier scene when one was made there
+				b.Make<AdsManager>("AdsManager").transform.SetParent(null);
+			var ad = b.Make<AdGemPresenter>("AdGem", gui);
+			ad.presentAmount = Child("amount", ad).AddComponent<UILabel>().gameObject.AddComponent<NumberPresenter>();
+			ad.adButton = Button("AdsShow", ad, ad, "OnButtonClicked");
+		}
+
+		/// <summary>A list's element template under list (inactive), its events shown as labels, a click calling method.</summary>
+		static T Template<T>(SceneBuilder b, Component list, string method) where T : MonoBehaviour
+		{
+			var t = Labels(b.Make<T>("template", list));
+			if (method != null)
+				Click(t, method);
+			t.gameObject.SetActive(false);
+			SetField(list, "template", t);
+			return t;
+		}
+
+		static CardInDeck DeckCard(CardInDeck c)
+		{
+			c.sprite = Labels(c.gameObject.AddComponent<CardItemSprite>());
+			return c;
+		}
+
+		/// <summary>A popup (inactive until opened) with its events shown as labels and a close button.</summary>
+		static T Popup<T>(SceneBuilder b, string name, Component parent) where T : MonoBehaviour
+		{
+			var p = Labels(b.Make<T>(name, parent));
+			Button("CloseButton", p, p.GetComponent<UIPopupBase>(), "Close");
+			return p;
+		}
+
+		static SelectCardPopup SelectPopup(SceneBuilder b, string name, Component parent)
+		{
+			var popup = Popup<SelectCardPopup>(b, name, parent);
+			var card = Labels(Child("card", popup).AddComponent<SelectableCard>());
+			card.gameObject.AddComponent<BoxCollider>();
+			Click(card, "OnButtonClicked");
+			card.itemImage = DeckCard(Labels(card.gameObject.AddComponent<CardInDeck>()));
+			card.gameObject.SetActive(false);
+			popup.buttonTemplate = card;
+			return popup;
+		}
+
+		static CardPurchaseButton PurchaseButton(SceneBuilder b, CardPurchasePopup popup, string name, int maxAmount)
+		{
+			var button = Labels(Child(name, popup).AddComponent<CardPurchaseButton>());
+			button.maxAmount = maxAmount;
+			button.popup = popup;
+			Click(button, "OnButtonClicked");
+			return button;
+		}
+
+		static GameObject Child(string name, Component parent)
+		{
+			var go = new GameObject(name);
+			go.transform.SetParent(parent.transform, false);
+			return go;
+		}
+
+		/// <summary>A button object under parent whose click calls target.method (none when target is null).</summary>
+		static UIButton Button(string name, Component parent, MonoBehaviour target, string method)
+		{
+			var button = Child(name, parent).AddComponent<UIButton>();
+			if (method != null)
+				button.onClick.Add(new EventDelegate(target ?? parent as MonoBehaviour, method));
+			return button;
+		}
+
+		static UIEventTrigger Trigger(string name, Component parent) => Child(name, parent).AddComponent<UIEventTrigger>();
+
+		static void Click(MonoBehaviour target, string method)
+		{
+			var button = target.GetComponent<UIButton>() ?? target.gameObject.AddComponent<UIButton>();
+			button.onClick.Add(new EventDelegate(target, method));
+		}
+
+		static void SetField(object o, string name, object value)
+		{
+			for (var t = o.GetType(); t != null; t = t.BaseType)
+			{
+				var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (f != null) { f.SetValue(o, value); return; }
+			}
+		}
+
+		/// <summary>Every empty event field of c gets a child label (named after the field) that shows the values it passes,
+		/// as the scene wires these events to its widgets.</summary>
+		static T Labels<T>(T c) where T : Component
+		{
+			foreach (var f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				if (!typeof(UnityEventBase).IsAssignableFrom(f.FieldType) || f.GetValue(c) != null)
+					continue;
+				var ev = Activator.CreateInstance(f.FieldType);
+				f.SetValue(c, ev);
+				var add = f.FieldType.GetMethod("AddListener");
+				var go = Child(f.Name, c);
+				go.AddComponent<UILabel>();
+				var d = Delegate.CreateDelegate(add.GetParameters()[0].ParameterType, go.AddComponent<ShownValue>(), "Show", false, false);
+				if (d != null)
+					add.Invoke(ev, new object[] { d });
+			}
+			return c;
+		}
+	}
+
+	/// <summary>Host only: a label showing the last value a presenter's event passed.</summary>
+	public class ShownValue : MonoBehaviour
+	{
+		void Set(string text) => GetComponent<UILabel>().text = text;
+		public void Show() => Set("shown");
+		public void Show(int v) => Set(v.ToString());
+		public void Show(string v) => Set(v);
+		public void Show(bool v) => Set(v ? "on" : "off");
+		public void Show(float v, float max) => Set(v + "/" + max);
+		public void Show(TimeSpan v) => Set((int)v.TotalHours + ":" + v.Minutes.ToString("00") + ":" + v.Seconds.ToString("00"));
+	}
+
+	/// <summary>Host only: one reward chest slot of the lobby; the label tells the chest, a click shows it in ChestOpenPopup.
+	/// (The scene's slot presenter is not among the game's files; ChestOpenPopup.Show(RewardChestInfo) is what it calls.)</summary>
+	public class RewardChestSlot : MonoBehaviour
+	{
+		public int index;
+		public ChestOpenPopup popup;
+
+		RewardChestInfo chest
+		{
+			get
+			{
+				var chests = LocalPlayer.Lobby.rewardChests;
+				return chests != null && index < chests.Count ? chests[index] : null;
+			}
+		}
+
+		void Update()
+		{
+			var c = chest;
+			GetComponent<UILabel>().text = c == null ? "empty" : c.type + (c.isActivated ? " opens in " + (int)c.timeToOpen.TotalSeconds + "s" : " locked");
+		}
+
+		void OnClick()
+		{
+			if (chest != null)
+				popup.Show(chest, transform.position);
+		}
+	}
+}

@@ -1,0 +1,248 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Jobs 24, 25, 55-58, 60-62: duels against the AI, practice and the game screen.</summary>
+	public class DuelTests
+	{
+		static Play ToLobby() => Play.Lobby();
+
+		static bool myTurn => UnityEngine.Object.FindObjectOfType<TouchInput>() != null;
+		static Board board => UnityEngine.Object.FindObjectOfType<Board>();
+
+		/// <summary>Starts a duel against the AI from the lobby and waits for the player's first turn.</summary>
+		static Play ToMyTurn(string button = "MatchManager.StartSingleGame")
+		{
+			var play = ToLobby();
+			Assert.StartsWith("tapped", play.Do("tap " + button));
+			Assert.True(play.Until(() => myTurn, 120));
+			return play;
+		}
+
+		/// <summary>A swap of two neighbouring plain blocks that lines up three of a colour (matching) or lines up none.</summary>
+		static (BoardCoordinate from, BoardCoordinate to) FindMove(bool matching)
+		{
+			var b = board;
+			int Colour(int x, int y) => x < 0 || y < 0 || x >= b.width || y >= b.height || b.tiles[x, y].block == null
+				|| b.tiles[x, y].block.type != Block.Type.NORMAL ? -1 - x - 10 * y : b.tiles[x, y].block.color;
+			for (int x = 0; x < b.width; x++)
+				for (int y = 0; y < b.height; y++)
+					foreach (var (dx, dy) in new[] { (1, 0), (0, 1) })
+					{
+						int x2 = x + dx, y2 = y + dy;
+						if (x2 >= b.width || y2 >= b.height || Colour(x, y) < 0 || Colour(x2, y2) < 0)
+							continue;
+						int At(int cx, int cy) => cx == x && cy == y ? Colour(x2, y2) : cx == x2 && cy == y2 ? Colour(x, y) : Colour(cx, cy);
+						bool Line(int cx, int cy)
+						{
+							int c = At(cx, cy), h = 1, v = 1;
+							for (int i = 1; At(cx - i, cy) == c; i++) h++;
+							for (int i = 1; At(cx + i, cy) == c; i++) h++;
+							for (int i = 1; At(cx, cy - i) == c; i++) v++;
+							for (int i = 1; At(cx, cy + i) == c; i++) v++;
+							return h >= 3 || v >= 3;
+						}
+						if ((Line(x, y) || Line(x2, y2)) == matching)
+							return (new BoardCoordinate(x, y), new BoardCoordinate(x2, y2));
+					}
+			throw new InvalidOperationException("no such move on the board");
+		}
+
+		static string Swipe((BoardCoordinate from, BoardCoordinate to) m) => $"swipe {m.from.x} {m.from.y} {m.to.x} {m.to.y}";
+
+		static string Cells() => string.Join(";", board.tiles.Select(t => t.owner + ":" + (t.block == null ? "" : t.block.color + "" + t.block.type)));
+
+		[Fact]
+		public void DuelAgainstTheAiRunsFromTheLobbyToTheResultAndBack()
+		{
+			using var play = ToMyTurn();
+			Assert.Contains("turn: yours", play.Do("show"));
+			Assert.Contains("turns left 20", play.Do("show"));
+			// the player lets every turn run out: each time the hinted move is played for them
+			Assert.True(play.Until(() => play.Do("show").Contains("popups: UI Root/InGameGUIManager/resultPopup"), 900));
+			var shown = play.Do("show");
+			var player = play.server.players.Values.Single();
+			var duel = play.server.duels.Values.Single();
+			Assert.True(duel.finished);
+			Assert.Equal(1, player.record);
+			var side = duel.users.ToList().IndexOf(player.idx);
+			Assert.Contains("resultPopup/trophyDiff: " + duel.trophyDiff[side].ToString("+#;-#;0"), shown);
+			Assert.Contains(duel.winner == side ? "You win" : duel.winner == 2 ? "Draw" : "You lose", shown);
+			play.Do("tap resultPopup/closeButton");
+			Assert.True(play.Until(() => play.scene == "LobbyScene", 30));
+		}
+
+		/// <summary>The AI decides the outcome (the player only lets the hinted moves play): a loss is half won back by an ad, a win's chest is opened.</summary>
+		[Fact]
+		public void ALossIsHalfRecoveredByAnAdAndAWinsChestOpens()
+		{
+			using var play = ToLobby();
+			var player = play.server.players.Values.Single();
+			player.SetTrophy(100);
+			play.Do("tap MatchManager.StartSingleGame");
+			Assert.True(play.Until(() => play.Do("show").Contains("popups: UI Root/InGameGUIManager/resultPopup"), 900));
+			var duel = play.server.duels.Values.Single();
+			var shown = play.Do("show");
+			if (duel.trophyDiff[0] < 0)
+			{
+				Assert.Contains("You lose", shown);
+				Assert.Contains("resultPopup/trophyDiff: " + duel.trophyDiff[0], shown);
+				var after = player.trophy;
+				play.Do("tap resultPopup/adButton");
+				if (!play.Until(() => player.trophy != after, 5))
+					play.Do("tap resultPopup/adButton");   // the ad network picked had no video loaded yet: the first tap loads one
+				Assert.True(play.Until(() => player.trophy != after, 5));
+				Assert.Equal(after - duel.trophyDiff[0] / 2, player.trophy);
+				Assert.Equal(1, player.adCount[2]);
+				play.Do("tap resultPopup/adButton");   // a second ad for the same duel gives nothing
+				play.Do("wait 3");
+				Assert.Equal(after - duel.trophyDiff[0] / 2, player.trophy);
+			}
+			else if (duel.chest[0] != 0)
+			{
+				Assert.DoesNotContain("adButton", shown);
+				Assert.Contains("chest " + duel.chest[0], shown);
+				var chests = player.rewardChests.Count;
+				play.Do("tap ResultPopup.OpenChestEvent");
+				Assert.True(play.Until(() => duel.chestOpened[0], 5));
+				Assert.Equal(chests - 1, player.rewardChests.Count);
+			}
+		}
+
+		[Fact]
+		public void AMoveWithoutAMatchIsRefusedAndAMatchEndsTheTurn()
+		{
+			using var play = ToMyTurn();
+			var before = Cells();
+			Assert.StartsWith("swiped", play.Do(Swipe(FindMove(matching: false))));
+			play.Do("wait 1");
+			Assert.Equal(before, Cells());
+			Assert.Contains("turn: yours", play.Do("show"));
+			play.Do(Swipe(FindMove(matching: true)));
+			Assert.Contains("turn: opponent's", play.Do("show"));
+			Assert.True(play.Until(() => Cells() != before, 5));
+			Assert.Equal("error: not your turn", play.Do("swipe 0 0 1 0"));
+			// the AI's move comes and the turn returns
+			Assert.True(play.Until(() => myTurn, 60));
+			Assert.DoesNotContain("turns left 20", play.Do("show"));
+		}
+
+		[Fact]
+		public void TheHintShowsBeforeTheTimeLimitAndIsPlayedWhenTimeRunsOut()
+		{
+			using var play = ToMyTurn();
+			play.Do("wait 12");
+			Assert.DoesNotContain("Hint:", play.Do("show"));
+			play.Do("wait 1.5");
+			var shown = play.Do("show");
+			Assert.Contains("turn: yours", shown);
+			Assert.Contains("Hint:", shown);
+			var before = Cells();
+			play.Do("wait 2");
+			shown = play.Do("show");
+			Assert.Contains("time's up", shown);
+			Assert.Contains("turn: opponent's", shown);
+			Assert.True(play.Until(() => Cells() != before, 5));
+		}
+
+		[Theory]
+		[InlineData("marketItems/childRoot/Slot3", 1100011, 1)]    // eraser: one cell
+		[InlineData("marketItems/childRoot/Slot2", 1100002, 2)]    // swap: two cells
+		[InlineData("marketItems/childRoot/Slot6", 1100025, 2)]    // slingshot: a block of mine, then where it flies
+		[InlineData("cardItems/childRoot/000.item", 0, 1)]         // a card (lollipop): not counted off
+		public void AnItemIsUsedOnTheCellsTappedAndTheServerCountsItOff(string slot, int type, int taps)
+		{
+			using var play = ToMyTurn();
+			var market = play.server.players.Values.Single().market;
+			var held = type == 0 ? 0 : market[type];
+			var before = Cells();
+			Assert.DoesNotContain("UseItems:", play.Do("show"));
+			play.Do("tap MyItems/" + slot + "/button");
+			Assert.Contains("UseItems:", play.Do("show"));
+			// the player taps cells the game marks as targets (then a cell of another colour outside their area: the swap's second block, the slingshot's aim)
+			var targets = play.Do("show").Split('\n').Single(l => l.StartsWith("UseItems:")).Substring(9).Split(' ', StringSplitOptions.RemoveEmptyEntries)
+				.Select(c => c.Split(',').Select(int.Parse).ToArray()).ToList();
+			var first = targets[0];
+			play.Do($"swipe {first[0]} {first[1]} {first[0]} {first[1]}");
+			if (taps == 2)
+			{
+				var second = board.tiles.First(t => t.owner != Tile.Owner.My && t.block.color != board.tiles[first[0], first[1]].block.color).position;
+				play.Do($"swipe {second.x} {second.y} {second.x} {second.y}");
+			}
+			Assert.True(play.Until(() => !myTurn, 10), play.Do("show"));   // the move is taken
+			Assert.True(play.Until(() => Cells() != before, 5));
+			Assert.DoesNotContain("UseItems:", play.Do("show"));
+			if (type != 0)
+				Assert.True(play.Until(() => market[type] == held - 1, 5));
+		}
+
+		[Fact]
+		public void PracticeRunsOnItsOwnAndSurrenderGoesBackToTheLobby()
+		{
+			using var play = ToMyTurn("MatchManager.PracticeGame");
+			Assert.Equal("PracticeScene", play.scene);
+			Assert.Contains("turn: yours", play.Do("show"));
+			Assert.Equal(0, PlayerPrefs.GetInt("ai_type", 1));
+			play.Do(Swipe(FindMove(matching: true)));
+			play.Do("wait 2");
+			Assert.Empty(play.server.duels);
+			play.Do("tap PracticePlayManager.Surrender");
+			Assert.True(play.Until(() => play.scene == "LobbyScene", 10));
+			Assert.Equal(0, play.server.players.Values.Single().record);
+		}
+
+		[Fact]
+		public void SaveReplayWritesTheDuelSoFar()
+		{
+			using var play = ToMyTurn();
+			var move = FindMove(matching: true);
+			play.Do(Swipe(move));
+			Assert.True(play.Until(() => myTurn, 60));
+			Assert.StartsWith("tapped", play.Do("tap SaveReplayButton"));
+			var file = Directory.GetFiles(play.session.options.data, "TestReplay*.txt").Single();
+			var text = File.ReadAllText(file);
+			Assert.Contains("\"block_move\":[{\"x\":" + move.from.x + ",\"y\":" + move.from.y + "},{\"x\":" + move.to.x + ",\"y\":" + move.to.y + "}]", text);
+			Assert.Contains("\"user_idx\":" + play.server.players.Values.Single().idx, text);
+		}
+
+		/// <summary>Job 60: the first tutorial match (a new account) plays its recorded opening, then is skipped from the match.</summary>
+		[Fact]
+		public void TheTutorialMatchTakesOnlyItsGuidedMoveAndIsSkippedToTheLobby()
+		{
+			using var play = new Play();
+			play.Do("wait 6");
+			play.Do("tap GuestLoginButton");
+			play.Do("tap OkButton");
+			Assert.True(play.Until(() => play.session.Find("NicknameInput", out _) != null));
+			play.Do("type NicknameInput Tester");
+			play.Do("tap NicknamePopup.NicknameChange");
+			play.Do("wait 3");
+			play.Do("tap MatchManager.StartOnlineGame");
+			Assert.True(play.Until(() => myTurn, 60));
+			Assert.Contains("InGameGUIManager/TutorialSkip", play.Do("show"));
+			var before = Cells();
+			play.Do("swipe 0 3 0 4");   // not the move the tutorial asks for (Tutorial1/Scenario.txt: 0,4 -> 1,4)
+			play.Do("wait 1");
+			Assert.Equal(before, Cells());
+			play.Do("swipe 0 4 1 4");
+			Assert.Contains("turn: opponent's", play.Do("show"));
+			Assert.True(play.Until(() => Cells() != before, 5));
+			Assert.True(play.Until(() => myTurn, 60));
+			var player = play.server.players.Values.Single();
+			play.Do("tap TutorialSkip");
+			Assert.Contains("Skip the tutorial?", play.Do("show"));
+			play.Do("tap CancelButton");
+			play.Do("wait 1");
+			Assert.Equal("GameScene", play.scene);
+			Assert.Equal((int)TutorialProgress.Tutorial_Step1, player.tutorial);
+			play.Do("tap TutorialSkip");
+			play.Do("tap OkButton");
+			Assert.True(play.Until(() => play.scene == "LobbyScene", 10));
+			Assert.Equal((int)TutorialProgress.Tutorial_Skip, player.tutorial);
+		}
+	}
+}
