@@ -31,7 +31,7 @@ namespace Host
 			return c;
 		}
 
-		/// <summary>A scene object named name holding T (under parent, else the root); other scene objects of type T are pointed at it.</summary>
+		/// <summary>A scene object named name holding T (under parent, else the root); empty fields of this game type elsewhere in the scene are pointed at it.</summary>
 		public T Make<T>(string name, Component parent = null) where T : Component => (T)Make(typeof(T), name, parent);
 
 		public Component Make(Type type, string name, Component parent = null)
@@ -98,7 +98,7 @@ namespace Host
 				return depth < MaxDepth ? Child(name, owner) : null;
 			if (typeof(Component).IsAssignableFrom(type))
 			{
-				var existing = made.FirstOrDefault(m => type.IsInstanceOfType(m));
+				var existing = made.FirstOrDefault(m => type.IsInstanceOfType(m) && m.GetType().Assembly == typeof(UIPopupBase).Assembly);
 				if (existing != null)
 					return existing;
 				if (type.IsAbstract || depth >= MaxDepth)
