@@ -272,6 +272,7 @@ public class SocialPlatformService : GenericSingleton<SocialPlatformService>, Sn
     public void Logout()
     {
         FB.LogOut();
+        OnLogout();
     }
 
     public void OnLogout()

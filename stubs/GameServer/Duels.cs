@@ -212,8 +212,8 @@ namespace GameServer
 					d.goldDiff[k] = won ? 10 * (Tables.ArenaIndex(d.arena) + 1) : 0;
 					if (won)
 					{
-						int roll = random.Next(Tables.chestWeights.Sum()), type = Tables.chestRange[0];
-						for (int j = 0; j < Tables.chestRange.Length; j++) { if (roll < Tables.chestWeights[j]) { type = Tables.chestRange[j]; break; } roll -= Tables.chestWeights[j]; }
+						int roll = random.Next(chestWeights.Sum()), type = Tables.chestRange[0];
+						for (int j = 0; j < Tables.chestRange.Length; j++) { if (roll < chestWeights[j]) { type = Tables.chestRange[j]; break; } roll -= chestWeights[j]; }
 						d.chest[k] = type;
 						if (q.rewardChests.Count < 4) { d.chestGiven[k] = NewChest(type, d.arena, Now); q.rewardChests.Add(d.chestGiven[k]); }
 					}

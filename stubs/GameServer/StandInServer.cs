@@ -43,6 +43,7 @@ namespace GameServer
 		public int startTutorialProgress = 0;          // 4 (Finish) skips the tutorial for new accounts
 		public TimeSpan timeOffset = TimeSpan.Zero;    // added to the clock, so tests can move time forward
 		public int seed = Environment.TickCount;
+		public int[] chestWeights = (int[])Tables.chestWeights.Clone();   // a won duel's reward chest odds, over Tables.chestRange
 		public TextWriter log;                         // request log, null = silent
 
 		// State (read by tests; lock on `this` while the server runs).

@@ -23,16 +23,22 @@ public class UIGrid : MonoBehaviour
 	/// <summary>The children that take part in the layout, in layout order.</summary>
 	public List<Transform> GetChildList()
 	{
+		return UIGrid.ChildList(transform, hideInactive, (int)sorting, onCustomSort);
+	}
+
+	/// <summary>The children in layout order; sorting counts None, Alphabetic, Horizontal, Vertical, Custom.</summary>
+	internal static List<Transform> ChildList(Transform parent, bool hideInactive, int sorting, System.Comparison<Transform> onCustomSort)
+	{
 		var list = new List<Transform>();
-		for (int i = 0; i < transform.childCount; ++i)
+		for (int i = 0; i < parent.childCount; ++i)
 		{
-			var t = transform.GetChild(i);
+			var t = parent.GetChild(i);
 			if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
 		}
-		if (sorting == Sorting.Alphabetic) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-		else if (sorting == Sorting.Horizontal) list.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
-		else if (sorting == Sorting.Vertical) list.Sort((a, b) => b.localPosition.y.CompareTo(a.localPosition.y));
-		else if (sorting == Sorting.Custom && onCustomSort != null) list.Sort(onCustomSort);
+		if (sorting == 1) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+		else if (sorting == 2) list.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
+		else if (sorting == 3) list.Sort((a, b) => b.localPosition.y.CompareTo(a.localPosition.y));
+		else if (sorting == 4 && onCustomSort != null) list.Sort(onCustomSort);
 		return list;
 	}
 
@@ -87,17 +93,7 @@ public class UITable : MonoBehaviour
 
 	public List<Transform> GetChildList()
 	{
-		var list = new List<Transform>();
-		for (int i = 0; i < transform.childCount; ++i)
-		{
-			var t = transform.GetChild(i);
-			if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-		}
-		if (sorting == Sorting.Alphabetic) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-		else if (sorting == Sorting.Horizontal) list.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
-		else if (sorting == Sorting.Vertical) list.Sort((a, b) => b.localPosition.y.CompareTo(a.localPosition.y));
-		else if (sorting == Sorting.Custom && onCustomSort != null) list.Sort(onCustomSort);
-		return list;
+		return UIGrid.ChildList(transform, hideInactive, (int)sorting, onCustomSort);
 	}
 
 	protected virtual void Start() { Reposition(); }

@@ -360,6 +360,7 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random s_rng = new System.Random();
+		public static void InitState(int seed) => s_rng = new System.Random(seed);
 		public static float value => (float)s_rng.NextDouble();
 		public static float Range(float min, float max) => min + (float)s_rng.NextDouble() * (max - min);
 		public static int Range(int min, int max) => max <= min ? min : s_rng.Next(min, max);

@@ -1,6 +1,8 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -15,9 +17,10 @@ namespace Game.Tests
 		static Board board => UnityEngine.Object.FindObjectOfType<Board>();
 
 		/// <summary>Starts a duel against the AI from the lobby and waits for the player's first turn.</summary>
-		static Play ToMyTurn(string button = "MatchManager.StartSingleGame")
+		static Play ToMyTurn(string button = "MatchManager.StartSingleGame") => ToMyTurn(ToLobby(), button);
+
+		static Play ToMyTurn(Play play, string button = "MatchManager.StartSingleGame")
 		{
-			var play = ToLobby();
 			Assert.StartsWith("tapped", play.Do("tap " + button));
 			Assert.True(play.Until(() => myTurn, 120));
 			return play;
@@ -28,7 +31,7 @@ namespace Game.Tests
 		{
 			var b = board;
 			int Colour(int x, int y) => x < 0 || y < 0 || x >= b.width || y >= b.height || b.tiles[x, y].block == null
-				|| b.tiles[x, y].block.type != Block.Type.NORMAL ? -1 - x - 10 * y : b.tiles[x, y].block.color;
+				|| b.tiles[x, y].block.type != Block.Type.NORMAL ? -1 : b.tiles[x, y].block.color;
 			for (int x = 0; x < b.width; x++)
 				for (int y = 0; y < b.height; y++)
 					foreach (var (dx, dy) in new[] { (1, 0), (0, 1) })
@@ -50,6 +53,23 @@ namespace Game.Tests
 							return (new BoardCoordinate(x, y), new BoardCoordinate(x2, y2));
 					}
 			throw new InvalidOperationException("no such move on the board");
+		}
+
+		/// <summary>Changes the player on the server (as earlier lobby actions or rewards left it), then the lobby reloads the user data as after a match.</summary>
+		static Player Server(Play play, Action<Player> change)
+		{
+			var p = play.server.players.Values.Single();
+			lock (play.server)
+				change(p);
+			LobbyGUIManager.Instance.StartCoroutine(Reload());
+			play.Do("wait 2");
+			return p;
+		}
+
+		static IEnumerator Reload()
+		{
+			yield return LocalPlayerController.Instance.Refresh();
+			LobbyGUIManager.Instance.Refresh();
 		}
 
 		static string Swipe((BoardCoordinate from, BoardCoordinate to) m) => $"swipe {m.from.x} {m.from.y} {m.to.x} {m.to.y}";
@@ -76,40 +96,46 @@ namespace Game.Tests
 			Assert.True(play.Until(() => play.scene == "LobbyScene", 30));
 		}
 
-		/// <summary>The AI decides the outcome (the player only lets the hinted moves play): a loss is half won back by an ad, a win's chest is opened.</summary>
-		[Fact]
-		public void ALossIsHalfRecoveredByAnAdAndAWinsChestOpens()
+		/// <summary>
+		/// The engine's random seed decides the duel (the AI's moves and the board; the player only lets the hinted moves play):
+		/// a loss is half won back by an ad, a win's chest (its type set on the server) opens for the gems its type costs.
+		/// </summary>
+		[Theory]
+		[InlineData(1, 0, 0)]                        // a loss (16:47)
+		[InlineData(12, Tables.GoldChest, 0)]        // wins (35:21)
+		[InlineData(12, Tables.Emerald, 72)]
+		[InlineData(12, Tables.DiamondChest, 144)]
+		public void ALossIsHalfRecoveredByAnAdAndAWinsChestOpensForItsPrice(int seed, int chest, int gems)
 		{
 			using var play = ToLobby();
-			var player = play.server.players.Values.Single();
-			player.SetTrophy(100);
+			var player = Server(play, p => { p.SetTrophy(100); p.freeGem = 0; p.cashGem = 200; });   // gems bought earlier: the chest's own gems go to the free ones
+			play.server.chestWeights = Tables.chestRange.Select(t => t == chest ? 1 : 0).ToArray();
+			UnityEngine.Random.InitState(seed);
 			play.Do("tap MatchManager.StartSingleGame");
 			Assert.True(play.Until(() => play.Do("show").Contains("popups: UI Root/InGameGUIManager/resultPopup"), 900));
 			var duel = play.server.duels.Values.Single();
 			var shown = play.Do("show");
-			if (duel.trophyDiff[0] < 0)
+			Assert.Contains(chest == 0 ? "You lose" : "You win", shown);
+			Assert.Contains("resultPopup/trophyDiff: " + (chest == 0 ? "-20" : "+30"), shown);
+			if (chest == 0)
 			{
-				Assert.Contains("You lose", shown);
-				Assert.Contains("resultPopup/trophyDiff: " + duel.trophyDiff[0], shown);
-				var after = player.trophy;
 				play.Do("tap resultPopup/adButton");
-				if (!play.Until(() => player.trophy != after, 5))
+				if (!play.Until(() => player.trophy != 80, 5))
 					play.Do("tap resultPopup/adButton");   // the ad network picked had no video loaded yet: the first tap loads one
-				Assert.True(play.Until(() => player.trophy != after, 5));
-				Assert.Equal(after - duel.trophyDiff[0] / 2, player.trophy);
-				Assert.Equal(1, player.adCount[2]);
+				Assert.True(play.Until(() => player.trophy != 80, 5));
+				Assert.Equal((90, 1), (player.trophy, player.adCount[2]));
 				play.Do("tap resultPopup/adButton");   // a second ad for the same duel gives nothing
 				play.Do("wait 3");
-				Assert.Equal(after - duel.trophyDiff[0] / 2, player.trophy);
+				Assert.Equal(90, player.trophy);
 			}
-			else if (duel.chest[0] != 0)
+			else
 			{
 				Assert.DoesNotContain("adButton", shown);
-				Assert.Contains("chest " + duel.chest[0], shown);
+				Assert.Contains("chest " + chest, shown);
 				var chests = player.rewardChests.Count;
 				play.Do("tap ResultPopup.OpenChestEvent");
 				Assert.True(play.Until(() => duel.chestOpened[0], 5));
-				Assert.Equal(chests - 1, player.rewardChests.Count);
+				Assert.Equal((200 - gems, chests - 1), (player.cashGem, player.rewardChests.Count));
 			}
 		}
 
@@ -153,12 +179,30 @@ namespace Game.Tests
 		[InlineData("marketItems/childRoot/Slot3", 1100011, 1)]    // eraser: one cell
 		[InlineData("marketItems/childRoot/Slot2", 1100002, 2)]    // swap: two cells
 		[InlineData("marketItems/childRoot/Slot6", 1100025, 2)]    // slingshot: a block of mine, then where it flies
-		[InlineData("cardItems/childRoot/000.item", 0, 1)]         // a card (lollipop): not counted off
+		[InlineData("marketItems/childRoot/Slot1", 1100001, 1)]    // hammer: one cell, bought in the shop
+		[InlineData("cardItems/childRoot/000.item", 1100003, 1)]   // a card (lollipop, HBeam): not counted off
+		[InlineData("cardItems/childRoot/001.item", 1100013, 1)]   // change-blocks card (Stone), put in deck slot 0 (listed second): the block turns to stone
 		public void AnItemIsUsedOnTheCellsTappedAndTheServerCountsItOff(string slot, int type, int taps)
 		{
-			using var play = ToMyTurn();
-			var market = play.server.players.Values.Single().market;
-			var held = type == 0 ? 0 : market[type];
+			using var play = ToLobby();
+			// earlier play left the player without hammers (the shop lists it at 0) and with a Stone card found in a chest
+			var market = Server(play, p => { p.market[1100001] = 0; foreach (var c in p.Card(1100013).colors) { c.slot = true; c.level = c.exp = 1; } }).market;
+			if (type == 1100001)
+			{
+				play.Do("tap marketItemList/childRoot/003.item/purchase");
+				play.Do("tap MarketItemPurchasePopup/Buy");
+			}
+			if (type == 1100013)
+			{
+				play.Do("tap x.3.1100013.item");
+				play.Do("tap CardItemInfoPopup/presenter/Equip");
+				play.Do("tap SelectSlotPopup/childRoot/000.item");
+			}
+			play.Do("wait 1");
+			ToMyTurn(play);
+			bool card = !Tables.marketItems.ContainsKey(type);
+			var held = card ? 0 : market[type];
+			Assert.Equal(type == 1100001 ? 1 : card ? 0 : 3, held);
 			var before = Cells();
 			Assert.DoesNotContain("UseItems:", play.Do("show"));
 			play.Do("tap MyItems/" + slot + "/button");
@@ -176,8 +220,10 @@ namespace Game.Tests
 			Assert.True(play.Until(() => !myTurn, 10), play.Do("show"));   // the move is taken
 			Assert.True(play.Until(() => Cells() != before, 5));
 			Assert.DoesNotContain("UseItems:", play.Do("show"));
-			if (type != 0)
+			if (!card)
 				Assert.True(play.Until(() => market[type] == held - 1, 5));
+			if (type == 1100013)
+				Assert.Equal(Block.Type.COOKIE, board.tiles[first[0], first[1]].block.type);
 		}
 
 		[Fact]

@@ -310,7 +310,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void LogOutSignsOutOfFacebookAndBlockingMessagesNeedsASignIn()
+		public void LogOutSignsOutOfFacebookAndGoesBackToTheStart()
 		{
 			using var play = FacebookLobby();
 			play.Do("tap SettingPopup.Open");
@@ -319,8 +319,9 @@ namespace Game.Tests
 			play.Do("tap SnsLogoutButton");
 			Assert.False(Facebook.Unity.FB.IsLoggedIn);
 			Assert.False(GenericSingleton<SocialPlatformService>.Instance.IsAuthenticated());
-			play.Do("tap BlockMessageButton");
-			Assert.Contains("popups: UI Root/LobbyGUIManager/SettingPopup\n", play.Do("show"));
+			// Logging out forgets the saved login and goes back to the start, where the login buttons wait.
+			Assert.True(play.Until(() => play.scene == "IntroScene" && play.Do("show").Contains("GuestLoginButton")));
+			Assert.False(PlayerPrefs.HasKey("LoginType"));
 			Assert.Equal("fb1", Player(play).socialId);   // the account itself stays linked
 		}
 
