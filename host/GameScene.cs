@@ -9,17 +9,17 @@ namespace Host
 	{
 		static void RegisterGame()
 		{
-			EngineHost.RegisterScene("GameScene", () => Game<GamePlayManager>("GameScene"));
-			EngineHost.RegisterScene("PracticeScene", () => Game<PracticePlayManager>("PracticeScene"));
+			EngineHost.RegisterScene("GameScene", Game<GamePlayManager>);
+			EngineHost.RegisterScene("PracticeScene", Game<PracticePlayManager>);
 		}
 
 		/// <summary>A duel scene: the manager T with the board at the world origin, the inputs and the in-game interface.</summary>
-		static void Game<T>(string scene) where T : MonoBehaviour
+		static void Game<T>() where T : MonoBehaviour
 		{
 			var camera = new GameObject("Main Camera");
 			camera.tag = "MainCamera";
 			camera.AddComponent<Camera>();
-			var b = UiRoot(scene);
+			var b = UiRoot();
 			var board = b.Make<Board>("Board");
 			board.width = board.height = 9;
 			board.blockTemplate = "Templates/Block";
@@ -30,14 +30,14 @@ namespace Host
 			board.tiles = tiles;
 			var gui = b.Make<InGameGUIManager>("InGameGUIManager");
 			var activeItem = b.Make<ActiveItemPopup>("ActiveItemPopup", gui);
-			var usedCard = Label("UsedCard", activeItem);
+			var usedCard = Child<UILabel>("UsedCard", activeItem);
 			var cardSprite = activeItem.GetComponent<CardItemSprite>();
 			cardSprite.presentType = new PresentIntValue();
 			cardSprite.presentGrade = new PresentIntValue();
 			cardSprite.presentLevel = new PresentIntValue();
 			cardSprite.presentType.AddListener(type => usedCard.text = "card " + type);
-			var turns = Label("TurnsLeft", gui);
-			var timesUp = Label("TimesUp", gui);
+			var turns = Child<UILabel>("TurnsLeft", gui);
+			var timesUp = Child<UILabel>("TimesUp", gui);
 			b.Make<ScoreBoard>("ScoreBoard", gui);
 			b.Make<CurrentPlayer>("CurrentPlayer", gui);
 			b.Make<TimeLimitGauge>("TimeLimit", gui);
@@ -63,17 +63,15 @@ namespace Host
 				practice.board = board;
 				practice.localInput = input;
 				practice.aiInput = ai;
-				var surrender = new GameObject("PracticePlayManager.Surrender");   // not b.Button: empty UIButton fields would point at it
-				surrender.transform.SetParent(b.rootObject.transform, false);
-				surrender.AddComponent<UIButton>().onClick.Add(new EventDelegate(practice.Surrender));
+				Btn("PracticePlayManager.Surrender", practice.Surrender, b.rootObject.transform);   // not b.Button: empty UIButton fields would point at it
 			}
 			b.Finish();
 			// what the scene's animations and labels do with the interface's events
 			activeItem.playAnim.AddListener(() => activeItem.Invoke("OnAnimFinished", 1f));
 			activeItem.gameObject.SetActive(false);
 			var result = gui.GetComponentInChildren<ResultPopup>(true);
-			var outcome = Label("Outcome", result);
-			var chest = Label("Chest", result);
+			var outcome = Child<UILabel>("Outcome", result);
+			var chest = Child<UILabel>("Chest", result);
 			result.winGame.AddListener(won => outcome.text = won ? "You win" : "You lose");
 			result.drawGame.AddListener(draw => outcome.text = "Draw");
 			// the ad wins back lost trophies only (the server refuses it after a win or a draw)
@@ -81,19 +79,9 @@ namespace Host
 			result.drawGame.AddListener(draw => result.adButton.gameObject.SetActive(!draw));
 			result.presentChest.AddListener(type => chest.text = "chest " + type);
 			result.adButton.onClick.Add(new EventDelegate(result.AdsTrophyRecovery));
-			var open = new GameObject("ResultPopup.OpenChestEvent");
-			open.transform.SetParent(result.transform, false);
-			open.AddComponent<UIButton>().onClick.Add(new EventDelegate(result.OpenChestEvent));
+			Btn("ResultPopup.OpenChestEvent", result.OpenChestEvent, result);
 			Field<PresentIntValue>(gui, "onTurnCountChange").AddListener(n => turns.text = "turns left " + n);
 			Field<ToggleEvent>(gui, "onTimesUp").AddListener(on => timesUp.text = on ? "time's up" : "");
-		}
-
-		/// <summary>A label that no serialized field points at (SceneBuilder.Make would make it every UILabel field's value).</summary>
-		static UILabel Label(string name, Component parent)
-		{
-			var go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			return go.AddComponent<UILabel>();
 		}
 
 		static T Field<T>(object owner, string name) =>
@@ -223,24 +211,15 @@ namespace Host
 			Prefab<SpriteRenderer>("Block/other/MirrorBall");
 			Prefab<BlockDurabilitySprites>("Block/other/Liquorice");
 			Prefab<BlockDurabilitySprites>("Block/other/Cookie");
-			Prefab<SequencedDestroyAnim>("Block/other/DestroyLiquorice");
-			Prefab<SequencedDestroyAnim>("Block/other/DestroyCookie");
-			Prefab<SequencedDestroyAnim>("Block/other/DestroyFish");
-			Prefab<SequencedDestroyAnim>("Block/other/DestroyMirrorBall");
+			foreach (var destroy in new[] { "DestroyLiquorice", "DestroyCookie", "DestroyFish", "DestroyMirrorBall" })
+				Prefab<SequencedDestroyAnim>("Block/other/" + destroy);
 			Prefab<PetalAnim>("Block/other/Projectile");
-			Prefab<BirdAnim>("Block/other/BlueBird");
-			Prefab<BirdAnim>("Block/other/RedBird");
-			Prefab<BirdAnim>("Block/other/BlueBirdIs");
+			foreach (var bird in new[] { "BlueBird", "RedBird", "BlueBirdIs" })
+				Prefab<BirdAnim>("Block/other/" + bird);
 			Prefab<ButterflyAnim>("Block/other/Butterfly");
-			foreach (var arena in new[] { "1_Carrot Farm", "2_Flower Garden", "3_Mushroom Forest", "4_Snow Valley", "5_Sunset Beach", "6_Stone Castle", "7_Point Arena" })
+			foreach (var arena in Scenes.arenaFolders)
 				foreach (var statue in new[] { "StatueAllyToki", "StatueEnemyToki" })
-					EngineHost.RegisterPrefab("Arena/" + arena + "/" + statue, () =>
-					{
-						var go = new GameObject(statue);
-						go.AddComponent<Animator>();
-						go.AddComponent<SpriteRenderer>();
-						return go;
-					});
+					EngineHost.RegisterPrefab("Arena/" + arena + "/" + statue, () => new GameObject(statue, typeof(Animator), typeof(SpriteRenderer)));
 		}
 
 		/// <summary>A prefab whose root holds T, its references filled like a scene's.</summary>

@@ -15,18 +15,17 @@ namespace Host
 
 			// The top bar, a child of LobbyGUIManager so its Refresh broadcast reaches it.
 			var top = b.Make<FrameTop>("FrameTop", gui);
-			(top.presentId = new PresentStringValue()).AddListener(AccountLabel("Nickname", top).SetText);
-			(top.presentGolds = new PresentIntValue()).AddListener(AccountLabel("Golds", top).SetNumber);
-			(top.presentGems = new PresentIntValue()).AddListener(AccountLabel("Gems", top).SetNumber);
-			(top.presentLevel = new PresentIntValue()).AddListener(AccountLabel("Level", top).SetNumber);
-			var exp = AccountLabel("Exp", top);
+			Text(ref top.presentId, "Nickname", top);
+			Num(ref top.presentGolds, "Golds", top);
+			Num(ref top.presentGems, "Gems", top);
+			Num(ref top.presentLevel, "Level", top);
+			var exp = Child<UILabel>("Exp", top);
 			(top.presentExps = new PresentRatioValue()).AddListener((now, max) => exp.text = now + "/" + max);
-			(top.presentTrophies = new PresentIntValue()).AddListener(AccountLabel("Trophies", top).SetNumber);
-			(top.presentArena = new PresentIntValue()).AddListener(AccountLabel("Arena", top).SetNumber);
+			Num(ref top.presentTrophies, "Trophies", top);
+			Num(ref top.presentArena, "Arena", top);
 			foreach (var effect in new[] { "goldEffect", "expEffect", "trophyEffect", "gemEffect" })
 			{
-				var go = new GameObject(effect);
-				go.transform.SetParent(top.transform, false);
+				var go = Child(effect, top);
 				go.AddComponent<Animation>();
 				go.SetActive(false);
 				typeof(FrameTop).GetField(effect).SetValue(top, go);
@@ -37,64 +36,63 @@ namespace Host
 
 			// The nickname popup (LobbyInitializer opens it for a new player).
 			var nickname = b.Make<NicknamePopup>("NicknamePopup", gui);
-			var title = AccountLabel("Title", nickname);
+			var title = Child<UILabel>("Title", nickname);
 			(nickname.presentTitle = new PresentStringValue()).AddListener(key => title.text = Localization.Get(key));
-			nickname.nicknameInput = AccountPart<UIInput>("NicknameInput", nickname);
+			nickname.nicknameInput = Child<UIInput>("NicknameInput", nickname);
 			nickname.nicknameInput.onChange.Add(new EventDelegate(() => nickname.NicknameChangeEvent(nickname.nicknameInput.value)));
 			nickname.nicknameInput.onSubmit.Add(new EventDelegate(() => nickname.NicknameSubmitEvent(nickname.nicknameInput.value)));
-			AccountButton("NicknamePopup.NicknameChange", nickname.NicknameChange, nickname);
-			nickname.CloseBtn = AccountButton("NicknamePopup.Close", nickname.Close, nickname).gameObject;
-			AccountButton("NicknamePopup.Open", () => nickname.Open(), top);
+			Btn("NicknamePopup.NicknameChange", nickname.NicknameChange, nickname);
+			nickname.CloseBtn = Btn("NicknamePopup.Close", nickname.Close, nickname).gameObject;
+			Btn("NicknamePopup.Open", () => nickname.Open(), top);
 
 			// The setting popup and what it opens.
 			var setting = b.Make<SettingPopup>("SettingPopup", gui);
-			AccountButton("SettingPopup.Open", () => setting.Open(), b.rootObject.transform);
-			AccountButton("SettingPopup.Close", setting.Close, setting);
-			setting.bgm = AccountPart<UIToggle>("BgmToggle", setting);
-			setting.effects = AccountPart<UIToggle>("EffectsToggle", setting);
-			setting.push = AccountPart<UIToggle>("PushToggle", setting);
-			var languages = setting.languageList = AccountPart<UIPopupList>("LanguageList", setting);
-			languages.textLabel = AccountLabel("Selected", languages);
+			Btn("SettingPopup.Open", () => setting.Open(), b.rootObject.transform);
+			Btn("SettingPopup.Close", setting.Close, setting);
+			setting.bgm = Child<UIToggle>("BgmToggle", setting);
+			setting.effects = Child<UIToggle>("EffectsToggle", setting);
+			setting.push = Child<UIToggle>("PushToggle", setting);
+			var languages = setting.languageList = Child<UIPopupList>("LanguageList", setting);
+			languages.textLabel = Child<UILabel>("Selected", languages);
 			languages.isLocalized = true;
 			foreach (var key in languageKeys)
 			{
 				languages.AddItem(key);
 				// The list's menu rows: a click selects that language.
-				AccountButton(key, () => languages.value = key, languages);
+				Btn(key, () => languages.value = key, languages);
 			}
 			languages.onChange.Add(new EventDelegate(setting.LanguageChange));
 			setting.version = AccountLocalized<UILocalizeWithParam>("Version", setting, "UI_VERSION{0}");
 			setting.serviceId = AccountLocalized<UILocalizeWithParam>("ServiceId", setting, "UI_SERVICE_ID{0}");
-			AccountButton("SettingPopup.Inquire", setting.Inquire, setting);
-			AccountButton("SettingPopup.ShowTerms", setting.ShowTerms, setting);
-			AccountButton("SettingPopup.ResetAccount", setting.ResetAccount, setting);
+			Btn("SettingPopup.Inquire", setting.Inquire, setting);
+			Btn("SettingPopup.ShowTerms", setting.ShowTerms, setting);
+			Btn("SettingPopup.ResetAccount", setting.ResetAccount, setting);
 
 			var terms = b.Make<TermsPopup>("TermsPopup", gui);
 			terms.title = AccountLocalized<UILocalize>("Title", terms, "");
 			var termText = b.Make<TermText>("TermText", terms);
-			termText.textArea = AccountLabel("Text", termText);
+			termText.textArea = Child<UILabel>("Text", termText);
 			termText.textAsset = new TextAsset(Localization.Get("TermsContentsIXVONO"));
 			var termList = b.Make<TermTextList>("TermTextList", terms);
-			termList.textList = AccountPart<UITextList>("TextList", termList);
-			termList.textList.textLabel = AccountLabel("Text", termList.textList);
+			termList.textList = Child<UITextList>("TextList", termList);
+			termList.textList.textLabel = Child<UILabel>("Text", termList.textList);
 			termList.textFile = new TextAsset(Localization.Get("TermsContentsKakao"));
-			AccountButton("TermsPopup.Close", terms.Close, terms);
+			Btn("TermsPopup.Close", terms.Close, terms);
 
 			// Account: linking (SelectIdPopup when the social account already has one), log out,
 			// delete, block messages.
 			var selectId = b.Make<SelectIdPopup>("SelectIdPopup", gui);
 			foreach (var field in new[] { "beforeTrophyValue", "beforeGoldValue", "beforeGemValue", "currentTrophyValue", "currentGoldValue", "currentGemValue" })
-				typeof(SelectIdPopup).GetField(field).SetValue(selectId, AccountLabel(field, selectId).gameObject.AddComponent<NumberPresenter>());
-			AccountButton("SelectIdPopup.SelectBefore", selectId.SelectBefore, selectId);
-			AccountButton("SelectIdPopup.SelectCurrent", selectId.SelectCurrent, selectId);
+				typeof(SelectIdPopup).GetField(field).SetValue(selectId, Num(field, selectId));
+			Btn("SelectIdPopup.SelectBefore", selectId.SelectBefore, selectId);
+			Btn("SelectIdPopup.SelectCurrent", selectId.SelectCurrent, selectId);
 
 			// SettingPopup.LinkButton: a click links to Facebook, its child button to Google Play.
 			var link = b.Make<SnsLoginButton>("SnsLoginButton.OnButtonClickForLink", setting);
 			setting.LinkButton = link.gameObject;
-			AccountClick(link, link.OnButtonClickForLink);
-			link.googleBtn = AccountButton("SnsLoginButton.DefaultSocialLogin", link.DefaultSocialLogin, link).gameObject;
-			link.gamecenterBtn = new GameObject("gamecenterBtn");
-			link.gamecenterBtn.transform.SetParent(link.transform, false);
+			Click(link, link.OnButtonClickForLink);
+			link.googleBtn = Btn("SnsLoginButton.DefaultSocialLogin", link.DefaultSocialLogin, link).gameObject;
+			link.gamecenterBtn = Child("gamecenterBtn", link);
 			AccountSnsButton(b.Make<SnsLogoutButton>("SnsLogoutButton", setting));
 			var unlink = b.Make<SnsLogoutButton>("SnsLogoutButton(unlink)", setting);
 			unlink.unlink = true;
@@ -105,57 +103,25 @@ namespace Host
 			var gpgs = b.Make<GPGSContentsBtn>("GPGSContentsBtn", gui);
 			gpgs.contentsBtn = new[]
 			{
-				AccountButton("GPGSContentsBtn.ShowAchievement", gpgs.ShowAchievement, gpgs).gameObject,
-				AccountButton("GPGSContentsBtn.ShowLeaderBoard", gpgs.ShowLeaderBoard, gpgs).gameObject,
+				Btn("GPGSContentsBtn.ShowAchievement", gpgs.ShowAchievement, gpgs).gameObject,
+				Btn("GPGSContentsBtn.ShowLeaderBoard", gpgs.ShowLeaderBoard, gpgs).gameObject,
 			};
 
 			// The quit popup that the Back key opens (LobbyInitializer.Quit).
 			var quit = b.Make<QuitPopup>("QuitPopup", gui);
-			AccountButton("QuitPopup.Quit", quit.Quit, quit);
-			AccountButton("QuitPopup.Close", quit.Close, quit);
+			Btn("QuitPopup.Quit", quit.Quit, quit);
+			Btn("QuitPopup.Close", quit.Close, quit);
 		}
 
 		/// <summary>An SnsButton's own click (its editor Reset wires OnButtonClick).</summary>
-		static void AccountSnsButton(SnsButton button) => AccountClick(button, button.OnButtonClick);
-
-		static void AccountClick(Component c, EventDelegate.Callback handler)
-		{
-			var ui = c.GetComponent<UIButton>() ?? c.gameObject.AddComponent<UIButton>();
-			ui.onClick.Add(new EventDelegate(handler));
-		}
-
-		/// <summary>
-		/// A widget of this part, made outside the builder: Finish would point other objects' empty fields
-		/// of its type (labels, buttons, toggles) at it.
-		/// </summary>
-		static T AccountPart<T>(string name, Component parent) where T : Component
-		{
-			var go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			return go.AddComponent<T>();
-		}
-
-		static UILabel AccountLabel(string name, Component parent) => AccountPart<UILabel>(name, parent);
-
-		static UIButton AccountButton(string name, EventDelegate.Callback handler, Component parent)
-		{
-			var button = AccountPart<UIButton>(name, parent);
-			button.onClick.Add(new EventDelegate(handler));
-			return button;
-		}
+		static void AccountSnsButton(SnsButton button) => Click(button, button.OnButtonClick);
 
 		static T AccountLocalized<T>(string name, Component parent, string key) where T : UILocalize
 		{
-			var label = AccountLabel(name, parent);
+			var label = Child<UILabel>(name, parent);
 			var localize = label.gameObject.AddComponent<T>();
 			localize.key = key;
 			return localize;
 		}
-	}
-
-	static class AccountLabels
-	{
-		public static void SetText(this UILabel label, string text) => label.text = text;
-		public static void SetNumber(this UILabel label, int value) => label.text = value.ToString();
 	}
 }

@@ -9,35 +9,33 @@ namespace Host
 	{
 		static partial void LobbyDuels(SceneBuilder b)
 		{
-			DuelButton("MatchManager.StartOnlineGame", () => GenericSingleton<MatchManager>.Instance.StartOnlineGame(), b.rootObject.transform);
+			Btn("MatchManager.StartOnlineGame", () => GenericSingleton<MatchManager>.Instance.StartOnlineGame(), b.rootObject.transform);
 			// Made before FriendlyMatchWaitPopup (a subclass), so MatchManager.normalMatch is this one.
 			DuelSearching(b.Make<SearchingOpponentPopup>("SearchingOpponentPopup"), "UI_SEARCHING");
 			DuelSearching(b.Make<FriendlyMatchWaitPopup>("FriendlyMatchWaitPopup"), "UI_CHALLENGE");
 
 			var friendly = b.Make<FriendlyMatchPopup>("FriendlyMatchPopup");
-			friendly.presentElapsedTime = DuelShows(DuelLabel("ElapsedSeconds", friendly, ""));
-			friendly.onWait = DuelShows(DuelLabel("WaitingForFriend", friendly, "Waiting for your friend...").gameObject);
-			friendly.onContact = DuelShows(DuelLabel("FriendAnswered", friendly, "Your friend accepted!").gameObject);
-			DuelButton("FriendlyMatchPopup.ForceCancel", friendly.ForceCancel, friendly);
+			Num(ref friendly.presentElapsedTime, "ElapsedSeconds", friendly);
+			friendly.onWait = Shows(Label("WaitingForFriend", friendly, "Waiting for your friend...").gameObject);
+			friendly.onContact = Shows(Label("FriendAnswered", friendly, "Your friend accepted!").gameObject);
+			Btn("FriendlyMatchPopup.ForceCancel", friendly.ForceCancel, friendly);
 			friendly.gameObject.SetActive(false);
 
 			var betting = b.Make<BettingPopup>("BettingPopup");
-			betting.list = DuelChild<UIPopupList>("BetList", betting);
-			betting.list.textLabel = DuelLabel("Selected", betting.list, "");
-			betting.list.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(() => DuelMenu(betting.list)));
-			betting.confirm = DuelChild<UIButton>("ConfirmButton", betting);
-			DuelButton("BettingPopup.Close", betting.Close, betting);
+			betting.list = Child<UIPopupList>("BetList", betting);
+			betting.list.textLabel = Child<UILabel>("Selected", betting.list);
+			Click(betting.list, () => DuelMenu(betting.list));
+			betting.confirm = Child<UIButton>("ConfirmButton", betting);
+			Btn("BettingPopup.Close", betting.Close, betting);
 
 			var accept = b.Make<FriendlyMatchAcceptPopup>("FriendlyMatchAcceptPopup");
-			var inviter = DuelLabel("Inviter", accept, "");
-			accept.presentInviterName = inviter.gameObject.AddComponent<UILocalizeWithParam>();
+			accept.presentInviterName = Child<UILabel>("Inviter", accept).gameObject.AddComponent<UILocalizeWithParam>();
 			accept.presentInviterName.key = "{0}";
-			var stake = DuelLabel("Stake", accept, "");
-			accept.presentStake = DuelShows(stake);
-			accept.betting = DuelShows(stake.gameObject);
-			accept.acceptLabel = DuelButton("FriendlyMatchAcceptPopup.Accept", accept.Accept, accept).transform;
-			DuelButton("FriendlyMatchAcceptPopup.DeclineBet", accept.DeclineBet, accept);
-			DuelButton("FriendlyMatchAcceptPopup.Refuse", accept.Refuse, accept);
+			Num(ref accept.presentStake, "Stake", accept);
+			accept.betting = Shows(accept.transform.Find("Stake").gameObject);
+			accept.acceptLabel = Btn("FriendlyMatchAcceptPopup.Accept", accept.Accept, accept).transform;
+			Btn("FriendlyMatchAcceptPopup.DeclineBet", accept.DeclineBet, accept);
+			Btn("FriendlyMatchAcceptPopup.Refuse", accept.Refuse, accept);
 
 			b.Make<FriendlyMatchReceiver>("FriendlyMatchReceiver");
 		}
@@ -45,10 +43,10 @@ namespace Host
 		/// <summary>A matchmaking popup: title, remaining seconds, its cancel button and the found-opponent line.</summary>
 		static void DuelSearching(SearchingOpponentPopup popup, string title)
 		{
-			DuelLabel("Title", popup, Localization.Get(title));
-			popup.presentRemaindTimes = DuelShows(DuelLabel("RemainedSeconds", popup, ""));
-			popup.showCancelButton = DuelShows(DuelButton(popup.GetType().Name + ".Cancel", popup.Cancel, popup).gameObject);
-			popup.showReadyForStart = DuelShows(DuelLabel("OpponentFound", popup, "Opponent found!").gameObject);
+			Label("Title", popup, Localization.Get(title));
+			Num(ref popup.presentRemaindTimes, "RemainedSeconds", popup);
+			popup.showCancelButton = Shows(Btn(popup.GetType().Name + ".Cancel", popup.Cancel, popup).gameObject);
+			popup.showReadyForStart = Shows(Label("OpponentFound", popup, "Opponent found!").gameObject);
 		}
 
 		/// <summary>A click on a popup list opens its menu: one button a item, named by its text, that selects it.</summary>
@@ -57,47 +55,9 @@ namespace Host
 			var old = list.transform.Find("Menu");
 			if (old != null)
 				Object.DestroyImmediate(old.gameObject);
-			var menu = new GameObject("Menu").transform;
-			menu.SetParent(list.transform, false);
+			var menu = Child("Menu", list).transform;
 			foreach (var item in list.items)
-				DuelButton(item, () => { list.value = item; menu.gameObject.SetActive(false); }, menu);
-		}
-
-		// The popups' own widgets are added directly, not through the builder, so the builder never
-		// points another part's empty UILabel/UIButton/UIPopupList field at them.
-		static T DuelChild<T>(string name, Component parent) where T : Component
-		{
-			var go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			return go.AddComponent<T>();
-		}
-
-		static UILabel DuelLabel(string name, Component parent, string text)
-		{
-			var label = DuelChild<UILabel>(name, parent);
-			label.text = text;
-			return label;
-		}
-
-		static UIButton DuelButton(string name, EventDelegate.Callback handler, Component parent)
-		{
-			var button = DuelChild<UIButton>(name, parent);
-			button.onClick.Add(new EventDelegate(handler));
-			return button;
-		}
-
-		static ToggleEvent DuelShows(GameObject go)
-		{
-			var e = new ToggleEvent();
-			e.AddListener(go.SetActive);
-			return e;
-		}
-
-		static PresentIntValue DuelShows(UILabel label)
-		{
-			var e = new PresentIntValue();
-			e.AddListener(n => label.text = n.ToString());
-			return e;
+				Btn(item, () => { list.value = item; menu.gameObject.SetActive(false); }, menu);
 		}
 	}
 }

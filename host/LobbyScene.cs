@@ -18,7 +18,6 @@ namespace Host
 		static partial void LobbyDuels(SceneBuilder b);
 		static partial void LobbyShop(SceneBuilder b);
 		static partial void LobbySocial(SceneBuilder b);
-		static partial void LobbyWiring(SceneBuilder b);
 
 		/// <summary>The lobby's two main objects, for the parts' builders (set before the parts run).</summary>
 		static LobbyInitializer lobbyInitializer;
@@ -28,13 +27,12 @@ namespace Host
 
 		static void Lobby()
 		{
-			var b = UiRoot("LobbyScene");
+			var b = UiRoot();
 			lobbyAfterFinish.Clear();
 			lobbyInitializer = b.Make<LobbyInitializer>("LobbyInitializer");
 			lobbyGui = b.Make<LobbyGUIManager>("LobbyGUIManager");
 			// Saved inactive: BlockInputs shows it while a server call runs.
-			lobbyGui.inputBlocker = new GameObject("InputBlocker");
-			lobbyGui.inputBlocker.transform.SetParent(b.rootObject.transform, false);
+			lobbyGui.inputBlocker = Child("InputBlocker", b.rootObject.transform);
 			lobbyGui.inputBlocker.SetActive(false);
 			// The Back key with no popup open asks LobbyInitializer.Quit.
 			var back = b.rootObject.GetComponent<BackButtonProcessor>();
@@ -48,14 +46,6 @@ namespace Host
 			b.Finish();
 			foreach (var after in lobbyAfterFinish)
 				after();
-			LobbyWiring(b);
-		}
-	}
-
-	public static partial class Prefabs
-	{
-		static void RegisterLobby()
-		{
 		}
 	}
 }

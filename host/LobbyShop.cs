@@ -27,17 +27,17 @@ namespace Host
 			chestPopup.adButton = Button("AdsChestDecrease", chestPopup, chestPopup, "AdsChestDecrease");
 			for (int i = 0; i < 4; i++)
 			{
-				var slot = Child("RewardChest" + i, gui).AddComponent<RewardChestSlot>();
+				var slot = Child<RewardChestSlot>("RewardChest" + i, gui);
 				slot.index = i;
 				slot.popup = chestPopup;
 				slot.gameObject.AddComponent<UILabel>();
 			}
 			Template<DisplayedChestPresenter>(b, b.Make<ChestShelf>("ChestShelf", gui), "OnButtonClicked");
 			var reward = Popup<RewardPopup>(b, "RewardPopup", gui);
-			reward.golds = Labels(Child("golds", reward).AddComponent<CurrencyRewardPresenter>());
-			reward.gems = Labels(Child("gems", reward).AddComponent<CurrencyRewardPresenter>());
-			reward.cardTemplate = Labels(Child("card", reward).AddComponent<CardRewardPresenter>());
-			reward.cardTemplate.presentCardInfo = Labels(Child("info", reward.cardTemplate).AddComponent<CardItemInfoPresenter>());
+			reward.golds = Labels(Child<CurrencyRewardPresenter>("golds", reward));
+			reward.gems = Labels(Child<CurrencyRewardPresenter>("gems", reward));
+			reward.cardTemplate = Labels(Child<CardRewardPresenter>("card", reward));
+			reward.cardTemplate.presentCardInfo = Labels(Child<CardItemInfoPresenter>("info", reward.cardTemplate));
 			reward.cardTemplate.presentCardInfo.cardSprite = Labels(reward.cardTemplate.presentCardInfo.gameObject.AddComponent<CardItemSprite>());
 			reward.cardTemplate.gameObject.SetActive(false);
 
@@ -52,18 +52,18 @@ namespace Host
 			Button("ShowLevelUpInfo", inventory.cardInfoPopup, inventory.cardInfoPopup, "ShowLevelUpInfo");
 			var info = inventory.cardInfoPopup.presenter = b.Make<CardItemInfoPresenter>("presenter", inventory.cardInfoPopup);
 			info.equipButton = Button("Equip", info, null, null);
-			info.cardSprite = Labels(Child("card", info).AddComponent<CardItemSprite>());
+			info.cardSprite = Labels(Child<CardItemSprite>("card", info));
 			info.IndividualCardPresenterTemplate = Template<IndividualCardPresenter>(b, info, "OnButtonClicked");
 			var levelInfo = inventory.cardInfoPopup.levelUpInfoPopup = Popup<CardLevelUpInfoPopup>(b, "CardLevelUpInfoPopup", gui);
 			levelInfo.prevButton = Button("PrevLevel", levelInfo, levelInfo, "PrevLevel");
 			levelInfo.nextButton = Button("NextLevel", levelInfo, levelInfo, "NextLevel");
-			levelInfo.level = Child("level", levelInfo).AddComponent<UILabel>();
+			levelInfo.level = Child<UILabel>("level", levelInfo);
 			Button("LevelUp", Popup<CardLevelUpPopup>(b, "CardLevelUpPopup", gui), null, "OnButtonClicked");
 			inventory.equipCardPopup = SelectPopup(b, "EquipCardPopup", gui);
 			inventory.selectSlotPopup = SelectPopup(b, "SelectSlotPopup", gui);
 			Popup<PlayerLevelUpPopup>(b, "PlayerLevelUpPopup", gui);
 			var arenaCard = Popup<ArenaCardItemInfoPopup>(b, "ArenaCardItemInfoPopup", gui);
-			arenaCard.presenter = Labels(Child("card", arenaCard).AddComponent<CardItemSprite>());
+			arenaCard.presenter = Labels(Child<CardItemSprite>("card", arenaCard));
 			// The arena lists' card (CardListPresenter's template) tells its ArenaCardItem the type it shows.
 			lobbyAfterFinish.Add(() =>
 			{
@@ -80,7 +80,7 @@ namespace Host
 			});
 			var request = b.Make<RequestCardButton>("RequestCardButton", gui);
 			request.popup = SelectPopup(b, "RequestCardPopup", gui);
-			request.onRequest = Labels(Child("request", request).AddComponent<CardRequestPresenter>());
+			request.onRequest = Labels(Child<CardRequestPresenter>("request", request));
 
 			// shop: deal cards, gold, gems, market items, the ad for gems
 			var cards = b.Make<CardShelf>("CardShelf", gui);
@@ -90,34 +90,34 @@ namespace Host
 			cards.popup = Popup<CardPurchasePopup>(b, "CardPurchasePopup", gui);
 			Labels(cards.popup.GetComponent<DisplayedCardPresenter>());
 			cards.popup.purchaseButtons = new[] { PurchaseButton(b, cards.popup, "BuyOne", 1), PurchaseButton(b, cards.popup, "BuyAll", 0) };
-			cards.newCount = Child("newCount", cards).AddComponent<NewCount>();
+			cards.newCount = Child<NewCount>("newCount", cards);
 			cards.newCount.countLabel = cards.newCount.gameObject.AddComponent<UILabel>();
 			cards.newCount.enableObj = cards.newCount.gameObject;
 			var enough = Popup<EnoughGoldPopup>(b, "EnoughGoldPopup", gui);
-			enough.amountLabel = Child("amount", enough).AddComponent<UILabel>();
+			enough.amountLabel = Child<UILabel>("amount", enough);
 			enough.amount = enough.amountLabel.gameObject.AddComponent<NumberPresenter>();
 			Button("ConfirmBuy", enough, enough, "ConfirmBuy");
 			var money = Popup<MoneyPurchasePopup>(b, "MoneyPurchasePopup", gui);
-			money.stringPrice = Child("stringPrice", money).AddComponent<UILabel>();
+			money.stringPrice = Child<UILabel>("stringPrice", money);
 			Button("Buy", money, money, "OnClickBuyButton");
 			foreach (var shelf in new MonoBehaviour[] { b.Make<GoldShelf>("GoldShelf", gui), b.Make<GemShelf>("GemShelf", gui) })
 			{
 				var bundle = Template<DisplayedMoneyBundlePresenter>(b, shelf, "OnButtonClicked");
 				bundle.popup = money;
-				bundle.stringPrice = Child("stringPrice", bundle).AddComponent<UILabel>();
+				bundle.stringPrice = Child<UILabel>("stringPrice", bundle);
 			}
 			Button("GemShelf.OnShow", gui, gui.GetComponentInChildren<GemShelf>(), "OnShow");
 			var market = gui.marketItemList = b.Make<MarketItemListPresenter>("marketItemList", gui);
-			market.focuser = Child("focuser", market).AddComponent<ScrollViewFocuser>();
+			market.focuser = Child<ScrollViewFocuser>("focuser", market);
 			market.focuser.targets = new GameObject[] { market.gameObject, null };
 			var item = Template<MarketItemPresenter>(b, market, null);
-			item.autoPurchase = Child("autoPurchase", item).AddComponent<UIToggle>();
+			item.autoPurchase = Child<UIToggle>("autoPurchase", item);
 			item.purchase = Trigger("purchase", item);
 			Button("Buy", Popup<MarketItemPurchasePopup>(b, "MarketItemPurchasePopup", gui), null, "OnClickBuyButton");
 			if (Object.FindObjectOfType<AdsManager>() == null)   // kept from an earlier scene when one was made there
 				b.Make<AdsManager>("AdsManager").transform.SetParent(null);
 			var ad = b.Make<AdGemPresenter>("AdGem", gui);
-			ad.presentAmount = Child("amount", ad).AddComponent<UILabel>().gameObject.AddComponent<NumberPresenter>();
+			ad.presentAmount = Num("amount", ad);
 			ad.adButton = Button("AdsShow", ad, ad, "OnButtonClicked");
 		}
 
@@ -149,7 +149,7 @@ namespace Host
 		static SelectCardPopup SelectPopup(SceneBuilder b, string name, Component parent)
 		{
 			var popup = Popup<SelectCardPopup>(b, name, parent);
-			var card = Labels(Child("card", popup).AddComponent<SelectableCard>());
+			var card = Labels(Child<SelectableCard>("card", popup));
 			card.gameObject.AddComponent<BoxCollider>();
 			Click(card, "OnButtonClicked");
 			card.itemImage = DeckCard(Labels(card.gameObject.AddComponent<CardInDeck>()));
@@ -160,30 +160,23 @@ namespace Host
 
 		static CardPurchaseButton PurchaseButton(SceneBuilder b, CardPurchasePopup popup, string name, int maxAmount)
 		{
-			var button = Labels(Child(name, popup).AddComponent<CardPurchaseButton>());
+			var button = Labels(Child<CardPurchaseButton>(name, popup));
 			button.maxAmount = maxAmount;
 			button.popup = popup;
 			Click(button, "OnButtonClicked");
 			return button;
 		}
 
-		static GameObject Child(string name, Component parent)
-		{
-			var go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			return go;
-		}
-
 		/// <summary>A button object under parent whose click calls target.method (none when target is null).</summary>
 		static UIButton Button(string name, Component parent, MonoBehaviour target, string method)
 		{
-			var button = Child(name, parent).AddComponent<UIButton>();
+			var button = Child<UIButton>(name, parent);
 			if (method != null)
 				button.onClick.Add(new EventDelegate(target ?? parent as MonoBehaviour, method));
 			return button;
 		}
 
-		static UIEventTrigger Trigger(string name, Component parent) => Child(name, parent).AddComponent<UIEventTrigger>();
+		static UIEventTrigger Trigger(string name, Component parent) => Child<UIEventTrigger>(name, parent);
 
 		static void Click(MonoBehaviour target, string method)
 		{

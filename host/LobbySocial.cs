@@ -2,7 +2,6 @@
 // tutorial and the survey (see LobbyScene.cs), and the tutorial prefabs TutorialManager loads.
 // Labels inside list templates are fed through delegates whose target is the label or presenter
 // itself, so the copies PresenterList makes show their own values (a scene's persistent calls).
-using System;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -31,7 +30,7 @@ namespace Host
 			}
 			EngineHost.RegisterPrefab("Tutorial/TutorialSkip", TutorialSkipButton);
 			// An arena's thumbnail and ribbon title (ArenaPresenter: the profile's arena).
-			foreach (var arena in new[] { "1_Carrot Farm", "2_Flower Garden", "3_Mushroom Forest", "4_Snow Valley", "5_Sunset Beach", "6_Stone Castle", "7_Point Arena" })
+			foreach (var arena in arenaFolders)
 			{
 				EngineHost.RegisterPrefab("Arena/" + arena + "/Thumb", () => new GameObject("Thumb", typeof(UI2DSprite)));
 				EngineHost.RegisterPrefab("Arena/" + arena + "/Ribbon", () => new GameObject("Ribbon", typeof(UILabel)));
@@ -74,10 +73,7 @@ namespace Host
 			Text(ref row.presentNickname, "nickname", row);
 			Num(ref row.presentLevel, "level", row);
 			Num(ref row.presentTrophies, "trophies", row);
-			row.presentOnline = new ToggleEvent();
-			var online = Child<UILabel>("online", row);
-			online.text = "online";
-			row.presentOnline.AddListener(online.gameObject.SetActive);
+			row.presentOnline = Shows(Label("online", row, "online").gameObject);
 			row.giveGoleButton = Btn("FriendPresenter.GiveGold", null, row);
 			row.takeGoldButton = Btn("FriendPresenter.TakeGold", null, row);
 			row.challengeButton = Btn("FriendPresenter.SendChallenge", null, row);
@@ -103,8 +99,7 @@ namespace Host
 			var ranks = b.Make<RankListPresenter>("RankList", gui);
 			ranks.grid = Child<UIGrid>("grid", ranks);
 			ranks.childRoot = ranks.grid.gameObject;
-			ranks.calculate = Child<UILabel>("calculate", ranks).gameObject;
-			ranks.calculate.GetComponent<UILabel>().text = "calculating";
+			ranks.calculate = Label("calculate", ranks, "calculating").gameObject;
 			Btn("RankListPresenter.OnShow", ranks.OnShow, gui);
 
 			var row = Template<RankPresenter>(b, ranks);
@@ -182,8 +177,7 @@ namespace Host
 			var arena = Template<ArenaInfoPresenter>(b, arenas);
 			Num(ref arena.presentArena, "arena", arena);
 			Num(ref arena.presentTrophy, "trophy", arena);
-			arena.comingSoon = Child<UILabel>("comingSoon", arena).gameObject;
-			arena.comingSoon.GetComponent<UILabel>().text = "coming soon";
+			arena.comingSoon = Label("comingSoon", arena, "coming soon").gameObject;
 			arena.comingSoon.SetActive(false);
 			arena.availableCards = b.Make<CardListPresenter>("cards", arena);
 			var card = Template<CardItemSprite>(b, arena.availableCards);
@@ -196,7 +190,7 @@ namespace Host
 			var tab = Template<HelpTabItem>(b, help.tabListPresnter);
 			tab.localize = Child<UILocalize>("title", tab);
 			tab.localize.gameObject.AddComponent<UILabel>();
-			tab.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(tab.ClickEvent));
+			Click(tab, tab.ClickEvent);
 			help.dataListPresenter = b.Make<HelpDataListPresenter>("entries", help);
 			var entry = Template<HelpDataItem>(b, help.dataListPresenter);
 			entry.titleLocalize = Child<UILocalize>("title", entry);
@@ -204,7 +198,7 @@ namespace Host
 			entry.textLocalize = Child<UILocalize>("text", entry);
 			entry.textLocalize.gameObject.AddComponent<UILabel>();
 			entry.textLocalize.gameObject.SetActive(false);
-			entry.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(entry.ClickEvent));
+			Click(entry, entry.ClickEvent);
 			Btn("HelpPopup.Close", help.Close, help);
 			var open = b.Make<OpenTextPopupWithParams>("OpenTextPopupWithParams", gui);
 			open.gameObject.AddComponent<UIButton>();
@@ -256,8 +250,7 @@ namespace Host
 			var messages = step < 4 ? new[] { "TUTORIAL_LOBBY_" + step, "TUTORIAL_BATTLE" } : new[] { "TUTORIAL_LOBBY_4", "TUTORIAL_FINISH" };
 			for (int i = 0; i < messages.Length; i++)
 			{
-				var stepObject = new GameObject("Step" + (i + 1));
-				stepObject.transform.SetParent(b.rootObject.transform, false);
+				var stepObject = Child("Step" + (i + 1), b.rootObject.transform);
 				var message = Child<UILocalize>("message", stepObject.transform);
 				message.gameObject.AddComponent<UILabel>();
 				message.key = messages[i];
@@ -278,26 +271,11 @@ namespace Host
 		{
 			var b = new SceneBuilder("TutorialSkip");
 			var skip = b.Root<TutorialSkip>();
-			b.rootObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(skip.TutorialFinish));
+			Click(skip, skip.TutorialFinish);
 			return b.rootObject;
 		}
 
-		// ---- helpers: objects made here are not offered to other objects' empty fields ----
-
-		static T Child<T>(string name, Component parent) where T : Component
-		{
-			var go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			return go.AddComponent<T>();
-		}
-
-		static UIButton Btn(string name, EventDelegate.Callback handler, Component parent)
-		{
-			var button = Child<UIButton>(name, parent);
-			if (handler != null)
-				button.onClick.Add(new EventDelegate(handler));
-			return button;
-		}
+		// ---- helpers (the shared ones are in Scenes.cs) ----
 
 		/// <summary>A list's element template (inactive, found by the list's empty template field).</summary>
 		static T Template<T>(SceneBuilder b, Component list) where T : Component
@@ -307,23 +285,5 @@ namespace Host
 			return template;
 		}
 
-		static NumberPresenter Num(string name, Component parent)
-		{
-			var label = Child<UILabel>(name, parent);
-			return label.gameObject.AddComponent<NumberPresenter>();
-		}
-
-		static void Num<E>(ref E e, string name, Component parent) where E : UnityEvent<int>, new()
-		{
-			e = e ?? new E();
-			e.AddListener(Num(name, parent).SetValue);
-		}
-
-		static void Text<E>(ref E e, string name, Component parent) where E : UnityEvent<string>, new()
-		{
-			e = e ?? new E();
-			var label = Child<UILabel>(name, parent);
-			e.AddListener((UnityAction<string>)Delegate.CreateDelegate(typeof(UnityAction<string>), label, typeof(UILabel).GetProperty("text").SetMethod));
-		}
 	}
 }

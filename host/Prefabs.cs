@@ -8,7 +8,6 @@ namespace Host
 		public static void Register()
 		{
 			EngineHost.RegisterPrefab("GUI/Notification Popup", NotificationPopup);
-			RegisterLobby();
 			RegisterGame();
 		}
 
@@ -16,10 +15,8 @@ namespace Host
 		{
 			var b = new SceneBuilder("Notification Popup");
 			var popup = b.Root<NotificationPopup>();
-			popup.oneButton = new GameObject("oneButton");
-			popup.oneButton.transform.SetParent(b.rootObject.transform, false);
-			popup.twoButtons = new GameObject("twoButtons");
-			popup.twoButtons.transform.SetParent(b.rootObject.transform, false);
+			popup.oneButton = Scenes.Child("oneButton", b.rootObject.transform);
+			popup.twoButtons = Scenes.Child("twoButtons", b.rootObject.transform);
 			popup.singleButtonLabel = b.Button("OkButton", popup.Close, popup.oneButton.transform).gameObject.AddComponent<UILocalize>();
 			popup.leftButtonLabel = b.Button("OkButton", popup.Close, popup.twoButtons.transform).gameObject.AddComponent<UILocalize>();
 			popup.rightButtonLabel = b.Button("CancelButton", popup.Cancel, popup.twoButtons.transform).gameObject.AddComponent<UILocalize>();

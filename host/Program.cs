@@ -1,5 +1,5 @@
 // The start: does what the Unity player does for this game. Options are in Session.cs (Options);
-// typed commands, one a line: show, tap NAME, type NAME TEXT, swipe C1 R1 C2 R2, wait SECONDS, quit.
+// typed commands, one a line: show, tap NAME, type NAME TEXT, swipe C1 R1 C2 R2, wait SECONDS, back, quit.
 using System;
 using System.Collections.Concurrent;
 using System.Threading;

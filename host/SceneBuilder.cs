@@ -1,7 +1,6 @@
 // The host's part of a scene: makes the objects a scene or prefab holds and fills their serialized
-// references the way a saved scene would (see README, "The start").
+// references the way a saved scene would.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;

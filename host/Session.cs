@@ -1,7 +1,6 @@
 // The host's session: sets up the engine stand-in like the Unity player would for this game, and
-// runs the typed commands a person plays with (show, tap, type, swipe, wait, quit).
+// runs the typed commands a person plays with (show, tap, type, swipe, wait, back, quit).
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;

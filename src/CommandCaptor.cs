@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Turns touches on the board into the positions of the command being captured. NGUI sends
-/// OnPress, OnDrag and OnKey to this object, whose collider covers the board, and they go on to a
+/// OnPress and OnDrag to this object, whose collider covers the board, and they go on to a
 /// listener chosen by the command: a drag past the threshold for a plain move, one tap per
 /// position for items. Positions the command does not accept are ignored.
 /// </summary>
@@ -126,14 +126,6 @@ public class CommandCaptor : MonoBehaviour
 		if (listener != null)
 		{
 			listener.OnDrag(delta);
-		}
-	}
-
-	public void OnKey(KeyCode key)
-	{
-		if (listener != null)
-		{
-			listener.OnKey(key);
 		}
 	}
 

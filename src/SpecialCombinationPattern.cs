@@ -1,4 +1,3 @@
-
 /// <summary>
 /// Matches two special blocks that sit next to each other in a fixed direction; the swap itself
 /// causes the effect, so no line of three is needed.

@@ -1,7 +1,6 @@
 // Stands in for the Facebook SDK for Unity (Facebook.Unity: FB, AccessToken, HttpMethod and the
 // result interfaces). A plain sign-in service: the host names the account and its friends through
 // the static stand-in settings; callbacks are called at once.
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -39,14 +38,12 @@ namespace Facebook.Unity
 
 	public class AccessToken
 	{
-		public AccessToken(string tokenString, string userId)
+		internal AccessToken(string userId)
 		{
-			TokenString = tokenString;
 			UserId = userId;
 		}
 
 		public static AccessToken CurrentAccessToken { get; internal set; }
-		public string TokenString { get; private set; }
 		public string UserId { get; private set; }
 	}
 
@@ -72,8 +69,6 @@ namespace Facebook.Unity
 		public static string standInUserId;
 		/// <summary>Stand-in setting: the friend ids "me/friends" answers (and app requests go to).</summary>
 		public static List<string> standInFriendIds = new List<string>();
-		/// <summary>Stand-in setting: display names by id for "me" and friends; a missing one is the id.</summary>
-		public static Dictionary<string, string> standInNames = new Dictionary<string, string>();
 		/// <summary>Every app request sent, as its answer (request id and recipients).</summary>
 		public static readonly List<IAppRequestResult> sentRequests = new List<IAppRequestResult>();
 
@@ -109,11 +104,9 @@ namespace Facebook.Unity
 			}
 			else
 			{
-				var token = new AccessToken(Guid.NewGuid().ToString("N"), standInUserId);
-				AccessToken.CurrentAccessToken = token;
+				AccessToken.CurrentAccessToken = new AccessToken(standInUserId);
 				var answer = new Dictionary<string, object>();
-				answer["user_id"] = token.UserId;
-				answer["access_token"] = token.TokenString;
+				answer["user_id"] = standInUserId;
 				answer["granted_permissions"] = string.Join(",", permissions ?? new string[0]);
 				result = new Result(null, answer);
 			}
@@ -185,10 +178,9 @@ namespace Facebook.Unity
 
 		static Dictionary<string, object> Person(string id)
 		{
-			string name;
 			var person = new Dictionary<string, object>();
 			person["id"] = id;
-			person["name"] = standInNames.TryGetValue(id, out name) ? name : id;
+			person["name"] = id;
 			return person;
 		}
 

@@ -1,6 +1,6 @@
 // Stands in for Firebase for Unity (Firebase.FirebaseApp, DependencyStatus and Firebase.Messaging).
-// Dependencies are always available; messaging keeps its handlers and delivers no message. A
-// registration token is delivered only when the host names one (FirebaseMessaging.standInToken).
+// Dependencies are always available; messaging delivers no message. A registration token is
+// delivered only when the host names one (FirebaseMessaging.standInToken).
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -30,20 +30,15 @@ namespace Firebase.Messaging
 
 	public class FirebaseMessage
 	{
-		public string From { get; set; }
-		public Uri Link { get; set; }
-		public IDictionary<string, string> Data { get; set; }
-		public FirebaseNotification Notification { get; set; }
+		public string From { get; }
+		public Uri Link { get; }
+		public IDictionary<string, string> Data { get; }
+		public FirebaseNotification Notification { get; }
 	}
 
 	public sealed class MessageReceivedEventArgs : EventArgs
 	{
-		public MessageReceivedEventArgs(FirebaseMessage message)
-		{
-			Message = message;
-		}
-
-		public FirebaseMessage Message { get; private set; }
+		public FirebaseMessage Message { get; }
 	}
 
 	public sealed class TokenReceivedEventArgs : EventArgs
@@ -64,28 +59,22 @@ namespace Firebase.Messaging
 		/// </summary>
 		public static string standInToken;
 
-		static readonly List<EventHandler<MessageReceivedEventArgs>> messageHandlers = new List<EventHandler<MessageReceivedEventArgs>>();
-		static readonly List<EventHandler<TokenReceivedEventArgs>> tokenHandlers = new List<EventHandler<TokenReceivedEventArgs>>();
-
 		public static bool TokenRegistrationOnInitEnabled { get; set; }
 
-		public static event EventHandler<MessageReceivedEventArgs> MessageReceived
-		{
-			add { lock (messageHandlers) { messageHandlers.Add(value); } }
-			remove { lock (messageHandlers) { messageHandlers.Remove(value); } }
-		}
+		public static event EventHandler<MessageReceivedEventArgs> MessageReceived;
 
 		public static event EventHandler<TokenReceivedEventArgs> TokenReceived
 		{
 			add
 			{
-				lock (tokenHandlers) { tokenHandlers.Add(value); }
 				if (!string.IsNullOrEmpty(standInToken) && value != null)
 				{
 					value(null, new TokenReceivedEventArgs(standInToken));
 				}
 			}
-			remove { lock (tokenHandlers) { tokenHandlers.Remove(value); } }
+			remove
+			{
+			}
 		}
 	}
 }

@@ -311,7 +311,7 @@ namespace GameServer
 			var p = P(r);
 			if (p == null) return NoUser;
 			var c = Latest(x => x.to == p.idx && x.state == 1);
-			var j = D("lookup_interval", lookupIntervalSeconds);
+			var j = D("lookup_interval", LookupIntervalSeconds);
 			if (c != null) j["challenge"] = D("idx", c.from, "bet", c.bet);
 			return R(3900, j);
 		}
@@ -336,7 +336,7 @@ namespace GameServer
 			if (c.bet > p.gold) { c.state = 2; return R(2900, D("match_status", 2)); }
 			c.itemsTo = List(r, "market_item");
 			if (!BuyMissingItems(p, c.itemsTo, c.bet)) return R(2905);
-			c.state = 0; c.limit = Now.AddSeconds(friendlyReadySeconds); c.matchIdx = nextMatch++;
+			c.state = 0; c.limit = Now.AddSeconds(FriendlyReadySeconds); c.matchIdx = nextMatch++;
 			return R(2900, D("match_status", 0, "limit_time", Time(c.limit)));
 		}
 

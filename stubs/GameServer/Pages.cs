@@ -59,7 +59,7 @@ namespace GameServer
 		}
 		Player CreatePlayer()
 		{
-			var p = new Player { idx = nextIdx++, gold = startGold, freeGem = startGems, tutorial = startTutorialProgress, lastSeen = Now };
+			var p = new Player { idx = nextIdx++, gold = StartGold, freeGem = StartGems, tutorial = startTutorialProgress, lastSeen = Now };
 			foreach (var t in new[] { 1100011, 1100002, 1100025 }) p.market[t] = 3;
 			foreach (var t in new[] { 1100003, 1100004 })
 			{
@@ -308,7 +308,7 @@ namespace GameServer
 			{
 				var c = p.freeChests[slot];
 				if (c.openAt > now) return R(1331, Gems(p, 0));
-				p.freeChests[slot] = NewChest(Tables.Wood, p.arena, now.AddHours(freeChestHours));
+				p.freeChests[slot] = NewChest(Tables.Wood, p.arena, now.AddHours(FreeChestHours));
 				return Opened(p, Tables.Wood, c.arena);
 			}
 			var reward = p.rewardChests.FirstOrDefault(c => c.id == id);

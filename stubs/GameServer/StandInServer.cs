@@ -36,15 +36,14 @@ namespace GameServer
 		public string assetsPath = FindAssets();       // folder served as bundles, banners, version.txt
 		public double aiWaitSeconds = 3;               // WaitOpponent answers an AI match after this long alone
 		public double opponentTimeoutSeconds = 60;     // a duel player silent this long counts as disconnected
-		public int friendlyReadySeconds = 30;          // limit_time after a challenge is accepted
-		public int lookupIntervalSeconds = 5;          // LookupFriendlyMatch polling interval
-		public double freeChestHours = 4;              // a free chest slot refills after this long
-		public int startGold = 1000, startGems = 100;
 		public int startTutorialProgress = 0;          // 4 (Finish) skips the tutorial for new accounts
-		public TimeSpan timeOffset = TimeSpan.Zero;    // added to the clock, so tests can move time forward
-		public int seed = Environment.TickCount;
 		public int[] chestWeights = (int[])Tables.chestWeights.Clone();   // a won duel's reward chest odds, over Tables.chestRange
 		public TextWriter log;                         // request log, null = silent
+
+		const int FriendlyReadySeconds = 30;           // limit_time after a challenge is accepted
+		const int LookupIntervalSeconds = 5;           // LookupFriendlyMatch polling interval
+		const double FreeChestHours = 4;               // a free chest slot refills after this long
+		const int StartGold = 1000, StartGems = 100;
 
 		// State (read by tests; lock on `this` while the server runs).
 		public readonly Dictionary<int, Player> players = new Dictionary<int, Player>();
@@ -57,17 +56,16 @@ namespace GameServer
 
 		public int Port { get; private set; }
 		public string Address { get { return "http://127.0.0.1:" + Port + "/"; } }
-		public DateTime Now { get { return DateTime.Now + timeOffset; } }
+		public DateTime Now { get { return DateTime.Now; } }
 		public Player Player(int idx) { lock (this) { Player p; players.TryGetValue(idx, out p); return p; } }
 
 		HttpListener listener;
-		Random random;
+		readonly Random random = new Random();
 		int nextIdx = 1000;
 		static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
 		public void Start(int port = 0)
 		{
-			random = new Random(seed);
 			if (port == 0)
 			{
 				var probe = new TcpListener(IPAddress.Loopback, 0);

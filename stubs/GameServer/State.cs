@@ -20,7 +20,7 @@ namespace GameServer
 		public string guestId, linkedId, socialId, deviceId, pushToken, nickname = "";
 		public int gold, cashGem, freeGem, trophy, highestTrophy, level = 1, exp, tutorial;
 		public int record, win, perfectWin, inviteCount, langType;
-		public bool surveyDone, online;
+		public bool surveyDone;
 		public Dictionary<int, CardState> cards = new Dictionary<int, CardState>();
 		public Dictionary<int, int> market = new Dictionary<int, int>();
 		public Chest[] freeChests = new Chest[3];

@@ -18,19 +18,15 @@ namespace GameServer
 			Sapphire = 1100055, DiamondChest = 1100056, Tutorial1 = 1100057, Tutorial2 = 1100058, Tutorial3 = 1100059,
 			ShopEmerald = 1100060, ShopSapphire = 1100061, ShopDiamond = 1100062;
 
-		public class Card { public int type, grade; public string name; }
+		public class Card { public int type, grade; }
 		public class Arena { public int id, turnLimit, trophy; public int[] newCards; }
 
-		// Card types (names are the localization keys of src/NameTable.cs). Card id of a colour: type * 10 + colour.
+		// Card types (named in /work/notes/server-tables.md). Card id of a colour: type * 10 + colour.
 		public static readonly Card[] cards = {
-			C(1100003, Normal, "HBeam"), C(1100004, Normal, "VBeam"), C(1100005, Normal, "CBeam"), C(1100006, Normal, "DBomb"),
-			C(1100007, Normal, "Bomb"), C(1100010, Normal, "Bee"), C(1100013, Normal, "Stone"),
-			C(1100008, Silver, "Bee_Hammer"), C(1100009, Silver, "Bee_Eraser"), C(1100014, Silver, "Butterfly_HBeam"),
-			C(1100016, Silver, "Butterfly_VBeam"), C(1100018, Silver, "Butterfly_Bomb"),
-			C(1100015, Gold, "Bird_HBeam"), C(1100017, Gold, "Bird_VBeam"), C(1100019, Gold, "Bird_Bomb"),
-			C(1100020, Gold, "Butterfly_DBomb"), C(1100022, Gold, "Butterfly_CBeam"),
-			C(1100021, Diamond, "Bird_DBomb"), C(1100023, Diamond, "Bird_CBeam"), C(1100026, Diamond, "Bee_Bomb"),
-			C(1100027, Diamond, "Bird_Assassin"),
+			C(1100003, Normal), C(1100004, Normal), C(1100005, Normal), C(1100006, Normal), C(1100007, Normal), C(1100010, Normal), C(1100013, Normal),
+			C(1100008, Silver), C(1100009, Silver), C(1100014, Silver), C(1100016, Silver), C(1100018, Silver),
+			C(1100015, Gold), C(1100017, Gold), C(1100019, Gold), C(1100020, Gold), C(1100022, Gold),
+			C(1100021, Diamond), C(1100023, Diamond), C(1100026, Diamond), C(1100027, Diamond),
 		};
 		// Market items (match items) and their gold prices.
 		public static readonly Dictionary<int, int> marketItems = new Dictionary<int, int> {
@@ -55,7 +51,6 @@ namespace GameServer
 		public static readonly int[] rankingReward = { 500, 300, 200, 100, 100, 50, 50, 50, 50, 50 };   // gems by rank 1..10
 		public static readonly int[] chestRange = { SilverChest, GoldChest, Emerald, Sapphire, DiamondChest };
 		public static readonly int[] chestWeights = { 50, 30, 10, 7, 3 };
-		public static readonly int[] rewardChestTypes = { SilverChest, GoldChest, Emerald, Sapphire, DiamondChest, Tutorial1, Tutorial2, Tutorial3 };
 		// Gold bought with gems, gems bought with money (price in cents; the store is never paid).
 		// Product ids are numbers: the client parses them to pick the bundle's picture (MoneyPurchasePopup).
 		public static readonly object[][] goldBundles = { new object[] { "1", 1000, 60 }, new object[] { "2", 5000, 280 }, new object[] { "3", 20000, 1000 } };
@@ -187,7 +182,7 @@ namespace GameServer
 				{ "item_type", c.type }, { "grade", c.grade }, { "require_table", levels }, { "slot_value", SlotValue(c.grade) },
 				{ "shop_value", ShopPrices(c.grade).Cast<object>().ToList() }, { "give_value", GiveValue(c.grade) }, { "give_exp", GiveExp(c.grade) } };
 		}
-		static Card C(int type, int grade, string name) { return new Card { type = type, grade = grade, name = name }; }
+		static Card C(int type, int grade) { return new Card { type = type, grade = grade }; }
 		static Arena A(int id, int turnLimit, int trophy, params int[] newCards) { return new Arena { id = id, turnLimit = turnLimit, trophy = trophy, newCards = newCards }; }
 	}
 }

@@ -7,11 +7,8 @@ namespace GoogleMobileAds.Api
 {
 	public static class MobileAds
 	{
-		public static string appId { get; private set; }
-
 		public static void Initialize(string appId)
 		{
-			MobileAds.appId = appId;
 		}
 	}
 
@@ -64,9 +61,6 @@ namespace GoogleMobileAds.Api
 		public event EventHandler<Reward> OnAdRewarded;
 		public event EventHandler<EventArgs> OnAdClosed;
 
-		/// <summary>The ad unit of the last load.</summary>
-		public string adUnitId { get; private set; }
-
 		public void LoadAd(AdRequest request, string adUnitId)
 		{
 			if (request == null)
@@ -77,7 +71,6 @@ namespace GoogleMobileAds.Api
 				}
 				return;
 			}
-			this.adUnitId = adUnitId;
 			loaded = true;
 		}
 

@@ -1,7 +1,7 @@
 // Stands in for Google Play Games for Unity (GooglePlayGames.PlayGamesPlatform and its local user).
 // Activate makes it the engine's social platform. Sign-in succeeds with the account the host names
-// (PlayGamesPlatform.standInUserId) and fails when none is named; achievement progress and
-// scores are recorded and reported as accepted.
+// (PlayGamesPlatform.standInUserId; its name is the id) and fails when none is named; while signed
+// in, achievement progress is accepted and leaderboard scores are recorded.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -13,15 +13,12 @@ namespace GooglePlayGames
 	{
 		/// <summary>Stand-in setting: the signed-in player's id; none makes sign-in fail.</summary>
 		public static string standInUserId;
-		/// <summary>Stand-in setting: the player's display name; none gives the id.</summary>
-		public static string standInUserName;
 
 		static PlayGamesPlatform instance;
 
 		readonly PlayGamesLocalUser user;
 
-		/// <summary>Reported progress (0-100) by achievement id, and best score by leaderboard id.</summary>
-		public readonly Dictionary<string, double> achievementProgress = new Dictionary<string, double>();
+		/// <summary>Best score by leaderboard id.</summary>
 		public readonly Dictionary<string, long> leaderboardScores = new Dictionary<string, long>();
 		public int achievementsUIShown { get; private set; }
 		public int leaderboardUIShown { get; private set; }
@@ -64,7 +61,7 @@ namespace GooglePlayGames
 			}
 			else
 			{
-				user.SignIn(standInUserId, string.IsNullOrEmpty(standInUserName) ? standInUserId : standInUserName);
+				user.SignIn(standInUserId, standInUserId);
 			}
 			if (callback != null)
 			{
@@ -74,18 +71,9 @@ namespace GooglePlayGames
 
 		public void ReportProgress(string achievementID, double progress, Action<bool> callback)
 		{
-			bool accepted = user.authenticated;
-			if (accepted)
-			{
-				double previous;
-				if (!achievementProgress.TryGetValue(achievementID, out previous) || previous < progress)
-				{
-					achievementProgress[achievementID] = progress;
-				}
-			}
 			if (callback != null)
 			{
-				callback(accepted);
+				callback(user.authenticated);
 			}
 		}
 

@@ -1,5 +1,5 @@
 // Stands in for the LocalNotification Android plugin (LocalNotification.Android.Manager, IconType);
-// Parameter is in src/. Keeps the scheduled notifications and shows none.
+// Parameter is in src/. Keeps the ids of the scheduled notifications and shows none.
 using System;
 using System.Collections.Generic;
 
@@ -12,21 +12,13 @@ namespace LocalNotification.Android
 
 	public static class Manager
 	{
-		public class Scheduled
-		{
-			public int id;
-			public DateTime dueTime;
-			public string title;
-			public string text;
-		}
-
-		/// <summary>Notifications waiting to be shown, one per id.</summary>
-		public static readonly List<Scheduled> scheduled = new List<Scheduled>();
+		/// <summary>The ids of the notifications waiting to be shown, each once.</summary>
+		public static readonly List<int> scheduled = new List<int>();
 
 		public static void SendNotification(int id, TimeSpan delay, string title, string text)
 		{
-			scheduled.RemoveAll(item => item.id == id);
-			scheduled.Add(new Scheduled { id = id, dueTime = DateTime.Now + delay, title = title, text = text });
+			scheduled.Remove(id);
+			scheduled.Add(id);
 		}
 
 		public static void CancelAll()

@@ -1,5 +1,6 @@
-// Stands in for MiniJSON's Json class (Serialize / Deserialize). Parsing is handed to
-// System.Text.Json; output is compact JSON. MiniJSON.JsonUtil is the game's own class in src/.
+// Stands in for MiniJSON's Json class (Serialize / Deserialize) and the Facebook SDK's copy of it
+// (Deserialize). Parsing is handed to System.Text.Json; output is compact JSON. MiniJSON.JsonUtil is
+// the game's own class in src/.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -115,14 +116,11 @@ namespace MiniJSON
 			else if (value is IDictionary)
 			{
 				builder.Append('{');
-				bool first = true;
+				string separator = "";
 				foreach (DictionaryEntry entry in (IDictionary)value)
 				{
-					if (!first)
-					{
-						builder.Append(',');
-					}
-					first = false;
+					builder.Append(separator);
+					separator = ",";
 					WriteString(builder, entry.Key.ToString());
 					builder.Append(':');
 					Write(builder, entry.Value);
@@ -132,14 +130,11 @@ namespace MiniJSON
 			else if (value is IEnumerable)
 			{
 				builder.Append('[');
-				bool first = true;
+				string separator = "";
 				foreach (var item in (IEnumerable)value)
 				{
-					if (!first)
-					{
-						builder.Append(',');
-					}
-					first = false;
+					builder.Append(separator);
+					separator = ",";
 					Write(builder, item);
 				}
 				builder.Append(']');
@@ -184,18 +179,13 @@ namespace MiniJSON
 namespace Facebook.MiniJSON
 {
 	/// <summary>
-	/// Facebook SDK's copy of MiniJSON; hands on to the same reader and writer.
+	/// Facebook SDK's copy of MiniJSON; hands on to the same reader.
 	/// </summary>
 	public static class Json
 	{
 		public static object Deserialize(string json)
 		{
 			return global::MiniJSON.Json.Deserialize(json);
-		}
-
-		public static string Serialize(object obj)
-		{
-			return global::MiniJSON.Json.Serialize(obj);
 		}
 	}
 }

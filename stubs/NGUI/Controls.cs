@@ -187,9 +187,6 @@ public class UIInput : MonoBehaviour
 		}
 	}
 
-	/// <summary>What pressing Enter does: runs onSubmit with UIInput.current set.</summary>
-	public void Submit() { Notify(onSubmit); }
-
 	void Notify(List<EventDelegate> list)
 	{
 		var previous = current;
@@ -290,11 +287,5 @@ public class UITextList : MonoBehaviour
 		mParagraphs.Add(text);
 		if (mParagraphs.Count > paragraphHistory) mParagraphs.RemoveAt(0);
 		if (textLabel != null) textLabel.text = string.Join("\n", mParagraphs);
-	}
-
-	public void Clear()
-	{
-		mParagraphs.Clear();
-		if (textLabel != null) textLabel.text = "";
 	}
 }

@@ -261,6 +261,8 @@ public class UIPanel : UIRect
 	[SerializeField] float mAlpha = 1f;
 	[SerializeField] int mDepth;
 	[SerializeField] Clipping mClipping = Clipping.None;
+	// Clip centre (x, y) and size (z, w) in the panel's local space, before clipOffset.
+	// An unclipped panel covers a 720x1280 portrait screen.
 	[SerializeField] Vector4 mClipRange = new Vector4(0f, 0f, 720f, 1280f);
 	[SerializeField] Vector2 mClipOffset = Vector2.zero;
 	public OnClippingMoved onClipMove;
@@ -268,10 +270,6 @@ public class UIPanel : UIRect
 	public override float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
 	public int depth { get { return mDepth; } set { mDepth = value; } }
 	public Clipping clipping { get { return mClipping; } set { mClipping = value; } }
-
-	/// <summary>Clip centre (x, y) and size (z, w) in the panel's local space, before clipOffset.
-	/// An unclipped panel covers a 720x1280 portrait screen.</summary>
-	public Vector4 baseClipRegion { get { return mClipRange; } set { mClipRange = value; } }
 
 	public Vector2 clipOffset
 	{
@@ -286,7 +284,6 @@ public class UIPanel : UIRect
 
 	public Vector4 finalClipRegion { get { return new Vector4(mClipRange.x + mClipOffset.x, mClipRange.y + mClipOffset.y, mClipRange.z, mClipRange.w); } }
 	public float width { get { return mClipRange.z; } }
-	public float height { get { return mClipRange.w; } }
 
 	/// <summary>Clip region corners in world space: bottom-left, top-left, top-right, bottom-right.</summary>
 	public Vector3[] worldCorners

@@ -152,13 +152,6 @@ public static class Localization
 		EnsureLoaded();
 		return key != null && mDictionary.ContainsKey(key);
 	}
-
-	public static string Format(string key, params object[] parameters)
-	{
-		var text = Get(key);
-		try { return string.Format(text, parameters); }
-		catch (FormatException) { return text; }
-	}
 }
 
 /// <summary>Shows the text of `key` on the UILabel (or the sprite name on the UISprite) of its

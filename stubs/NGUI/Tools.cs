@@ -61,9 +61,7 @@ public static class NGUITools
 	}
 
 	public static bool GetActive(Behaviour mb) { return mb != null && mb.enabled && mb.gameObject.activeInHierarchy; }
-	public static bool GetActive(GameObject go) { return go != null && go.activeInHierarchy; }
 
-	public static void SetActive(GameObject go, bool state) { SetActive(go, state, true); }
 	public static void SetActive(GameObject go, bool state, bool compatibilityMode)
 	{
 		if (go != null && go.activeSelf != state) go.SetActive(state);

@@ -13,11 +13,9 @@ namespace TapjoyUnity
 		public static event Action<string> OnVideoError;
 
 		public static bool IsConnected { get; private set; }
-		public static string sdkKey { get; private set; }
 
 		public static void Connect(string sdkKey)
 		{
-			Tapjoy.sdkKey = sdkKey;
 			IsConnected = true;
 			if (OnConnectSuccess != null)
 			{
@@ -42,16 +40,13 @@ namespace TapjoyUnity
 	{
 		bool contentReady;
 
-		TJPlacement(string placementName)
+		TJPlacement()
 		{
-			this.placementName = placementName;
 		}
-
-		public string placementName { get; private set; }
 
 		public static TJPlacement CreatePlacement(string placementName)
 		{
-			return new TJPlacement(placementName);
+			return new TJPlacement();
 		}
 
 		public void RequestContent()

@@ -1,7 +1,6 @@
 // Stands in for Unity Ads (UnityEngine.Advertisements): Advertisement, ShowOptions, ShowResult.
 // Once initialized every placement is ready, and a shown ad is watched to the end (Finished).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.Advertisements
 {
@@ -19,15 +18,9 @@ namespace UnityEngine.Advertisements
 
 	public static class Advertisement
 	{
-		/// <summary>The placements shown, in order.</summary>
-		public static readonly List<string> shownPlacements = new List<string>();
-
 		public static bool isInitialized { get; private set; }
-		public static string gameId { get; private set; }
-
 		public static void Initialize(string gameId)
 		{
-			Advertisement.gameId = gameId;
 			isInitialized = true;
 		}
 
@@ -39,10 +32,6 @@ namespace UnityEngine.Advertisements
 		public static void Show(string placementId, ShowOptions showOptions)
 		{
 			var result = isInitialized ? ShowResult.Finished : ShowResult.Failed;
-			if (isInitialized)
-			{
-				shownPlacements.Add(placementId);
-			}
 			if (showOptions != null && showOptions.resultCallback != null)
 			{
 				showOptions.resultCallback(result);

@@ -38,13 +38,10 @@ namespace UnityEngine
 			if (r is T t) return t;
 			return (T)System.Convert.ChangeType(r, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
 		}
-		public void Call(string methodName, params object[] args) => m_Handler(methodName, args ?? new object[0]);
 		public T Call<T>(string methodName, params object[] args) => As<T>(m_Handler(methodName, args ?? new object[0]));
 		public void CallStatic(string methodName, params object[] args) => m_Handler(methodName, args ?? new object[0]);
 		public T CallStatic<T>(string methodName, params object[] args) => As<T>(m_Handler(methodName, args ?? new object[0]));
-		public T Get<T>(string fieldName) => As<T>(m_Handler(fieldName, null));
 		public T GetStatic<T>(string fieldName) => As<T>(m_Handler(fieldName, null));
-		public void Set<T>(string fieldName, T val) => m_Handler("set:" + fieldName, new object[] { val });
 		public void SetStatic<T>(string fieldName, T val) => m_Handler("set:" + fieldName, new object[] { val });
 		public void Dispose() { }
 	}

@@ -7,7 +7,6 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 	public enum SystemLanguage { English = 10, Indonesian = 20, Korean = 23, Portuguese = 28, Spanish = 34, Thai = 36, Unknown = 42 }
 
@@ -36,12 +35,9 @@ namespace UnityEngine
 		public static string dataPath { get; set; } = AppContext.BaseDirectory;
 		public static string temporaryCachePath => Path.Combine(persistentDataPath, "cache");
 		public static string version { get; set; } = "1.0.0";
-		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-		public static bool isEditor => false;
 		public static bool isPlaying => true;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 		public static void Quit() { EngineHost.RequestQuit(); }
 		public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); Console.Out.Flush(); }
 	}
@@ -64,7 +60,6 @@ namespace UnityEngine
 	{
 		public static int width { get; set; } = 720;
 		public static int height { get; set; } = 1280;
-		public static float dpi { get; set; } = 320f;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 	}
 
@@ -124,12 +119,9 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value) => Put(key, value);
-		public static void SetFloat(string key, float value) => Put(key, value);
 		public static void SetString(string key, string value) => Put(key, value ?? "");
 		public static int GetInt(string key) => GetInt(key, 0);
 		public static int GetInt(string key, int defaultValue) { lock (s_Lock) return Data.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
-		public static float GetFloat(string key) => GetFloat(key, 0f);
-		public static float GetFloat(string key, float defaultValue) { lock (s_Lock) return Data.TryGetValue(key, out var v) ? (v is float f ? f : v is int i ? i : defaultValue) : defaultValue; }
 		public static string GetString(string key) => GetString(key, "");
 		public static string GetString(string key, string defaultValue) { lock (s_Lock) return Data.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
 		public static bool HasKey(string key) { lock (s_Lock) return Data.ContainsKey(key); }

@@ -17,7 +17,7 @@
 //
 // Manifest format: the manifest bundle (named after the platform) is a zip holding "manifest.txt": one bundle
 // name per line, optionally followed by whitespace and a 32-hex-digit hash (no hash: Hash128 is not valid and the
-// game downloads the bundle afresh), optionally followed by whitespace and a comma-separated list of dependencies.
+// game downloads the bundle afresh), optionally followed by dependencies (ignored).
 // Empty lines and lines starting with '#' are skipped. LoadAsset<AssetBundleManifest>("assetbundlemanifest") reads it.
 using System;
 using System.Collections;
@@ -37,7 +37,6 @@ namespace UnityEngine
 		readonly Dictionary<string, byte[]> m_Files = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
 		readonly Dictionary<string, Object> m_Cache = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 		readonly Dictionary<string, Object[]> m_Sheets = new Dictionary<string, Object[]>(StringComparer.OrdinalIgnoreCase);
-		bool m_Unloaded;
 
 		AssetBundle() { }
 		public static AssetBundle LoadFromMemory(byte[] binary)
@@ -55,16 +54,6 @@ namespace UnityEngine
 			catch (InvalidDataException) { Engine.LogError("Failed to read data for the AssetBundle."); return null; }
 			s_Loaded.Add(b);
 			return b;
-		}
-
-		public string[] GetAllAssetNames() => m_Files.Keys.Select(k => k.ToLowerInvariant()).ToArray();
-		public bool Contains(string name) => !m_Unloaded && Match(name).Any();
-		public void Unload(bool unloadAllLoadedObjects)
-		{
-			m_Unloaded = true;
-			s_Loaded.Remove(this);
-			if (unloadAllLoadedObjects) foreach (var o in m_Cache.Values) if (o != null && !(o is GameObject)) Engine.DestroyNow(o);
-			m_Cache.Clear();
 		}
 
 		IEnumerable<string> Match(string name)
@@ -117,11 +106,9 @@ namespace UnityEngine
 			return true;
 		}
 
-		public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
 		public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
 		public Object LoadAsset(string name, Type type)
 		{
-			if (m_Unloaded) return null;
 			if (type == typeof(AssetBundleManifest) && Eq(name, "assetbundlemanifest"))
 				return m_Files.TryGetValue("manifest.txt", out var mf) ? AssetBundleManifest.Parse(Encoding.UTF8.GetString(mf)) : null;
 			foreach (var path in Match(name).OrderBy(p => p.Length))
@@ -167,16 +154,10 @@ namespace UnityEngine
 			return o;
 		}
 
-		public Object[] LoadAllAssets() => LoadAllAssets(typeof(Object));
-		public T[] LoadAllAssets<T>() where T : Object => LoadAllAssets(typeof(T)).Cast<T>().ToArray();
-		public Object[] LoadAllAssets(Type type) =>
-			m_Unloaded ? new Object[0] : m_Files.Keys.Where(p => p != "manifest.txt").Select(p => LoadAsset(p, type)).Where(o => o != null).ToArray();
-		public Object[] LoadAssetWithSubAssets(string name) => LoadAssetWithSubAssets(name, typeof(Object));
 		public T[] LoadAssetWithSubAssets<T>(string name) where T : Object => LoadAssetWithSubAssets(name, typeof(T)).Cast<T>().ToArray();
 		/// <summary>For an image with a "&lt;file&gt;.sprites" file beside it (one sprite name a line): those sprites, in order.</summary>
 		public Object[] LoadAssetWithSubAssets(string name, Type type)
 		{
-			if (m_Unloaded) return new Object[0];
 			if (type == typeof(Sprite) || type == typeof(Object))
 				foreach (var path in Match(name).OrderBy(p => p.Length))
 					if (s_Images.Contains(Ext(path)) && m_Files.TryGetValue(path + ".sprites", out var list))
@@ -200,12 +181,10 @@ namespace UnityEngine
 		}
 	}
 
-
 	public class AssetBundleManifest : Object
 	{
 		readonly List<string> m_Names = new List<string>();
 		readonly Dictionary<string, Hash128> m_Hashes = new Dictionary<string, Hash128>();
-		readonly Dictionary<string, string[]> m_Deps = new Dictionary<string, string[]>();
 		internal static AssetBundleManifest Parse(string text)
 		{
 			var m = new AssetBundleManifest { name = "AssetBundleManifest" };
@@ -216,19 +195,11 @@ namespace UnityEngine
 				var parts = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 				m.m_Names.Add(parts[0]);
 				m.m_Hashes[parts[0]] = parts.Length > 1 ? Hash128.Parse(parts[1]) : new Hash128();
-				m.m_Deps[parts[0]] = parts.Length > 2 ? parts[2].Split(',') : new string[0];
 			}
 			return m;
 		}
 		public string[] GetAllAssetBundles() => m_Names.ToArray();
 		public Hash128 GetAssetBundleHash(string assetBundleName) => m_Hashes.TryGetValue(assetBundleName, out var h) ? h : new Hash128();
-		public string[] GetDirectDependencies(string assetBundleName) => m_Deps.TryGetValue(assetBundleName, out var d) ? d : new string[0];
-		public string[] GetAllDependencies(string assetBundleName)
-		{
-			var seen = new List<string>(); var todo = new Queue<string>(GetDirectDependencies(assetBundleName));
-			while (todo.Count > 0) { var d = todo.Dequeue(); if (seen.Contains(d)) continue; seen.Add(d); foreach (var x in GetDirectDependencies(d)) todo.Enqueue(x); }
-			return seen.ToArray();
-		}
 	}
 
 	[Serializable]
@@ -247,8 +218,6 @@ namespace UnityEngine
 		public bool Equals(Hash128 o) => m_u32_0 == o.m_u32_0 && m_u32_1 == o.m_u32_1 && m_u32_2 == o.m_u32_2 && m_u32_3 == o.m_u32_3;
 		public override bool Equals(object o) => o is Hash128 h && Equals(h);
 		public override int GetHashCode() => (int)(m_u32_0 ^ m_u32_1 ^ m_u32_2 ^ m_u32_3);
-		public static bool operator ==(Hash128 a, Hash128 b) => a.Equals(b);
-		public static bool operator !=(Hash128 a, Hash128 b) => !a.Equals(b);
 	}
 
 	/// <summary>The download cache used by WWW.LoadFromCacheOrDownload (a folder under temporaryCachePath).</summary>
@@ -257,7 +226,6 @@ namespace UnityEngine
 		internal static string CacheFolder => Path.Combine(Application.temporaryCachePath, "bundles");
 		public static int expirationDelay { get; set; } = 150 * 24 * 60 * 60;
 		public static long maximumAvailableDiskSpace { get; set; } = long.MaxValue;
-		public static bool ClearCache() { if (Directory.Exists(CacheFolder)) Directory.Delete(CacheFolder, true); return true; }
 	}
 
 	/// <summary>Sets serialized fields of an object from JSON (the .asset files' format).</summary>

@@ -36,7 +36,6 @@ namespace UnityEngine
 	{
 		Texture2D() { }
 		public Texture2D(int width, int height) { m_Width = width; m_Height = height; }
-		public void Apply() { }
 		/// <summary>Reads the size from a PNG header; a JPEG is accepted as it is; other data is refused.</summary>
 		public bool LoadImage(byte[] data)
 		{
@@ -53,15 +52,9 @@ namespace UnityEngine
 
 	public sealed class Sprite : Object
 	{
-		[SerializeField] internal Texture2D m_Texture;
 		[SerializeField] internal Rect m_Rect = new Rect(0, 0, 2, 2);
 		[SerializeField] internal Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
 		[SerializeField] internal float m_PixelsPerUnit = 100f;
-		public Texture2D texture => m_Texture ?? (m_Texture = new Texture2D((int)m_Rect.width, (int)m_Rect.height) { name = name });
-		public Rect rect => m_Rect;
-		public Vector2 pivot => new Vector2(m_Pivot.x * m_Rect.width, m_Pivot.y * m_Rect.height);
-		public float pixelsPerUnit => m_PixelsPerUnit;
-		public Bounds bounds => new Bounds(Vector3.zero, new Vector3(m_Rect.width / m_PixelsPerUnit, m_Rect.height / m_PixelsPerUnit, 0));
 		/// <summary>The corners of the sprite's rectangle in local units around the pivot.</summary>
 		public Vector2[] vertices
 		{
@@ -71,9 +64,6 @@ namespace UnityEngine
 				return new[] { new Vector2(x0, y0), new Vector2(x0 + w, y0), new Vector2(x0, y0 + h), new Vector2(x0 + w, y0 + h) };
 			}
 		}
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-			new Sprite { m_Texture = texture, m_Rect = rect, m_Pivot = pivot, m_PixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
 	}
 
 	public sealed class AudioClip : Object
@@ -96,32 +86,18 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		[SerializeField] Shader m_Shader;
 		readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
 		Material() { }
-		public Material(Shader shader) { m_Shader = shader; name = shader != null ? shader.name : ""; }
-		public Material(Material source) { m_Shader = source.m_Shader; name = source.name; foreach (var kv in source.m_Props) m_Props[kv.Key] = kv.Value; }
-		public Shader shader { get => m_Shader; set => m_Shader = value; }
-		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-		public Texture mainTexture { get => m_Props.TryGetValue("_MainTex", out var v) ? v as Texture : null; set => m_Props["_MainTex"] = value; }
+		public Material(Shader shader) { name = shader != null ? shader.name : ""; }
 		static string K(int id) => "#" + id;
-		public void SetFloat(string n, float v) => m_Props[n] = v;
 		public void SetFloat(int id, float v) => m_Props[K(id)] = v;
-		public float GetFloat(string n) => m_Props.TryGetValue(n, out var v) && v is float f ? f : 0f;
-		public float GetFloat(int id) => GetFloat(K(id));
-		public void SetColor(string n, Color v) => m_Props[n] = v;
-		public void SetColor(int id, Color v) => m_Props[K(id)] = v;
-		public Color GetColor(string n) => m_Props.TryGetValue(n, out var v) && v is Color c ? c : Color.white;
 	}
 
 	public sealed class Mesh : Object
 	{
 		public Vector3[] vertices { get; set; } = new Vector3[0];
-		public Color[] colors { get; set; } = new Color[0];
 		public int[] triangles { get; set; } = new int[0];
 		public int vertexCount => vertices.Length;
-		public Bounds bounds { get; set; }
-		public void Clear() { vertices = new Vector3[0]; colors = new Color[0]; triangles = new int[0]; }
 	}
 
 	public class RuntimeAnimatorController : Object { }
@@ -129,7 +105,6 @@ namespace UnityEngine
 	public static class Resources
 	{
 		/// <summary>Only prefabs the host registered (EngineHost.RegisterPrefab) can be loaded; anything else gives null.</summary>
-		public static Object Load(string path) => Load(path, typeof(Object));
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 		public static Object Load(string path, Type systemTypeInstance)
 		{
@@ -138,7 +113,6 @@ namespace UnityEngine
 			if (systemTypeInstance.IsInstanceOfType(g)) return g;
 			return typeof(Component).IsAssignableFrom(systemTypeInstance) ? g.GetComponent(systemTypeInstance) : null;
 		}
-		public static Object[] FindObjectsOfTypeAll(Type type) => Engine.FindObjects(type, true).ToArray();
 		public static T[] FindObjectsOfTypeAll<T>() where T : Object => Engine.FindObjects(typeof(T), true).Cast<T>().ToArray();
 		public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
 	}

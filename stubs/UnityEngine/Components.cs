@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's plain components: Animator, Animation, AudioSource, ParticleSystem, renderers,
 // colliders, AnimationCurve, StateMachineBehaviour. They hold their values; nothing is drawn, played or simulated.
-// An Animator/Animation "plays" instantly: state info reports normalizedTime 1 and isPlaying is false.
+// An Animator/Animation "plays" instantly: state info reports length 0 and isPlaying is false.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +11,6 @@ namespace UnityEngine
 	public struct Keyframe
 	{
 		public float time, value, inTangent, outTangent;
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0f; }
 		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
 	}
 
@@ -21,7 +20,6 @@ namespace UnityEngine
 		[SerializeField] Keyframe[] m_Keys;
 		public AnimationCurve(params Keyframe[] keys) { m_Keys = (keys ?? new Keyframe[0]).OrderBy(k => k.time).ToArray(); }
 		public AnimationCurve() : this(new Keyframe[0]) { }
-		public Keyframe[] keys { get => (Keyframe[])m_Keys.Clone(); set => m_Keys = (value ?? new Keyframe[0]).OrderBy(k => k.time).ToArray(); }
 		public int length => m_Keys.Length;
 		/// <summary>Cubic Hermite between keys using their tangents; clamped outside the keys.</summary>
 		public float Evaluate(float t)
@@ -49,25 +47,15 @@ namespace UnityEngine
 			new AnimationCurve(new Keyframe(timeStart, valueStart, 0, 0), new Keyframe(timeEnd, valueEnd, 0, 0));
 	}
 
-	public sealed class AnimationClip : Object
-	{
-		[SerializeField] public float length = 1f;
-	}
-
 	public struct AnimatorStateInfo
 	{
-		internal int m_Name, m_ShortName;
-		public float normalizedTime => 1f;
 		public float length => 0f;
-		public bool IsName(string name) { var h = Animator.StringToHash(name); return h == m_Name || h == m_ShortName; }
 	}
 
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<int, object> m_Params = new Dictionary<int, object>();
-		int m_State, m_StateShort;
 		[SerializeField] public RuntimeAnimatorController runtimeAnimatorController;
-		public float speed { get; set; } = 1f;
 		public static int StringToHash(string name)
 		{
 			unchecked { int h = (int)2166136261; foreach (var c in name ?? "") h = (h ^ c) * 16777619; return h; }
@@ -76,20 +64,11 @@ namespace UnityEngine
 		public void SetTrigger(int id) => m_Params[id] = true;
 		public void SetBool(string name, bool v) => m_Params[StringToHash(name)] = v;
 		public void SetBool(int id, bool v) => m_Params[id] = v;
-		public void SetInteger(string name, int v) => m_Params[StringToHash(name)] = v;
 		public void SetInteger(int id, int v) => m_Params[id] = v;
-		public void SetFloat(string name, float v) => m_Params[StringToHash(name)] = v;
 		public void Play(string stateName) => Play(stateName, -1, 0f);
-		public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
-		public void Play(string stateName, int layer, float normalizedTime)
-		{
-			var s = stateName ?? "";
-			m_State = StringToHash(s);
-			m_StateShort = StringToHash(s.Substring(s.LastIndexOf('.') + 1));
-		}
-		public void Play(int stateNameHash) => Play(stateNameHash, -1, 0f);
-		public void Play(int stateNameHash, int layer, float normalizedTime) { m_State = m_StateShort = stateNameHash; }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { m_Name = m_State, m_ShortName = m_StateShort };
+		public void Play(string stateName, int layer, float normalizedTime) { }
+		public void Play(int stateNameHash, int layer, float normalizedTime) { }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo();
 	}
 
 	public abstract class StateMachineBehaviour : ScriptableObject
@@ -99,9 +78,7 @@ namespace UnityEngine
 
 	public sealed class Animation : Behaviour
 	{
-		[SerializeField] public AnimationClip clip;
 		public bool isPlaying => false;
-		public bool Play() => clip != null;
 		public bool Play(string animation) => true;
 		public void Stop() { }
 	}
@@ -112,38 +89,27 @@ namespace UnityEngine
 		[SerializeField] public float volume = 1f;
 		[SerializeField] public bool loop;
 		[SerializeField] public bool mute;
-		[SerializeField] public bool playOnAwake = true;
 		public float time { get; set; }
-		public bool isPlaying => false;
 		public void Play() { }
 		public void Stop() { }
 	}
 
 	public sealed class ParticleSystem : Component
 	{
-		[SerializeField] public float duration = 1f;
-		public bool isPlaying => false;
 		public void Play() { }
-		public void Play(bool withChildren) { }
 		public void Stop() { }
-		public void Stop(bool withChildren) { }
-		public void Clear() { }
-		public void Clear(bool withChildren) { }
 	}
 
 	public class Renderer : Component
 	{
-		[SerializeField] internal bool m_Enabled = true;
 		[SerializeField] internal Material m_Material;
 		[SerializeField] public int sortingOrder;
 		[SerializeField] public int sortingLayerID;
-		public bool enabled { get => m_Enabled; set => m_Enabled = value; }
 		public Material material
 		{
 			get { if (m_Material == null) m_Material = new Material(Shader.Find("Standard")); return m_Material; }
 			set => m_Material = value;
 		}
-		public Bounds bounds => new Bounds(transform.position, Vector3.zero);
 	}
 	public sealed class SpriteRenderer : Renderer
 	{
@@ -159,7 +125,6 @@ namespace UnityEngine
 	{
 		[SerializeField] Mesh m_Mesh;
 		public Mesh sharedMesh { get => m_Mesh; set => m_Mesh = value; }
-		public Mesh mesh { get => m_Mesh ?? (m_Mesh = new Mesh()); set => m_Mesh = value; }
 	}
 
 	public class Collider : Component

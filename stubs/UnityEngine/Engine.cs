@@ -22,7 +22,7 @@ namespace UnityEngine
 		internal static readonly List<WWW> pendingWww = new List<WWW>();
 		internal static string pendingScene;
 
-		internal class InvokeEntry { public MonoBehaviour target; public string method; public float at; public float rate; }
+		internal class InvokeEntry { public MonoBehaviour target; public string method; public float at; }
 
 		internal static void Reset()
 		{
@@ -35,7 +35,6 @@ namespace UnityEngine
 		// ---- registry ----
 		internal static void AddRoot(GameObject g) { if (!roots.Contains(g)) roots.Add(g); }
 		internal static void RemoveRoot(GameObject g) => roots.Remove(g);
-		internal static int RootIndex(GameObject g) => roots.Where(r => !r.m_IsAsset).ToList().IndexOf(g);
 		internal static IEnumerable<GameObject> Roots(bool includeAssets) => roots.Where(r => !r.m_Destroyed && (includeAssets || !r.m_IsAsset)).ToList();
 		internal static IEnumerable<GameObject> AllGameObjects(bool includeInactive, bool includeAssets = false) =>
 			Roots(includeAssets).SelectMany(r => r.SelfAndDescendants(includeInactive)).Where(g => !g.m_Destroyed);
@@ -93,7 +92,7 @@ namespace UnityEngine
 			try
 			{
 				var r = m.Invoke(target, args);
-				if (r is IEnumerator e && target is MonoBehaviour mb && !mb.m_Destroyed && mb.gameObject.activeInHierarchy) StartCoroutine(mb, e, m.Name);
+				if (r is IEnumerator e && target is MonoBehaviour mb && !mb.m_Destroyed && mb.gameObject.activeInHierarchy) StartCoroutine(mb, e);
 				return r;
 			}
 			catch (Exception e) { LogException(e); return null; }
@@ -218,9 +217,9 @@ namespace UnityEngine
 		// ---- coroutines ----
 		static readonly object NextFrame = new object();
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			var c = new Coroutine { m_Owner = owner, m_Root = routine, m_MethodName = methodName };
+			var c = new Coroutine { m_Owner = owner, m_Root = routine };
 			c.m_Stack.Push(routine);
 			coroutines.Add(c);
 			Step(c);
@@ -305,7 +304,7 @@ namespace UnityEngine
 			foreach (var inv in invokes.ToArray())
 			{
 				if (!invokes.Contains(inv) || Time.time < inv.at) continue;
-				if (inv.rate > 0f) inv.at += inv.rate; else invokes.Remove(inv);
+				invokes.Remove(inv);
 				if (!inv.target.m_Destroyed)
 				{
 					var m = FindMethod(inv.target.GetType(), inv.method, 0);

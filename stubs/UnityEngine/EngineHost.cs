@@ -22,17 +22,13 @@
 //                                                           until dt has passed since the last frame)
 //   static void RunFor(float seconds, float dt = 1/30f)   - frames until that much unscaled time has passed
 //   static bool RunUntil(Func<bool> condition, float maxSeconds, float dt = 1/30f) - frames until condition (true) or timeout
-//   static void PointerDown(Vector2 screen) / PointerMove(Vector2 screen) / PointerUp(Vector2 screen)
-//                                                         - a touch (and mouse button 0) at a screen point; one per frame
 //   static void KeyDown(KeyCode key)                      - Input.GetKeyDown(key) is true for the next frame
 //   static Vector2 WorldToScreen(Vector3 world)           - through Camera.main (or the fixed mapping without a camera)
-//   static void SendApplicationPause(bool paused) / SendApplicationFocus(bool focused) - the messages, to active objects
+//   static void SendApplicationPause(bool paused)         - the message, to active objects
 // Camera.main is the first enabled Camera on an active object tagged "MainCamera".
 //   static IEnumerable<GameObject> AllObjects(bool includeInactive = true) - live scene objects (not prefab assets),
 //                                                           depth-first in hierarchy order
-//   static IEnumerable<GameObject> RootObjects()          - live scene root objects
 //   static string activeScene { get; }
-//   static int pendingRequests { get; }                   - WWWs not yet done
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -91,7 +87,6 @@ namespace UnityEngine
 		public static bool virtualClock { get; set; }
 		public static bool isQuitting => s_QuitRequested;
 		public static string activeScene => SceneManagement.SceneManager.s_Active;
-		public static int pendingRequests { get { lock (Engine.pendingWww) return Engine.pendingWww.Count; } }
 
 		internal static void RequestQuit() => s_QuitRequested = true;
 
@@ -120,7 +115,7 @@ namespace UnityEngine
 			s_LastFrame = s_FrameClock.Elapsed.TotalSeconds;
 			Time.Advance(step);
 			Time.s_Frame++;
-			Input.BeginFrame(step);
+			Input.BeginFrame();
 			Engine.Frame();
 			if (s_QuitRequested && !s_QuitSent)
 			{
@@ -153,10 +148,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		public static void PointerDown(Vector2 screen) => Input.s_Queue.Enqueue((Input.Kind.Down, screen, KeyCode.None));
-		public static void PointerMove(Vector2 screen) => Input.s_Queue.Enqueue((Input.Kind.Move, screen, KeyCode.None));
-		public static void PointerUp(Vector2 screen) => Input.s_Queue.Enqueue((Input.Kind.Up, screen, KeyCode.None));
-		public static void KeyDown(KeyCode key) => Input.s_Queue.Enqueue((Input.Kind.Key, Vector2.zero, key));
+		public static void KeyDown(KeyCode key) => Input.s_Queue.Enqueue(key);
 		public static Vector2 WorldToScreen(Vector3 world)
 		{
 			var cam = Camera.main;
@@ -166,7 +158,6 @@ namespace UnityEngine
 		}
 
 		public static void SendApplicationPause(bool paused) => Broadcast("OnApplicationPause", paused);
-		public static void SendApplicationFocus(bool focused) => Broadcast("OnApplicationFocus", focused);
 		static void Broadcast(string message, object arg)
 		{
 			foreach (var g in Engine.AllGameObjects(false).ToList())
@@ -178,6 +169,5 @@ namespace UnityEngine
 		}
 
 		public static IEnumerable<GameObject> AllObjects(bool includeInactive = true) => Engine.AllGameObjects(includeInactive).ToList();
-		public static IEnumerable<GameObject> RootObjects() => Engine.Roots(false).ToList();
 	}
 }

@@ -15,8 +15,6 @@ namespace UnityEngine.Events
 	{
 		[SerializeField] internal List<Delegate> m_Calls = new List<Delegate>();
 		internal void Add(Delegate d) { if (d != null) m_Calls.Add(d); }
-		internal void Remove(Delegate d) { int i = m_Calls.LastIndexOf(d); if (i >= 0) m_Calls.RemoveAt(i); }
-		public void RemoveAllListeners() => m_Calls.Clear();
 		internal void Each<TD>(Action<TD> call) where TD : Delegate
 		{
 			foreach (var d in m_Calls.ToArray())
@@ -31,7 +29,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) => Add(call);
-		public void RemoveListener(UnityAction call) => Remove(call);
 		public void Invoke() => Each<UnityAction>(d => d());
 	}
 
@@ -39,7 +36,6 @@ namespace UnityEngine.Events
 	public abstract class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) => Add(call);
-		public void RemoveListener(UnityAction<T0> call) => Remove(call);
 		public void Invoke(T0 arg0) => Each<UnityAction<T0>>(d => d(arg0));
 	}
 
@@ -47,7 +43,6 @@ namespace UnityEngine.Events
 	public abstract class UnityEvent<T0, T1> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0, T1> call) => Add(call);
-		public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
 		public void Invoke(T0 arg0, T1 arg1) => Each<UnityAction<T0, T1>>(d => d(arg0, arg1));
 	}
 

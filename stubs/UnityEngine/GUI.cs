@@ -34,7 +34,6 @@ namespace UnityEngine
 	{
 		static GUISkin s_Skin;
 		public static GUISkin skin { get => s_Skin ?? (s_Skin = ScriptableObject.CreateInstance<GUISkin>()); set => s_Skin = value; }
-		public static void Label(Rect position, string text) { }
 		public static void Label(Rect position, string text, GUIStyle style) { }
 	}
 
@@ -47,8 +46,8 @@ namespace UnityEngine
 
 	public static class GUIUtility
 	{
-		/// <summary>The clipboard, kept in memory.</summary>
-		public static string systemCopyBuffer { get; set; } = "";
+		/// <summary>The clipboard, kept in memory. Internal, as the game reads it by reflection (non-public).</summary>
+		internal static string systemCopyBuffer { get; set; } = "";
 	}
 
 	public static class Gizmos

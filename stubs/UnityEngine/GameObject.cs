@@ -35,7 +35,6 @@ namespace UnityEngine
 		public bool CompareTag(string t) => m_Tag == t;
 		public int layer { get; set; }
 		public bool activeSelf => m_ActiveSelf;
-		public bool active { get => activeInHierarchy; set => SetActive(value); }
 		public bool activeInHierarchy
 		{
 			get
@@ -45,7 +44,6 @@ namespace UnityEngine
 				return !m_Destroyed;
 			}
 		}
-		public UnityEngine.SceneManagement.Scene scene => new UnityEngine.SceneManagement.Scene(m_DontDestroy ? "DontDestroyOnLoad" : SceneManagement.SceneManager.s_Active);
 
 		public void SetActive(bool value)
 		{
@@ -81,14 +79,12 @@ namespace UnityEngine
 			return c;
 		}
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-		public Component AddComponent(string className) => AddComponent(Engine.FindType(className));
 
 		public Component GetComponent(Type type) => m_Components.FirstOrDefault(c => !c.m_Destroyed && type.IsInstanceOfType(c));
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponent(string type) { var t = Engine.FindType(type); return t == null ? null : GetComponent(t); }
 		public Component[] GetComponents(Type type) => m_Components.Where(c => !c.m_Destroyed && type.IsInstanceOfType(c)).ToArray();
 		public T[] GetComponents<T>() => m_Components.Where(c => !c.m_Destroyed && c is T).Cast<T>().ToArray();
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
 		internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
 		{
@@ -97,7 +93,6 @@ namespace UnityEngine
 			foreach (var ch in transform.m_Children.ToArray())
 				foreach (var g in ch.gameObject.SelfAndDescendants(includeInactive)) yield return g;
 		}
-		public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			if (!includeInactive && !activeInHierarchy) return null;
@@ -113,8 +108,6 @@ namespace UnityEngine
 		}
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-		public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
 		public Component GetComponentInParent(Type type)
 		{
 			for (var t = transform; t != null; t = t.m_Parent)
@@ -126,18 +119,9 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
-		public Component[] GetComponentsInParent(Type type, bool includeInactive = false)
-		{
-			var list = new List<Component>();
-			for (var t = transform; t != null; t = t.m_Parent)
-				if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents(type));
-			return list.ToArray();
-		}
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => GetComponentsInParent(typeof(T), includeInactive).Cast<T>().ToArray();
 
 		// ---- messages ----
 		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
 		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
@@ -147,7 +131,6 @@ namespace UnityEngine
 		}
 		public void SendMessageUpwards(string methodName) => SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver);
 		public void SendMessageUpwards(string methodName, object value) => SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver);
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) => SendMessageUpwards(methodName, null, options);
 		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
 		{
 			bool got = false;
@@ -155,8 +138,6 @@ namespace UnityEngine
 			if (!got && options == SendMessageOptions.RequireReceiver)
 				Engine.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
 		public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
 		{
@@ -191,41 +172,20 @@ namespace UnityEngine
 		public GameObject gameObject => m_GameObject;
 		public Transform transform => m_GameObject?.transform;
 		public override string name { get => m_GameObject?.name ?? ""; set { if (m_GameObject != null) m_GameObject.name = value; } }
-		public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
-		public bool CompareTag(string t) => m_GameObject.CompareTag(t);
 
-		public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
 		public T GetComponent<T>() => m_GameObject.GetComponent<T>();
 		public Component GetComponent(string type) => m_GameObject.GetComponent(type);
-		public Component[] GetComponents(Type type) => m_GameObject.GetComponents(type);
-		public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
-		public void GetComponents<T>(List<T> results) => m_GameObject.GetComponents(results);
-		public Component GetComponentInChildren(Type t) => m_GameObject.GetComponentInChildren(t);
-		public Component GetComponentInChildren(Type t, bool includeInactive) => m_GameObject.GetComponentInChildren(t, includeInactive);
 		public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>();
 		public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject.GetComponentInChildren<T>(includeInactive);
-		public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) => m_GameObject.GetComponentsInChildren(t, includeInactive);
 		public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => m_GameObject.GetComponentsInChildren(includeInactive, results);
-		public void GetComponentsInChildren<T>(List<T> results) => m_GameObject.GetComponentsInChildren(results);
-		public Component GetComponentInParent(Type t) => m_GameObject.GetComponentInParent(t);
 		public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
-		public Component[] GetComponentsInParent(Type t, bool includeInactive = false) => m_GameObject.GetComponentsInParent(t, includeInactive);
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentsInParent<T>(includeInactive);
 
 		public void SendMessage(string m) => m_GameObject.SendMessage(m);
-		public void SendMessage(string m, object v) => m_GameObject.SendMessage(m, v);
 		public void SendMessage(string m, SendMessageOptions o) => m_GameObject.SendMessage(m, o);
-		public void SendMessage(string m, object v, SendMessageOptions o) => m_GameObject.SendMessage(m, v, o);
 		public void SendMessageUpwards(string m) => m_GameObject.SendMessageUpwards(m);
 		public void SendMessageUpwards(string m, object v) => m_GameObject.SendMessageUpwards(m, v);
-		public void SendMessageUpwards(string m, SendMessageOptions o) => m_GameObject.SendMessageUpwards(m, o);
-		public void SendMessageUpwards(string m, object v, SendMessageOptions o) => m_GameObject.SendMessageUpwards(m, v, o);
-		public void BroadcastMessage(string m) => m_GameObject.BroadcastMessage(m);
-		public void BroadcastMessage(string m, object v) => m_GameObject.BroadcastMessage(m, v);
 		public void BroadcastMessage(string m, SendMessageOptions o) => m_GameObject.BroadcastMessage(m, o);
-		public void BroadcastMessage(string m, object v, SendMessageOptions o) => m_GameObject.BroadcastMessage(m, v, o);
 	}
 
 	public class Behaviour : Component

@@ -19,29 +19,14 @@ namespace UnityEngine
 				Engine.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;
 			}
-			return Engine.StartCoroutine(this, routine, null);
-		}
-		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			var m = Engine.FindMethod(GetType(), methodName, value == null ? 0 : 1);
-			if (m == null) { Engine.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			var e = (IEnumerator)m.Invoke(this, value == null ? null : new[] { value });
-			if (m_Destroyed || !m_GameObject.activeInHierarchy) return null;
-			return Engine.StartCoroutine(this, e, methodName);
+			return Engine.StartCoroutine(this, routine);
 		}
 		public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => c.m_Root == routine);
 		public void StopCoroutine(Coroutine routine) { if (routine != null) Engine.StopCoroutines(this, c => c == routine); }
-		public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c.m_MethodName == methodName);
 		public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
 
 		// ---- invoke ----
-		public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.InvokeEntry { target = this, method = methodName, at = Time.time + time, rate = -1f });
-		public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.invokes.Add(new Engine.InvokeEntry { target = this, method = methodName, at = Time.time + time, rate = repeatRate });
-		public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.target == (object)this);
-		public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.target == (object)this && i.method == methodName);
-		public bool IsInvoking() => Engine.invokes.Exists(i => i.target == (object)this);
-		public bool IsInvoking(string methodName) => Engine.invokes.Exists(i => i.target == (object)this && i.method == methodName);
+		public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.InvokeEntry { target = this, method = methodName, at = Time.time + time });
 
 		public static void print(object message) => Console.WriteLine(message);
 	}
@@ -57,7 +42,6 @@ namespace UnityEngine
 			return so;
 		}
 		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-		public static ScriptableObject CreateInstance(string className) => CreateInstance(Engine.FindType(className));
 	}
 
 	// ---- yield instructions ----
@@ -67,7 +51,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour m_Owner;
 		internal IEnumerator m_Root;
-		internal string m_MethodName;
 		internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 		internal object m_Wait;
 		internal float m_WaitUntil;
@@ -107,7 +90,6 @@ namespace UnityEngine
 	{
 		internal bool m_Done;
 		public bool isDone => m_Done;
-		public float progress => m_Done ? 1f : 0.9f;
 		internal void Complete() { m_Done = true; }
 	}
 }

@@ -18,7 +18,6 @@ namespace UnityEngine
 		string m_Name = "";
 
 		public virtual string name { get => m_Name; set => m_Name = value ?? ""; }
-		public int GetInstanceID() => m_InstanceID;
 		public override int GetHashCode() => m_InstanceID;
 		public override bool Equals(object other) => other is Object o ? this == o : (other == null && !IsAlive(this));
 		public override string ToString() => IsAlive(this) ? name + " (" + GetType().FullName + ")" : "null";
@@ -44,9 +43,7 @@ namespace UnityEngine
 			Engine.pendingDestroys.Add(obj);
 		}
 		public static void DestroyObject(Object obj) => Destroy(obj, 0f);
-		public static void DestroyObject(Object obj, float t) => Destroy(obj, t);
 		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Engine.DestroyNow(obj);
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -60,22 +57,14 @@ namespace UnityEngine
 		public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindObjects(typeof(T), false).Cast<T>().ToArray();
 
 		// ---- Instantiate ----
-		public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, null, null);
-		public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false, null, null);
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Clone(original, parent, instantiateInWorldSpace, null, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, null, false, position, rotation);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Clone(original, parent, false, position, rotation);
+		public static Object Instantiate(Object original) => Cloner.Clone(original);
 		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
 	}
 
 	/// <summary>Deep copy of a GameObject hierarchy / ScriptableObject, with Unity's serialization rules for fields.</summary>
 	internal static class Cloner
 	{
-		internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+		internal static Object Clone(Object original)
 		{
 			if (!Object.IsAlive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			if (original is ScriptableObject so)
@@ -106,12 +95,6 @@ namespace UnityEngine
 			root.name = srcGo.name + "(Clone)";
 			var st = srcGo.transform; var dt = root.transform;
 			dt.m_LocalPosition = st.position; dt.m_LocalRotation = st.rotation;
-			if (parent != null)
-			{
-				dt.SetParent(parent, worldStays);
-				if (!worldStays) { dt.m_LocalPosition = st.m_LocalPosition; dt.m_LocalRotation = st.m_LocalRotation; }
-			}
-			if (pos.HasValue) { dt.position = pos.Value; dt.rotation = rot.Value; }
 			Engine.Awaken(root);
 			return original is Component comp ? (Object)map[comp] : root;
 		}

@@ -12,11 +12,7 @@ namespace UnityEngine.SceneManagement
 		readonly string m_Name;
 		internal Scene(string name) { m_Name = name; }
 		public string name => m_Name ?? "";
-		public bool isLoaded => m_Name != null && (m_Name == SceneManager.s_Active || m_Name == "DontDestroyOnLoad");
-		public bool IsValid() => m_Name != null;
-		public static bool operator ==(Scene a, Scene b) => a.m_Name == b.m_Name;
-		public static bool operator !=(Scene a, Scene b) => a.m_Name != b.m_Name;
-		public override bool Equals(object o) => o is Scene s && s == this;
+		public override bool Equals(object o) => o is Scene s && s.m_Name == m_Name;
 		public override int GetHashCode() => (m_Name ?? "").GetHashCode();
 	}
 

@@ -48,10 +48,6 @@ namespace UnityEngine
 		static ISocialPlatform s_Active;
 		public static ISocialPlatform Active { get => s_Active ?? (s_Active = new Local()); set => s_Active = value; }
 		public static ILocalUser localUser => Active.localUser;
-		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) => Active.ReportProgress(achievementID, progress, callback);
-		public static void ReportScore(long score, string board, Action<bool> callback) => Active.ReportScore(score, board, callback);
-		public static void ShowAchievementsUI() => Active.ShowAchievementsUI();
-		public static void ShowLeaderboardUI() => Active.ShowLeaderboardUI();
 		internal static void Reset() => s_Active = null;
 	}
 }

@@ -98,15 +98,12 @@ namespace UnityEngine
 			var key = Uri.EscapeDataString(url) + "_" + hash;
 			return new WWW(url, Path.Combine(Caching.CacheFolder, key));
 		}
-		public static WWW LoadFromCacheOrDownload(string url, int version) => LoadFromCacheOrDownload(url, new Hash128(0, 0, 0, (uint)version));
 
-		public string url => m_Url;
 		public bool isDone => m_Done;
 		public override bool keepWaiting => !m_Done;
 		public float progress => m_Done ? 1f : m_Expected > 0 ? Math.Min(0.99f, (float)m_Received / m_Expected) : 0f;
 		public string error => m_Done ? m_Error : null;
 		public byte[] bytes => m_Done ? (m_Bytes ?? new byte[0]) : new byte[0];
-		public int size => bytes.Length;
 		public string text
 		{
 			get
@@ -116,7 +113,6 @@ namespace UnityEngine
 				return Encoding.UTF8.GetString(b, start, b.Length - start);
 			}
 		}
-		public Texture2D texture => new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(m_Url) };
 		public AssetBundle assetBundle
 		{
 			get

@@ -1,23 +1,20 @@
 using System;
-using System.Collections;
 using System.IO;
 using System.Linq;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Play;
 
 namespace Game.Tests
 {
 	/// <summary>Jobs 24, 25, 55-58, 60-62: duels against the AI, practice and the game screen.</summary>
 	public class DuelTests
 	{
-		static Play ToLobby() => Play.Lobby();
-
-		static bool myTurn => UnityEngine.Object.FindObjectOfType<TouchInput>() != null;
 		static Board board => UnityEngine.Object.FindObjectOfType<Board>();
 
 		/// <summary>Starts a duel against the AI from the lobby and waits for the player's first turn.</summary>
-		static Play ToMyTurn(string button = "MatchManager.StartSingleGame") => ToMyTurn(ToLobby(), button);
+		static Play ToMyTurn(string button = "MatchManager.StartSingleGame") => ToMyTurn(Play.Lobby(), button);
 
 		static Play ToMyTurn(Play play, string button = "MatchManager.StartSingleGame")
 		{
@@ -55,23 +52,6 @@ namespace Game.Tests
 			throw new InvalidOperationException("no such move on the board");
 		}
 
-		/// <summary>Changes the player on the server (as earlier lobby actions or rewards left it), then the lobby reloads the user data as after a match.</summary>
-		static Player Server(Play play, Action<Player> change)
-		{
-			var p = play.server.players.Values.Single();
-			lock (play.server)
-				change(p);
-			LobbyGUIManager.Instance.StartCoroutine(Reload());
-			play.Do("wait 2");
-			return p;
-		}
-
-		static IEnumerator Reload()
-		{
-			yield return LocalPlayerController.Instance.Refresh();
-			LobbyGUIManager.Instance.Refresh();
-		}
-
 		static string Swipe((BoardCoordinate from, BoardCoordinate to) m) => $"swipe {m.from.x} {m.from.y} {m.to.x} {m.to.y}";
 
 		static string Cells() => string.Join(";", board.tiles.Select(t => t.owner + ":" + (t.block == null ? "" : t.block.color + "" + t.block.type)));
@@ -85,7 +65,7 @@ namespace Game.Tests
 			// the player lets every turn run out: each time the hinted move is played for them
 			Assert.True(play.Until(() => play.Do("show").Contains("popups: UI Root/InGameGUIManager/resultPopup"), 900));
 			var shown = play.Do("show");
-			var player = play.server.players.Values.Single();
+			var player = play.player;
 			var duel = play.server.duels.Values.Single();
 			Assert.True(duel.finished);
 			Assert.Equal(1, player.record);
@@ -107,8 +87,8 @@ namespace Game.Tests
 		[InlineData(12, Tables.DiamondChest, 144)]
 		public void ALossIsHalfRecoveredByAnAdAndAWinsChestOpensForItsPrice(int seed, int chest, int gems)
 		{
-			using var play = ToLobby();
-			var player = Server(play, p => { p.SetTrophy(100); p.freeGem = 0; p.cashGem = 200; });   // gems bought earlier: the chest's own gems go to the free ones
+			using var play = Play.Lobby();
+			var player = play.ChangePlayer(p => { p.SetTrophy(100); p.freeGem = 0; p.cashGem = 200; });   // gems bought earlier: the chest's own gems go to the free ones
 			play.server.chestWeights = Tables.chestRange.Select(t => t == chest ? 1 : 0).ToArray();
 			UnityEngine.Random.InitState(seed);
 			play.Do("tap MatchManager.StartSingleGame");
@@ -184,9 +164,9 @@ namespace Game.Tests
 		[InlineData("cardItems/childRoot/001.item", 1100013, 1)]   // change-blocks card (Stone), put in deck slot 0 (listed second): the block turns to stone
 		public void AnItemIsUsedOnTheCellsTappedAndTheServerCountsItOff(string slot, int type, int taps)
 		{
-			using var play = ToLobby();
+			using var play = Play.Lobby();
 			// earlier play left the player without hammers (the shop lists it at 0) and with a Stone card found in a chest
-			var market = Server(play, p => { p.market[1100001] = 0; foreach (var c in p.Card(1100013).colors) { c.slot = true; c.level = c.exp = 1; } }).market;
+			var market = play.ChangePlayer(p => { p.market[1100001] = 0; foreach (var c in p.Card(1100013).colors) { c.slot = true; c.level = c.exp = 1; } }).market;
 			if (type == 1100001)
 			{
 				play.Do("tap marketItemList/childRoot/003.item/purchase");
@@ -238,7 +218,7 @@ namespace Game.Tests
 			Assert.Empty(play.server.duels);
 			play.Do("tap PracticePlayManager.Surrender");
 			Assert.True(play.Until(() => play.scene == "LobbyScene", 10));
-			Assert.Equal(0, play.server.players.Values.Single().record);
+			Assert.Equal(0, play.player.record);
 		}
 
 		[Fact]
@@ -252,7 +232,7 @@ namespace Game.Tests
 			var file = Directory.GetFiles(play.session.options.data, "TestReplay*.txt").Single();
 			var text = File.ReadAllText(file);
 			Assert.Contains("\"block_move\":[{\"x\":" + move.from.x + ",\"y\":" + move.from.y + "},{\"x\":" + move.to.x + ",\"y\":" + move.to.y + "}]", text);
-			Assert.Contains("\"user_idx\":" + play.server.players.Values.Single().idx, text);
+			Assert.Contains("\"user_idx\":" + play.player.idx, text);
 		}
 
 		/// <summary>Job 60: the first tutorial match (a new account) plays its recorded opening, then is skipped from the match.</summary>
@@ -278,7 +258,7 @@ namespace Game.Tests
 			Assert.Contains("turn: opponent's", play.Do("show"));
 			Assert.True(play.Until(() => Cells() != before, 5));
 			Assert.True(play.Until(() => myTurn, 60));
-			var player = play.server.players.Values.Single();
+			var player = play.player;
 			play.Do("tap TutorialSkip");
 			Assert.Contains("Skip the tutorial?", play.Do("show"));
 			play.Do("tap CancelButton");

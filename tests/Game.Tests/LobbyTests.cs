@@ -11,26 +11,9 @@ namespace Game.Tests
 	public class LobbyTests
 	{
 		/// <summary>A new player signed in with Facebook (and Google Play, which the device always has) in the lobby.</summary>
-		static Play FacebookLobby(string nickname = "Fox")
-		{
-			var play = new Play("--facebook", "fb1", "--google", "g1");
-			play.server.startTutorialProgress = 4;
-			play.Do("wait 6");
-			play.Do("tap AuthenticateManager.OnSocialLogin(true)");
-			Assert.True(play.Until(() => play.session.Find("NicknameInput", out _) != null));
-			play.Do("type NicknameInput " + nickname);
-			foreach (var player in play.server.players.Values)
-				player.gifts.Clear();
-			play.Do("tap NicknamePopup.NicknameChange");
-			play.Do("wait 3");
-			for (int i = 0; i < 5 && !play.Do("show").Contains("popups: -"); i++)
-				play.Do("back");
-			return play;
-		}
+		static Play FacebookLobby() => Play.LoggedIn("AuthenticateManager.OnSocialLogin(true)", "Fox", "--facebook", "fb1", "--google", "g1");
 
 		static bool Shown(Play play, string name) => play.session.Find(name, out _) != null;
-
-		static GameServer.Player Player(Play play) => play.server.players.Values.Single();
 
 		[Fact]
 		public void LobbyStartShowsTheTopBarAsksANicknameAndLoadsGifts()
@@ -56,7 +39,7 @@ namespace Game.Tests
 			play.Do("tap NicknamePopup.NicknameChange");
 			play.Do("wait 3");
 			Assert.Contains("FrameTop/Nickname: Lucy", play.Do("show"));
-			Assert.Equal("Lucy", Player(play).nickname);
+			Assert.Equal("Lucy", play.player.nickname);
 			var pages = log.ToString();
 			Assert.True(pages.IndexOf("jbn_login.php") < pages.IndexOf("jbn_user.php"));
 			Assert.True(pages.IndexOf("jbn_nickname.php") < pages.IndexOf("jbn_gift.php"));
@@ -69,7 +52,7 @@ namespace Game.Tests
 		{
 			using var play = Play.Lobby();
 			LocalPlayerController.Instance.DataBackup();   // as a match or purchase does before its request
-			Player(play).trophy = trophies;
+			play.player.trophy = trophies;
 			EngineHost.SendApplicationPause(false);
 			Assert.Equal(arenaPopup, play.Until(() => Shown(play, "ArenaChangePopup"), 3));
 			play.Do("wait 3");
@@ -116,7 +99,7 @@ namespace Game.Tests
 			shown = play.Do("show");
 			Assert.Contains("message: Your nickname has been changed.", shown);
 			Assert.Contains("FrameTop/Nickname: Lucy7", shown);
-			Assert.Equal("Lucy7", Player(play).nickname);
+			Assert.Equal("Lucy7", play.player.nickname);
 		}
 
 		[Fact]
@@ -143,8 +126,8 @@ namespace Game.Tests
 
 			play.Do("tap LANGUAGE_THAI");
 			play.Do("wait 3");
-			Assert.Equal(2, Player(play).langType);
-			Assert.Equal("host-push-token", Player(play).pushToken);
+			Assert.Equal(2, play.player.langType);
+			Assert.Equal("host-push-token", play.player.pushToken);
 			Assert.Equal(SystemLanguage.Thai, LocalPropertyManager.GetCurrentLanguage());
 		}
 
@@ -153,7 +136,7 @@ namespace Game.Tests
 		{
 			using var play = Play.Lobby();
 			// A free chest still filling: its reminder is scheduled on the next refresh.
-			Player(play).freeChests[0].openAt = DateTime.Now.AddHours(1);
+			play.player.freeChests[0].openAt = DateTime.Now.AddHours(1);
 			EngineHost.SendApplicationPause(false);
 			play.Do("wait 2");
 			Assert.Single(LocalNotification.Android.Manager.scheduled);
@@ -189,7 +172,7 @@ namespace Game.Tests
 			Console.SetOut(output);
 			try { play.Do("tap SettingPopup.Inquire"); }
 			finally { Console.SetOut(console); }
-			Assert.Contains("OpenURL: https://helpdesk.example/?n=zoozooarena&user_app_id=" + Player(play).idx + "&user_nickname=Lucy&device_info=", output.ToString());
+			Assert.Contains("OpenURL: https://helpdesk.example/?n=zoozooarena&user_app_id=" + play.player.idx + "&user_nickname=Lucy&device_info=", output.ToString());
 			Assert.Contains("&game_ver=1.0.0&", output.ToString());
 
 			play.Do("tap SettingPopup.ShowTerms");
@@ -227,7 +210,7 @@ namespace Game.Tests
 			Assert.Contains("message: Link this guest account to Facebook?", play.Do("show"));
 			play.Do("tap CancelButton");   // cancelled: nothing linked
 			play.Do("wait 1");
-			Assert.Null(Player(play).socialId);
+			Assert.Null(play.player.socialId);
 
 			play.Do("tap SnsLoginButton.OnButtonClickForLink");
 			play.Do("tap OkButton");
@@ -238,7 +221,7 @@ namespace Game.Tests
 			Assert.True(play.Until(() => play.scene == "LobbyScene"));
 			play.Do("wait 3");
 			Assert.Contains("FrameTop/Nickname: Lucy", play.Do("show"));
-			Assert.Equal("fb1", Player(play).socialId);
+			Assert.Equal("fb1", play.player.socialId);
 			Assert.Equal(LOGIN_TYPE.FACEBOOK, LocalPropertyManager.GetLoginType());
 		}
 
@@ -303,7 +286,7 @@ namespace Game.Tests
 
 			// The leaderboard keeps a player's best: a new best is reported on the next refresh.
 			var best = (int)gpgs.leaderboardScores["LEADERBOARD_ID_TROPHY"] + 120;
-			Player(play).trophy = best;
+			play.player.trophy = best;
 			EngineHost.SendApplicationPause(false);
 			play.Do("wait 2");
 			Assert.Equal(best, gpgs.leaderboardScores["LEADERBOARD_ID_TROPHY"]);
@@ -322,7 +305,7 @@ namespace Game.Tests
 			// Logging out forgets the saved login and goes back to the start, where the login buttons wait.
 			Assert.True(play.Until(() => play.scene == "IntroScene" && play.Do("show").Contains("GuestLoginButton")));
 			Assert.False(PlayerPrefs.HasKey("LoginType"));
-			Assert.Equal("fb1", Player(play).socialId);   // the account itself stays linked
+			Assert.Equal("fb1", play.player.socialId);   // the account itself stays linked
 		}
 
 		[Fact]

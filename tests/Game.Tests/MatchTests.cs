@@ -7,6 +7,7 @@ using System.Text;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Play;
 
 namespace Game.Tests
 {
@@ -19,9 +20,9 @@ namespace Game.Tests
 		static Play FriendsLobby(out Player me, out Player friend, Action<Player> setup = null)
 		{
 			var play = new Play("--google", "g111", "--facebook", "111", "--friends", "222,333");
-			me = Account(play, "111", "Me");
-			friend = Account(play, "222", "Friend");
-			Account(play, "333", "Other").trophy = 100;
+			me = play.Account("111", "Me");
+			friend = play.Account("222", "Friend");
+			play.Account("333", "Other").trophy = 100;
 			setup?.Invoke(me);
 			play.Do("wait 6");
 			play.Do("tap AuthenticateManager.OnSocialLogin(true)");
@@ -30,19 +31,6 @@ namespace Game.Tests
 			for (int i = 0; i < 5 && !play.Do("show").Contains("popups: -"); i++)
 				play.Do("back");
 			return play;
-		}
-
-		static Player Account(Play play, string socialId, string nickname)
-		{
-			var p = play.server.NewPlayer();
-			lock (play.server)
-			{
-				p.socialId = socialId;
-				p.nickname = nickname;
-				p.tutorial = 4;
-				p.gifts.Clear();
-			}
-			return p;
 		}
 
 		/// <summary>The other player's client, scripted: one page of the server with these fields; the reply's code and JSON.</summary>
@@ -58,11 +46,23 @@ namespace Game.Tests
 			return (Dictionary<string, object>)StandInServer.ParseJson(reply.Substring(first + 1, last - first - 1));
 		}
 
-		static void Has(string text, string show) => Assert.True(show.Contains(text), "missing: " + text + "\n" + show);
-
-		static void HasNot(string text, string show) => Assert.False(show.Contains(text), "present: " + text + "\n" + show);
-
 		const string Search = "SearchingOpponentPopup";
+
+		/// <summary>Runs test with the first arena's duels two turns long.</summary>
+		static void TwoTurns(Action test)
+		{
+			var arena = Tables.arenas[0];
+			int turns = arena.turnLimit;
+			arena.turnLimit = 2;
+			try
+			{
+				test();
+			}
+			finally
+			{
+				arena.turnLimit = turns;
+			}
+		}
 
 		/// <summary>
 		/// The second player: another host process (the README's start command) against the test's
@@ -145,7 +145,6 @@ namespace Game.Tests
 			return "swipe " + from.x + " " + from.y + " " + to.x + " " + to.y;
 		}
 
-		static bool myTurn => UnityEngine.Object.FindObjectOfType<TouchInput>() != null;
 
 		// ---- job 22: auto match ----
 
@@ -169,94 +168,74 @@ namespace Game.Tests
 
 		/// <summary>Two players, this game and a second host process, are paired and play each other to the result (two turns).</summary>
 		[Fact]
-		public void TwoPlayersArePairedAndPlayADuelToItsResult()
+		public void TwoPlayersArePairedAndPlayADuelToItsResult() => TwoTurns(() =>
 		{
-			var arena = Tables.arenas[0];
-			int turns = arena.turnLimit;
-			arena.turnLimit = 2;
-			try
+			using var play = Play.Lobby("Alice");
+			play.server.aiWaitSeconds = 600;
+			using var bob = new SecondHost(play.server.Address);
+			bob.Until("GuestLoginButton");
+			bob.Do("tap GuestLoginButton");
+			bob.Do("tap OkButton");
+			bob.Until("NicknameInput");
+			bob.Do("type NicknameInput Bob");
+			bob.Do("tap NicknamePopup.NicknameChange");
+			Has(Search + "/Title: Looking for an opponent...", bob.Do("tap MatchManager.StartOnlineGame") + bob.Do("show"));
+			play.Do("tap MatchManager.StartOnlineGame");
+			Assert.True(play.Until(() => play.scene == "GameScene" && play.Do("show").Contains("turn:")));
+			var duel = Assert.Single(play.server.duels.Values);
+			Has("ScoreBoard/right/nameLabel: Alice", bob.Until("turn:"));
+			Has("ScoreBoard/right/nameLabel: Bob", play.Do("show"));
+			// Each plays one move, the game's hint on the board both share.
+			for (int turn = 0; turn < 2; turn++)
 			{
-				using var play = Play.Lobby("Alice");
-				play.server.aiWaitSeconds = 600;
-				using var bob = new SecondHost(play.server.Address);
-				bob.Until("GuestLoginButton");
-				bob.Do("tap GuestLoginButton");
-				bob.Do("tap OkButton");
-				bob.Until("NicknameInput");
-				bob.Do("type NicknameInput Bob");
-				bob.Do("tap NicknamePopup.NicknameChange");
-				Has(Search + "/Title: Looking for an opponent...", bob.Do("tap MatchManager.StartOnlineGame") + bob.Do("show"));
-				play.Do("tap MatchManager.StartOnlineGame");
-				Assert.True(play.Until(() => play.scene == "GameScene" && play.Do("show").Contains("turn:")));
-				var duel = Assert.Single(play.server.duels.Values);
-				Has("ScoreBoard/right/nameLabel: Alice", bob.Until("turn:"));
-				Has("ScoreBoard/right/nameLabel: Bob", play.Do("show"));
-				// Each plays one move, the game's hint on the board both share.
-				for (int turn = 0; turn < 2; turn++)
+				string bobShows = "";
+				while (!myTurn && !(bobShows = bob.Do("show")).Contains("turn: yours"))
+					Assert.DoesNotContain("resultPopup", bobShows);
+				if (myTurn)
 				{
-					string bobShows = "";
-					while (!myTurn && !(bobShows = bob.Do("show")).Contains("turn: yours"))
-						Assert.DoesNotContain("resultPopup", bobShows);
-					if (myTurn)
-					{
-						Assert.StartsWith("swiped", play.Do(HintedSwipe()));
-						Assert.True(play.Until(() => !myTurn, 5));
-					}
-					else
-						Assert.StartsWith("swiped", bob.Do(HintedSwipe()));
+					Assert.StartsWith("swiped", play.Do(HintedSwipe()));
+					Assert.True(play.Until(() => !myTurn, 5));
 				}
-				string mine = null;
-				Assert.True(bob.Together(() => (mine = play.Do("show")).Contains("resultPopup/Outcome")));
-				var his = bob.Until("resultPopup/Outcome");
-				var alice = play.server.players.Values.Single(p => p.nickname == "Alice");
-				int side = duel.Side(alice.idx);
-				Has("resultPopup/Outcome: " + (duel.winner == 2 ? "Draw" : duel.winner == side ? "You win" : "You lose"), mine);
-				Has("resultPopup/Outcome: " + (duel.winner == 2 ? "Draw" : duel.winner == side ? "You lose" : "You win"), his);
-				Assert.Equal(duel.winner == side ? 30 : 0, alice.trophy);
-				Assert.All(play.server.players.Values, p => Assert.Equal(1, p.record));
+				else
+					Assert.StartsWith("swiped", bob.Do(HintedSwipe()));
 			}
-			finally
-			{
-				arena.turnLimit = turns;
-			}
-		}
+			string mine = null;
+			Assert.True(bob.Together(() => (mine = play.Do("show")).Contains("resultPopup/Outcome")));
+			var his = bob.Until("resultPopup/Outcome");
+			var alice = play.server.players.Values.Single(p => p.nickname == "Alice");
+			int side = duel.Side(alice.idx);
+			Has("resultPopup/Outcome: " + (duel.winner == 2 ? "Draw" : duel.winner == side ? "You win" : "You lose"), mine);
+			Has("resultPopup/Outcome: " + (duel.winner == 2 ? "Draw" : duel.winner == side ? "You lose" : "You win"), his);
+			Assert.Equal(duel.winner == side ? 30 : 0, alice.trophy);
+			Assert.All(play.server.players.Values, p => Assert.Equal(1, p.record));
+		});
 
 		// ---- job 59: the opponent drops ----
 
 		/// <summary>The paired opponent (scripted) never shows up in the duel: the game says so and goes on against the AI to the result.</summary>
 		[Fact]
-		public void ADroppedOpponentIsReplacedByTheAI()
+		public void ADroppedOpponentIsReplacedByTheAI() => TwoTurns(() =>
 		{
-			var arena = Tables.arenas[0];
-			int turns = arena.turnLimit;
-			arena.turnLimit = 2;
-			try
-			{
-				using var play = Play.Lobby();
-				var other = Account(play, "", "Other");
-				Page(play, "jbn_match.php", out _, "user_idx", other.idx, "nickname", "Other", "market_item", new List<object>());
-				play.server.opponentTimeoutSeconds = 0;
-				play.Do("tap MatchManager.StartOnlineGame");
-				Assert.True(play.Until(() => play.Do("show").Contains("The match continues against the computer.")));
-				Assert.True(play.Until(() => play.server.duels.Count == 2));
-				var dropped = play.server.duels[1];
-				var substitute = play.server.duels[2];
-				Assert.True(dropped.finished && dropped.gone[dropped.Side(other.idx)]);
-				Assert.True(substitute.ai);
-				Assert.Equal("Other", substitute.nicknames[1]);
-				Assert.True(play.Until(() => GameServerManager.singlePlayMode));
-				Assert.Equal(substitute.idx, PlayerPrefs.GetInt("duel_idx"));
-				// The rest is played against the AI (this player's moves by time-out), and the result is the substitute duel's.
-				Assert.True(play.Until(() => play.Do("show").Contains("resultPopup/Outcome"), 120));
-				Assert.True(substitute.winner >= 0);
-				Assert.Equal(-1, dropped.winner);
-				Assert.Equal(1, play.server.players.Values.Single(p => p != other).record);
-			}
-			finally
-			{
-				arena.turnLimit = turns;
-			}
-		}
+			using var play = Play.Lobby();
+			var other = play.Account("", "Other");
+			Page(play, "jbn_match.php", out _, "user_idx", other.idx, "nickname", "Other", "market_item", new List<object>());
+			play.server.opponentTimeoutSeconds = 0;
+			play.Do("tap MatchManager.StartOnlineGame");
+			Assert.True(play.Until(() => play.Do("show").Contains("The match continues against the computer.")));
+			Assert.True(play.Until(() => play.server.duels.Count == 2));
+			var dropped = play.server.duels[1];
+			var substitute = play.server.duels[2];
+			Assert.True(dropped.finished && dropped.gone[dropped.Side(other.idx)]);
+			Assert.True(substitute.ai);
+			Assert.Equal("Other", substitute.nicknames[1]);
+			Assert.True(play.Until(() => GameServerManager.singlePlayMode));
+			Assert.Equal(substitute.idx, PlayerPrefs.GetInt("duel_idx"));
+			// The rest is played against the AI (this player's moves by time-out), and the result is the substitute duel's.
+			Assert.True(play.Until(() => play.Do("show").Contains("resultPopup/Outcome"), 120));
+			Assert.True(substitute.winner >= 0);
+			Assert.Equal(-1, dropped.winner);
+			Assert.Equal(1, play.server.players.Values.Single(p => p != other).record);
+		});
 
 		/// <summary>Before a search: a ranking reward waiting sends the player to the ranking; four reward chests ask first (No: no search).</summary>
 		[Theory]
@@ -295,7 +274,7 @@ namespace Game.Tests
 			play.server.aiWaitSeconds = 600;
 			play.Do("tap MatchManager.StartOnlineGame");
 			play.Do("wait 2");
-			var other = Account(play, "", "Other");
+			var other = play.Account("", "Other");
 			if (opponentArrived)
 				Assert.Equal(0L, Page(play, "jbn_match.php", out _, "user_idx", other.idx, "nickname", "Other", "market_item", new List<object>())["match_status"]);
 			play.Do("tap " + Search + "/" + Search + ".Cancel");

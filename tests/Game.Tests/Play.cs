@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Linq;
 using Host;
 using UnityEngine;
 
@@ -26,13 +28,17 @@ namespace Game.Tests
 		/// logged in, named itself in the nickname popup and waits in LobbyScene with the lobby's start
 		/// done and the popups it opened (notices) closed with Back.
 		/// </summary>
-		public static Play Lobby(string nickname = "Tester", params string[] args)
+		public static Play Lobby(string nickname = "Tester", params string[] args) => LoggedIn("GuestLoginButton", nickname, args);
+
+		/// <summary>As Lobby, logged in with the button login (the guest login asks first: OK).</summary>
+		public static Play LoggedIn(string login, string nickname, params string[] args)
 		{
 			var play = new Play(args);
 			play.server.startTutorialProgress = 4;
 			play.Do("wait 6");
-			play.Do("tap GuestLoginButton");
-			play.Do("tap OkButton");
+			play.Do("tap " + login);
+			if (login == "GuestLoginButton")
+				play.Do("tap OkButton");
 			play.Until(() => play.session.Find("NicknameInput", out _) != null);
 			foreach (var player in play.server.players.Values)
 				player.gifts.Clear();
@@ -45,6 +51,47 @@ namespace Game.Tests
 		}
 
 		public GameServer.StandInServer server => session.server;
+
+		/// <summary>The one player the server holds.</summary>
+		public GameServer.Player player => server.players.Values.Single();
+
+		/// <summary>An account the server already knows (named, tutorial step given, no gifts waiting).</summary>
+		public GameServer.Player Account(string socialId, string nickname, int tutorial = 4)
+		{
+			var p = server.NewPlayer();
+			lock (server)
+			{
+				p.socialId = socialId;
+				p.nickname = nickname;
+				p.tutorial = tutorial;
+				p.gifts.Clear();
+			}
+			return p;
+		}
+
+		/// <summary>Changes the player on the server (as earlier lobby actions or rewards left it), then the lobby reloads the user data as after a match.</summary>
+		public GameServer.Player ChangePlayer(Action<GameServer.Player> change)
+		{
+			var p = player;
+			lock (server)
+				change(p);
+			LobbyGUIManager.Instance.StartCoroutine(Reload());
+			Do("wait 2");
+			return p;
+		}
+
+		static IEnumerator Reload()
+		{
+			yield return LocalPlayerController.Instance.Refresh();
+			LobbyGUIManager.Instance.Refresh();
+		}
+
+		/// <summary>The board waits for this player's move.</summary>
+		public static bool myTurn => UnityEngine.Object.FindObjectOfType<TouchInput>() != null;
+
+		public static void Has(string text, string show) => Xunit.Assert.True(show.Contains(text), "missing: " + text + "\n" + show);
+
+		public static void HasNot(string text, string show) => Xunit.Assert.False(show.Contains(text), "present: " + text + "\n" + show);
 
 		public string Do(string command) => session.Execute(command);
 

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Linq;
 using GameServer;
 using Xunit;
@@ -23,23 +22,6 @@ namespace Game.Tests
 			return play;
 		}
 
-		static Player Me(Play play) => play.server.players.Values.Single();
-
-		/// <summary>Changes the player on the server, then the lobby reloads the user data as it does after a match.</summary>
-		static void Server(Play play, Action<Player> change)
-		{
-			lock (play.server)
-				change(Me(play));
-			LobbyGUIManager.Instance.StartCoroutine(Reload());
-			play.Do("wait 2");
-		}
-
-		static IEnumerator Reload()
-		{
-			yield return LocalPlayerController.Instance.Refresh();
-			LobbyGUIManager.Instance.Refresh();
-		}
-
 		static Chest RewardChest(Player p, int type, bool activated = false, int secondsLeft = 0)
 		{
 			var c = new Chest { id = "r" + type, type = type, arena = p.arena, activated = activated, openAt = DateTime.Now.AddSeconds(secondsLeft) };
@@ -59,8 +41,8 @@ namespace Game.Tests
 		public void OpeningAFreeChestShowsTheRewardsAndTheNewGold()
 		{
 			using var play = Lobby();
-			var before = Me(play).freeChests[0].id;
-			int gold = Me(play).gold;
+			var before = play.player.freeChests[0].id;
+			int gold = play.player.gold;
 			Assert.Equal("on", Label(play.Do("show"), "FreeChests/childRoot/000.item/onOwn"));
 			play.Do("tap FreeChests/childRoot/000.item");
 			play.Do("wait 1");
@@ -72,14 +54,14 @@ namespace Game.Tests
 			play.Do("wait 2");
 			show = play.Do("show");
 			Assert.Equal((gold + gained).ToString(), Label(show, "FrameTop/Golds"));
-			Assert.Equal(gold + gained, Me(play).gold);
-			Assert.NotEqual(before, Me(play).freeChests[0].id);
+			Assert.Equal(gold + gained, play.player.gold);
+			Assert.NotEqual(before, play.player.freeChests[0].id);
 			Assert.Equal("on", Label(show, "FreeChests/childRoot/000.item/onWaitToEarn"));
 
 			// the same slot again, now waiting: nothing is asked of the server
 			play.Do("tap FreeChests/childRoot/000.item");
 			play.Do("wait 1");
-			Assert.Equal(gold + gained, Me(play).gold);
+			Assert.Equal(gold + gained, play.player.gold);
 			Assert.Contains("popups: -", play.Do("show"));
 		}
 
@@ -90,16 +72,16 @@ namespace Game.Tests
 			play.Do("tap BlockChest/childRoot/000.item");
 			play.Do("wait 1");
 			Assert.Contains("popups: -", play.Do("show"));
-			Assert.False(Me(play).blockChest.opened);
+			Assert.False(play.player.blockChest.opened);
 
-			Server(play, p => p.blockChest.blocks = 30);
+			play.ChangePlayer(p => p.blockChest.blocks = 30);
 			Assert.Equal("on", Label(play.Do("show"), "BlockChest/childRoot/000.item/onOpenable"));
 			play.Do("tap BlockChest/childRoot/000.item");
 			play.Do("wait 1");
 			Assert.Contains("popups: " + Gui + "RewardPopup", play.Do("show"));
 			play.Do("tap RewardPopup/CloseButton");
 			play.Do("wait 2");
-			Assert.True(Me(play).blockChest.opened);
+			Assert.True(play.player.blockChest.opened);
 			Assert.Equal("on", Label(play.Do("show"), "BlockChest/childRoot/000.item/onAlreadyOpend"));
 		}
 
@@ -109,7 +91,7 @@ namespace Game.Tests
 		public void UnlockingAChestStartsItsTimeAndBlocksTheOthers()
 		{
 			using var play = Lobby();
-			Server(play, p => { RewardChest(p, Tables.SilverChest); RewardChest(p, Tables.GoldChest); });
+			play.ChangePlayer(p => { RewardChest(p, Tables.SilverChest); RewardChest(p, Tables.GoldChest); });
 			var show = play.Do("show");
 			Assert.Equal("Silver locked", Label(show, "RewardChest0"));
 			play.Do("tap RewardChest0");
@@ -118,7 +100,7 @@ namespace Game.Tests
 			Assert.Equal("3:00:00", Label(show, "ChestOpenPopup/presentRequireToOpen"));
 			play.Do("tap ActivateChestToUnlock");
 			play.Do("wait 1");
-			Assert.True(Me(play).rewardChests[0].activated);
+			Assert.True(play.player.rewardChests[0].activated);
 			Assert.StartsWith("Silver opens in 107", Label(play.Do("show"), "RewardChest0"));
 
 			play.Do("tap RewardChest1");
@@ -131,7 +113,7 @@ namespace Game.Tests
 		public void OpeningAChestNowCostsAGemForEachTenMinutesLeft()
 		{
 			using var play = Lobby();
-			Server(play, p => RewardChest(p, Tables.SilverChest, activated: true, secondsLeft: 1500));
+			play.ChangePlayer(p => RewardChest(p, Tables.SilverChest, activated: true, secondsLeft: 1500));
 			play.Do("tap RewardChest0");
 			Assert.Equal("3", Label(play.Do("show"), "ChestOpenPopup/presentCost"));
 			play.Do("tap OpenChestWithGem");
@@ -139,8 +121,8 @@ namespace Game.Tests
 			Assert.Contains("popups: " + Gui + "RewardPopup", play.Do("show"));
 			play.Do("tap RewardPopup/CloseButton");
 			play.Do("wait 2");
-			Assert.Equal(97, Me(play).gems);
-			Assert.Empty(Me(play).rewardChests);
+			Assert.Equal(97, play.player.gems);
+			Assert.Empty(play.player.rewardChests);
 			var show = play.Do("show");
 			Assert.Equal("97", Label(show, "FrameTop/Gems"));
 			Assert.Equal("empty", Label(show, "RewardChest0"));
@@ -150,14 +132,14 @@ namespace Game.Tests
 		public void OpeningWithTooFewGemsIsRefusedForRewardAndShopChests()
 		{
 			using var play = Lobby();
-			Server(play, p => { RewardChest(p, Tables.GoldChest); p.freeGem = 40; });
+			play.ChangePlayer(p => { RewardChest(p, Tables.GoldChest); p.freeGem = 40; });
 			play.Do("tap RewardChest0");
 			play.Do("tap OpenChestWithGem");
 			play.Do("wait 1");
 			var show = play.Do("show");
 			Assert.Contains(NotEnoughGems, show);
 			Assert.Contains("popups: " + Gui + "ChestOpenPopup", show);
-			Assert.Single(Me(play).rewardChests);
+			Assert.Single(play.player.rewardChests);
 			play.Do("tap OkButton");
 
 			play.Do("tap ChestShelf/childRoot/000.item");
@@ -165,35 +147,35 @@ namespace Game.Tests
 			play.Do("tap OpenChestWithGem");
 			play.Do("wait 1");
 			Assert.Contains(NotEnoughGems, play.Do("show"));
-			Assert.Equal(40, Me(play).gems);
+			Assert.Equal(40, play.player.gems);
 			play.Do("tap OkButton");
 
-			Server(play, p => p.freeGem = 250);
+			play.ChangePlayer(p => p.freeGem = 250);
 			play.Do("tap ChestShelf/childRoot/000.item");
 			play.Do("tap OpenChestWithGem");
 			play.Do("wait 1");
 			Assert.Contains("popups: " + Gui + "RewardPopup", play.Do("show"));
-			Assert.InRange(Me(play).gems, 51, 53);   // 200 paid, 1 to 3 found inside
+			Assert.InRange(play.player.gems, 51, 53);   // 200 paid, 1 to 3 found inside
 		}
 
 		[Fact]
 		public void AnAdTakesHalfAnHourOffTheChestInProgress()
 		{
 			using var play = Lobby();
-			Server(play, p => { RewardChest(p, Tables.SilverChest, activated: true, secondsLeft: 3600); RewardChest(p, Tables.GoldChest); });
-			var openAt = Me(play).rewardChests[0].openAt;
+			play.ChangePlayer(p => { RewardChest(p, Tables.SilverChest, activated: true, secondsLeft: 3600); RewardChest(p, Tables.GoldChest); });
+			var openAt = play.player.rewardChests[0].openAt;
 			play.Do("tap RewardChest1");
 			Assert.DoesNotContain("AdsChestDecrease", play.Do("show"));
 			play.Do("tap ChestOpenPopup/CloseButton");
 			// the ad network is picked at random; one whose video is still loading shows nothing, so the player asks again
-			for (int i = 0; i < 8 && Me(play).adCount[1] == 0; i++)
+			for (int i = 0; i < 8 && play.player.adCount[1] == 0; i++)
 			{
 				play.Do("tap RewardChest0");
 				play.Do("tap AdsChestDecrease");
 				play.Do("wait 3");
 			}
-			Assert.Equal(1, Me(play).adCount[1]);
-			Assert.Equal(openAt.AddMinutes(-30), Me(play).rewardChests[0].openAt);
+			Assert.Equal(1, play.player.adCount[1]);
+			Assert.Equal(openAt.AddMinutes(-30), play.player.rewardChests[0].openAt);
 			Assert.StartsWith("Silver opens in 17", Label(play.Do("show"), "RewardChest0"));
 		}
 
@@ -211,8 +193,8 @@ namespace Game.Tests
 		public void LevellingUpACardTakesItsCardsAndGoldAndCanRaiseThePlayerLevel()
 		{
 			using var play = Lobby();
-			Server(play, p => { p.Card(1100003).colors[0].exp = 5; p.exp = 19; });
-			int gold = Me(play).gold;
+			play.ChangePlayer(p => { p.Card(1100003).colors[0].exp = 5; p.exp = 19; });
+			int gold = play.player.gold;
 			play.Do("tap 0.3.1100003.item");
 			Assert.Equal("5/2", Label(play.Do("show"), Card0 + "/presentExp"));
 			play.Do("tap " + Card0);
@@ -229,8 +211,8 @@ namespace Game.Tests
 			Assert.Equal("2", Label(show, "FrameTop/Level"));
 			Assert.Equal("2", Label(show, "PlayerLevelUpPopup/presentLevel"));
 			Assert.Equal("on", Label(show, "PlayerLevelUpPopup/presentDeckSizeUp"));
-			var c = Me(play).Card(1100003).colors[0];
-			Assert.Equal((2, 3, gold - 5, 2, 3), (c.level, c.exp, Me(play).gold, Me(play).level, Me(play).exp));
+			var c = play.player.Card(1100003).colors[0];
+			Assert.Equal((2, 3, gold - 5, 2, 3), (c.level, c.exp, play.player.gold, play.player.level, play.player.exp));
 		}
 
 		[Fact]
@@ -243,13 +225,13 @@ namespace Game.Tests
 			Assert.DoesNotContain("CardLevelUpPopup", play.Do("show").Split('\n')[1]);
 			play.Do("tap CardItemInfoPopup/CloseButton");
 
-			Server(play, p => { p.Card(1100003).colors[0].exp = 5; p.gold = 3; });
+			play.ChangePlayer(p => { p.Card(1100003).colors[0].exp = 5; p.gold = 3; });
 			play.Do("tap 0.3.1100003.item");
 			play.Do("tap " + Card0);
 			var show = play.Do("show");
 			Assert.Contains("Notification Popup/message: You don't have enough gold.", show);
 			Assert.DoesNotContain("CardLevelUpPopup", show.Split('\n')[1]);
-			Assert.Equal(1, Me(play).Card(1100003).colors[0].level);
+			Assert.Equal(1, play.player.Card(1100003).colors[0].level);
 		}
 
 		[Fact]
@@ -258,19 +240,19 @@ namespace Game.Tests
 			using var play = Lobby();
 			play.Do("tap Deck/childRoot/002.item");   // locked at level 1
 			Assert.Contains("popups: -", play.Do("show"));
-			Server(play, p => p.level = 2);
+			play.ChangePlayer(p => p.level = 2);
 			play.Do("tap Deck/childRoot/002.item");   // open, but every card with a slot is in the deck
 			Assert.Contains("Notification Popup/message: You have no cards to equip.", play.Do("show"));
 			play.Do("tap OkButton");
 
-			Server(play, p => { GiveSlot(p, 1100005); GiveSlot(p, 1100007); });
+			play.ChangePlayer(p => { GiveSlot(p, 1100005); GiveSlot(p, 1100007); });
 			play.Do("tap Deck/childRoot/002.item");
 			var show = play.Do("show");
 			Assert.Equal("1100005", Label(show, "EquipCardPopup/childRoot/000.item/presentType"));
 			Assert.Equal("1100007", Label(show, "EquipCardPopup/childRoot/001.item/presentType"));
 			play.Do("tap EquipCardPopup/childRoot/001.item");
 			play.Do("wait 1");
-			Assert.Equal(2, Me(play).cards[1100007].position);
+			Assert.Equal(2, play.player.cards[1100007].position);
 			Assert.Equal("1100007", Label(play.Do("show"), "CardInventory/Deck/childRoot/002.item/presentType"));
 
 			// from the card's details: its Equip button, then a deck slot (the locked ones take no tap)
@@ -280,8 +262,8 @@ namespace Game.Tests
 			Assert.Contains(Gui + "SelectSlotPopup", play.Do("show").Split('\n')[1]);
 			play.Do("tap SelectSlotPopup/childRoot/000.item");
 			play.Do("wait 1");
-			Assert.Equal(0, Me(play).cards[1100005].position);
-			Assert.Equal(-1, Me(play).cards[1100003].position);
+			Assert.Equal(0, play.player.cards[1100005].position);
+			Assert.Equal(-1, play.player.cards[1100003].position);
 			Assert.Equal("1100005", Label(play.Do("show"), "CardInventory/Deck/childRoot/000.item/presentType"));
 		}
 
@@ -315,7 +297,7 @@ namespace Game.Tests
 			Assert.Contains("Notification Popup/message: You have no cards to equip.", play.Do("show"));
 			play.Do("tap OkButton");
 
-			Server(play, p => { p.Card(1100015).colors[2].exp = 3; p.Card(1100021).colors[1].exp = 1; });
+			play.ChangePlayer(p => { p.Card(1100015).colors[2].exp = 3; p.Card(1100021).colors[1].exp = 1; });
 			play.Do("tap RequestCardButton");
 			var show = play.Do("show");
 			Assert.Equal("Request card item", Label(show, "RequestCardPopup/presentTitle"));
@@ -333,8 +315,8 @@ namespace Game.Tests
 		public void DealCardsAreBoughtOneOrAllAndMissingGoldIsCoveredWithGems()
 		{
 			using var play = Lobby();
-			var deal = Me(play).deals.First(d => !d.isSlot);
-			int gold = Me(play).gold;
+			var deal = play.player.deals.First(d => !d.isSlot);
+			int gold = play.player.gold;
 			play.Do("tap CardShelf.OnShow");
 			play.Do("wait 1");
 			play.Do("tap CardShelf/childRoot/000.item");
@@ -343,18 +325,18 @@ namespace Game.Tests
 			Assert.Equal("1100", Label(show, "CardPurchasePopup/BuyAll/presentPrice"));
 			play.Do("tap BuyOne");
 			play.Do("wait 1");
-			Assert.Equal((1, gold - 20), (deal.purchased, Me(play).gold));
+			Assert.Equal((1, gold - 20), (deal.purchased, play.player.gold));
 			Assert.Equal((gold - 20).ToString(), Label(play.Do("show"), "FrameTop/Golds"));
 
 			// 1080 for the other nine with 100 gold: 55 gems cover the 980 missing
-			Server(play, p => p.gold = 100);
+			play.ChangePlayer(p => p.gold = 100);
 			play.Do("tap CardShelf/childRoot/000.item");
 			Assert.Equal("1080", Label(play.Do("show"), "CardPurchasePopup/BuyAll/presentPrice"));
 			play.Do("tap BuyAll");
 			Assert.Equal("55", Label(play.Do("show"), "EnoughGoldPopup/amount"));
 			play.Do("tap ConfirmBuy");
 			play.Do("wait 3");
-			Assert.Equal((10, 10, 100 - 55), (deal.purchased, Me(play).gold, Me(play).gems));
+			Assert.Equal((10, 10, 100 - 55), (deal.purchased, play.player.gold, play.player.gems));
 			show = play.Do("show");
 			Assert.Equal("10", Label(show, "FrameTop/Golds"));
 			Assert.DoesNotContain("CardPurchasePopup", show.Split('\n')[1]);
@@ -369,60 +351,60 @@ namespace Game.Tests
 		public void GemsThatCannotCoverTheGoldRefuseTheDeal()
 		{
 			using var play = Lobby();
-			Server(play, p => { p.gold = 0; p.freeGem = 1; });
+			play.ChangePlayer(p => { p.gold = 0; p.freeGem = 1; });
 			play.Do("tap CardShelf/childRoot/000.item");
 			play.Do("tap BuyOne");
 			Assert.Equal("2", Label(play.Do("show"), "EnoughGoldPopup/amount"));
 			play.Do("tap ConfirmBuy");
 			play.Do("wait 1");
 			Assert.Contains(NotEnoughGems, play.Do("show"));
-			Assert.All(Me(play).deals, d => Assert.Equal(0, d.purchased));
+			Assert.All(play.player.deals, d => Assert.Equal(0, d.purchased));
 		}
 
 		[Fact]
 		public void ACardSlotIsBoughtOnce()
 		{
 			using var play = Lobby();
-			var slot = Me(play).deals.First(d => d.isSlot);
-			int type = int.Parse(slot.cardId.Substring(0, 7)), gold = Me(play).gold;
-			string row = "CardShelf/childRoot/00" + Me(play).deals.IndexOf(slot) + ".item";
+			var slot = play.player.deals.First(d => d.isSlot);
+			int type = int.Parse(slot.cardId.Substring(0, 7)), gold = play.player.gold;
+			string row = "CardShelf/childRoot/00" + play.player.deals.IndexOf(slot) + ".item";
 			play.Do("tap " + row);
 			var price = int.Parse(Label(play.Do("show"), "CardPurchasePopup/BuyOne/presentPrice"));
 			play.Do("tap BuyOne");
 			play.Do("wait 1");
-			Assert.Equal(gold - price, Me(play).gold);
-			Assert.Contains(Me(play).cards[type].colors, c => c.slot);
+			Assert.Equal(gold - price, play.player.gold);
+			Assert.Contains(play.player.cards[type].colors, c => c.slot);
 			play.Do("tap " + row);
 			play.Do("tap BuyOne");
 			Assert.Contains("Notification Popup", play.Do("show"));
-			Assert.Equal(gold - price, Me(play).gold);
+			Assert.Equal(gold - price, play.player.gold);
 		}
 
 		[Fact]
 		public void AMatchItemIsBoughtForGold()
 		{
 			using var play = Lobby();
-			int gold = Me(play).gold;
+			int gold = play.player.gold;
 			play.Do("tap marketItemList/childRoot/000.item/purchase");
 			Assert.Equal("150 Gold", Label(play.Do("show"), "MarketItemPurchasePopup/price"));
 			play.Do("tap MarketItemPurchasePopup/Buy");
 			play.Do("wait 1");
-			Assert.Equal((4, gold - 150), (Me(play).market[1100011], Me(play).gold));
+			Assert.Equal((4, gold - 150), (play.player.market[1100011], play.player.gold));
 			Assert.Equal("4", Label(play.Do("show"), "marketItemList/childRoot/000.item/presentAmount"));
 
-			Server(play, p => p.gold = 100);
+			play.ChangePlayer(p => p.gold = 100);
 			play.Do("tap marketItemList/childRoot/000.item/purchase");
 			var show = play.Do("show");
 			Assert.Contains("Notification Popup/message: You don't have enough gold.", show);
 			Assert.DoesNotContain("MarketItemPurchasePopup", show.Split('\n')[1]);
-			Assert.Equal(4, Me(play).market[1100011]);
+			Assert.Equal(4, play.player.market[1100011]);
 		}
 
 		[Fact]
 		public void AutoBuyIsKeptAndBuysAMissingItemAtMatchStartWhenGoldAllows()
 		{
 			using var play = Lobby();
-			Server(play, p => { p.market[1100011] = 0; p.gold = 100; });
+			play.ChangePlayer(p => { p.market[1100011] = 0; p.gold = 100; });
 			play.Do("tap marketItemList/childRoot/000.item/autoPurchase");
 			Assert.Contains("toggle " + Gui + "marketItemList/childRoot/000.item/autoPurchase: on", play.Do("show"));
 			Assert.True(LocalPropertyManager.GetAutoPurchase(1100011));
@@ -434,7 +416,7 @@ namespace Game.Tests
 			Assert.Empty(play.server.waiting);
 			play.Do("tap OkButton");
 
-			Server(play, p => p.gold = 1000);
+			play.ChangePlayer(p => p.gold = 1000);
 			play.Do("tap MatchManager.StartOnlineGame");
 			play.Do("wait 1");
 			Assert.Contains(1100011L, play.server.waiting.Single().items.Select(Convert.ToInt64));
@@ -444,19 +426,19 @@ namespace Game.Tests
 		public void GoldIsBoughtWithGems()
 		{
 			using var play = Lobby();
-			int gold = Me(play).gold;
+			int gold = play.player.gold;
 			play.Do("tap GoldShelf/childRoot/000.item");
 			Assert.Equal("1000", Label(play.Do("show"), "MoneyPurchasePopup/amount"));
 			play.Do("tap MoneyPurchasePopup/Buy");
 			play.Do("wait 3");
-			Assert.Equal((gold + 1000, 40), (Me(play).gold, Me(play).gems));
+			Assert.Equal((gold + 1000, 40), (play.player.gold, play.player.gems));
 			Assert.Equal("40", Label(play.Do("show"), "FrameTop/Gems"));
 
 			play.Do("tap GoldShelf/childRoot/000.item");
 			play.Do("tap MoneyPurchasePopup/Buy");
 			play.Do("wait 1");
 			Assert.Contains(NotEnoughGems, play.Do("show"));
-			Assert.Equal(40, Me(play).gems);
+			Assert.Equal(40, play.player.gems);
 		}
 
 		[Fact]
@@ -473,7 +455,7 @@ namespace Game.Tests
 			Assert.Equal("100", Label(show, "FrameTop/Gems"));
 			var purchase = play.server.purchases.Values.Single();
 			Assert.StartsWith("failed: ", purchase[2]);
-			Assert.Equal(100, Me(play).gems);
+			Assert.Equal(100, play.player.gems);
 			Assert.Equal("", LocalPropertyManager.GetPurchaseTransaction());
 		}
 
@@ -487,7 +469,7 @@ namespace Game.Tests
 			play.Do("wait 2");
 			Assert.Equal("invalid receipt", play.server.purchases.Values.Single()[2]);
 			Assert.Contains("Notification Popup/message: ", play.Do("show"));
-			Assert.Equal(100, Me(play).gems);
+			Assert.Equal(100, play.player.gems);
 			Assert.Empty(InAppPurchaseTransactionHolder.GetTransactionList());
 		}
 
@@ -495,12 +477,12 @@ namespace Game.Tests
 		public void AnAdGivesFreeGems()
 		{
 			using var play = Lobby();
-			for (int i = 0; i < 8 && Me(play).adCount[0] == 0; i++)
+			for (int i = 0; i < 8 && play.player.adCount[0] == 0; i++)
 			{
 				play.Do("tap AdGem/AdsShow");
 				play.Do("wait 3");
 			}
-			Assert.Equal((1, 102), (Me(play).adCount[0], Me(play).gems));
+			Assert.Equal((1, 102), (play.player.adCount[0], play.player.gems));
 			Assert.Equal("102", Label(play.Do("show"), "FrameTop/Gems"));
 		}
 	}

@@ -1,6 +1,7 @@
 using System.Linq;
 using GameServer;
 using Xunit;
+using static Game.Tests.Play;
 
 namespace Game.Tests
 {
@@ -17,9 +18,9 @@ namespace Game.Tests
 		static Play Start(out Player me, int tutorial, string noMoreNotice, params string[] players)
 		{
 			var play = new Play("--google", "g111", "--facebook", "111", "--friends", "222,333,444");
-			me = Account(play, "111", "Me", tutorial);
+			me = play.Account("111", "Me", tutorial);
 			foreach (var id in players)
-				Account(play, id, "Friend" + id, 4);
+				play.Account(id, "Friend" + id);
 			if (noMoreNotice != null)
 				UnityEngine.PlayerPrefs.SetString("NoMoreOpenNotice", noMoreNotice);
 			play.Do("wait 6");
@@ -29,29 +30,12 @@ namespace Game.Tests
 			return play;
 		}
 
-		static Player Account(Play play, string socialId, string nickname, int tutorial)
-		{
-			var p = play.server.NewPlayer();
-			lock (play.server)
-			{
-				p.socialId = socialId;
-				p.nickname = nickname;
-				p.tutorial = tutorial;
-				p.gifts.Clear();
-			}
-			return p;
-		}
-
 		const string List = "LobbyGUIManager/FriendsList/";
 
 		static readonly string[] social = { "popups:", "FriendsList", "NewFriend", "ProfilePopup", "Rank", "Gift", "Notice", "ArenaInfo", "Help", "Survey", "Tutorial", "Notification Popup", "FriendInvite", "OpenText" };
 
 		/// <summary>The lines of show that concern these jobs.</summary>
 		static string Show(Play play) => string.Join("\n", play.Do("show").Split('\n').Where(l => !l.StartsWith("buttons:") && social.Any(l.Contains)));
-
-		static void Has(string text, string show) => Assert.True(show.Contains(text), "missing: " + text + "\n" + show);
-
-		static void HasNot(string text, string show) => Assert.False(show.Contains(text), "present: " + text + "\n" + show);
 
 		static void GaveGold(Play play, Player giver, Player receiver)
 		{
@@ -77,7 +61,7 @@ namespace Game.Tests
 			HasNot("NewFriendNotificationPopup/childRoot", show);
 
 			// Facebook friend 444 starts playing: the next friend load lists and notices only him.
-			Account(play, "444", "Friend444", 4);
+			play.Account("444", "Friend444");
 			play.Do("wait 6");
 			show = Show(play);
 			Has("NewFriendNotificationPopup/childRoot/000.item/name: 444", show);
@@ -284,7 +268,7 @@ namespace Game.Tests
 		public void GiftsAreReceivedOneByOne()
 		{
 			using var play = new Play("--google", "g111", "--facebook", "111");
-			var me = Account(play, "111", "Me", 4);
+			var me = play.Account("111", "Me");
 			play.server.AddGift(me.idx, "gold", 0, 500);
 			play.server.AddGift(me.idx, "gem", 0, 20);
 			play.server.AddGift(me.idx, "market_item", 1100011, 2);
