@@ -219,7 +219,6 @@ namespace Host
 			survey.frequencyList = Choices("frequency", "FREQUENCY_TYPE_", 5, survey.SelectFrequencyPopupLIst, survey);
 			survey.submitBtn = Btn("SurveyPopup.Submit", survey.Submit, survey);
 			Btn("SurveyPopup.Close", survey.Close, survey);
-			Btn("SurveyPopup.OpenWaitClosePopup", () => gui.StartCoroutine(survey.OpenWaitClosePopup()), gui);
 		}
 
 		/// <summary>A popup list of prefix1..prefixN with a button for each choice, named after it.</summary>

@@ -104,6 +104,13 @@ public class LobbyInitializer : MonoBehaviour
         yield return null;
 
         yield return StartCoroutine(LoadNotice());
+
+        var surveyWanted = false;
+        yield return GameServerManager.lobbyServer.SurveyCheck((result) => surveyWanted = result, OnError);
+        if (surveyWanted)
+        {
+            yield return StartCoroutine(GenericSingleton<LobbyGUIManager>.Instance.surveyPopup.OpenWaitClosePopup());
+        }
     }
 
     private IEnumerator LoadNotice()

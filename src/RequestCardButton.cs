@@ -50,6 +50,14 @@ public class RequestCardButton : MonoBehaviour {
         if (cancel) { yield break; }
 
         using(var block = LobbyGUIManager.Instance.BlockInputs()) {
+            var maxAmount = -1;
+            yield return GameServerManager.lobbyServer.RequestCard(ownCards[selected].rawId, (result) => maxAmount = result, LocalPlayer.OnError);
+            if(maxAmount == 0) {
+                LobbyError.CannotRequestCard();
+            }
+            if(maxAmount > 0) {
+                yield return LocalPlayerController.Instance.Refresh();
+            }
         }
 
         Refresh();

@@ -264,6 +264,9 @@ public class SocialPlatformService : GenericSingleton<SocialPlatformService>, Sn
     //===============================================
     public void BlockMessage(System.Action callback = null)
     {
+        hasMessageBlocked = true;
+        if (callback != null)
+            callback();
     }
 
     //===============================================

@@ -292,6 +292,7 @@ namespace Game.Tests
 			Assert.Equal(best, gpgs.leaderboardScores["LEADERBOARD_ID_TROPHY"]);
 		}
 
+		/// <summary>Jobs 20 and 17: blocking social messages, then logging out.</summary>
 		[Fact]
 		public void LogOutSignsOutOfFacebookAndGoesBackToTheStart()
 		{
@@ -299,6 +300,7 @@ namespace Game.Tests
 			play.Do("tap SettingPopup.Open");
 			play.Do("tap BlockMessageButton");
 			Assert.Contains("popups: UI Root/LobbyGUIManager/SettingPopup\n", play.Do("show"));
+			Assert.False(LocalPropertyManager.IsAvailableKakaoMsg());
 			play.Do("tap SnsLogoutButton");
 			Assert.False(Facebook.Unity.FB.IsLoggedIn);
 			Assert.False(GenericSingleton<SocialPlatformService>.Instance.IsAuthenticated());

@@ -24,7 +24,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// A new guest (server setting startTutorialProgress 4: tutorial finished, no welcome gift) who
+		/// A new guest (server setting startTutorialProgress 4: tutorial finished, no welcome gift, survey sent) who
 		/// logged in, named itself in the nickname popup and waits in LobbyScene with the lobby's start
 		/// done and the popups it opened (notices) closed with Back.
 		/// </summary>
@@ -41,7 +41,10 @@ namespace Game.Tests
 				play.Do("tap OkButton");
 			play.Until(() => play.session.Find("NicknameInput", out _) != null);
 			foreach (var player in play.server.players.Values)
+			{
 				player.gifts.Clear();
+				player.surveyDone = true;
+			}
 			play.Do("type NicknameInput " + nickname);
 			play.Do("tap NicknamePopup.NicknameChange");
 			play.Do("wait 3");

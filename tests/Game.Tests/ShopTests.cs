@@ -306,7 +306,15 @@ namespace Game.Tests
 			Assert.Equal("1100015", Label(show, "RequestCardPopup/childRoot/001.item/presentType"));
 			Assert.Null(Label(show, "RequestCardPopup/childRoot/002.item/presentType"));
 			play.Do("tap RequestCardPopup/childRoot/001.item");
-			Assert.DoesNotContain("RequestCardPopup", play.Do("show").Split('\n')[1]);
+			play.Do("wait 2");
+			show = play.Do("show");
+			Assert.DoesNotContain("RequestCardPopup", show.Split('\n')[1]);
+			Assert.Equal("11000152", play.player.requestCardId);
+			Assert.Equal("1100015", Label(show, "RequestCardButton/request/presentCardType"));
+			Assert.Equal("0/1", Label(show, "RequestCardButton/request/presentCardAmount"));
+
+			play.Do("tap RequestCardButton");
+			Assert.Contains("Notification Popup/message: You already have an open card request.", play.Do("show"));
 		}
 
 		// ---- 36-41: the shop ----

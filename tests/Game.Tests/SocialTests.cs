@@ -381,12 +381,13 @@ namespace Game.Tests
 			HasNot("HelpPopup/entries/childRoot/000.item/text", show);
 		}
 
+		/// <summary>Job 54: the lobby's start opens the survey once its other popups are closed, until the survey is sent.</summary>
 		[Fact]
-		public void TheSurveyIsSentWithGenderAgeAndFrequency()
+		public void TheSurveyOpensAtTheLobbyStartUntilItIsSent()
 		{
 			using var play = Lobby(out var me, 4);
+			HasNot("SurveyPopup", Show(play));
 			play.Do("tap NoticePopup.Close");
-			play.Do("tap SurveyPopup.OpenWaitClosePopup");
 			play.Do("wait 1");
 			Has("popups: UI Root/LobbyGUIManager/SurveyPopup", Show(play));
 			play.Do("tap SurveyPopup/female");
@@ -399,6 +400,12 @@ namespace Game.Tests
 			play.Do("tap SurveyPopup.Submit");
 			play.Do("wait 1");
 			Assert.Equal(new[] { 2, 3, 2 }, me.surveyAnswers);
+			HasNot("SurveyPopup", Show(play));
+
+			UnityEngine.SceneManagement.SceneManager.LoadScene("LobbyScene");
+			play.Do("wait 5");
+			play.Do("tap NoticePopup.Close");
+			play.Do("wait 1");
 			HasNot("SurveyPopup", Show(play));
 		}
 
