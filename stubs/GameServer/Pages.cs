@@ -495,7 +495,7 @@ namespace GameServer
 			var p = P(r);
 			if (p == null) return NoUser;
 			if (p.adCount[0] >= Tables.adMaxCount[0]) return R(6500, D("status", 0));
-			p.adCount[0]++; p.freeGem += 2;
+			p.adCount[0]++; p.freeGem += 10;   // the reward the lobby shows (AdGemPresenter)
 			return R(6500, D("status", 1));
 		}
 		Reply AdChest(Dictionary<string, object> r)

@@ -482,8 +482,8 @@ namespace Game.Tests
 				play.Do("tap AdGem/AdsShow");
 				play.Do("wait 3");
 			}
-			Assert.Equal((1, 102), (play.player.adCount[0], play.player.gems));
-			Assert.Equal("102", Label(play.Do("show"), "FrameTop/Gems"));
+			Assert.Equal((1, 110), (play.player.adCount[0], play.player.gems));
+			Assert.Equal("110", Label(play.Do("show"), "FrameTop/Gems"));
 		}
 	}
 }
