@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: THE STATIC TABLES the login answer sends (arenas, cards, market
 // items, chests, shop, levels). The CSV files in assets/Csv (Arena, CardId, Items) must agree with the
-// ids here; /work/notes/server-tables.md lists them for the assets side.
+// ids here.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,7 +21,7 @@ namespace GameServer
 		public class Card { public int type, grade; }
 		public class Arena { public int id, turnLimit, trophy; public int[] newCards; }
 
-		// Card types (named in /work/notes/server-tables.md). Card id of a colour: type * 10 + colour.
+		// Card types (named in assets/Csv/CardId.csv). Card id of a colour: type * 10 + colour.
 		public static readonly Card[] cards = {
 			C(1100003, Normal), C(1100004, Normal), C(1100005, Normal), C(1100006, Normal), C(1100007, Normal), C(1100010, Normal), C(1100013, Normal),
 			C(1100008, Silver), C(1100009, Silver), C(1100014, Silver), C(1100016, Silver), C(1100018, Silver),
@@ -64,7 +64,7 @@ namespace GameServer
 		static readonly int[] gradeDivisor = { 50, 20, 5, 1 };      // fewer cards per level for rarer grades
 		static readonly int[] gradeStart = { 7, 5, 2, 0 };          // rarer grades start at a higher level row
 		static readonly int[] slotValue = { 1000, 250, 50, 10 };
-		static readonly int[] giveValue = { 0, 100, 25, 5 }, giveExp = { 0, 10, 5, 1 }, requestMax = { 0, 1, 4, 40 };
+		static readonly int[] giveValue = { 0, 100, 25, 5 }, giveExp = { 0, 10, 5, 1 }, requestMax = { 1, 1, 4, 40 };
 
 		public static int MaxLevel(int grade) { return levelCards.Length - gradeStart[grade]; }
 		public static void LevelRow(int grade, int level, out int cards, out int gold, out int userExp)
