@@ -187,7 +187,7 @@ namespace GameServer
 			return D("user_idx", p.idx, "nickname", p.nickname, "server_time", Time(now),
 				"currency", D("gold", p.gold, "cash_gem", p.cashGem, "free_gem", p.freeGem),
 				"combat", D("trophy", p.trophy, "user_level", p.level, "user_exp", p.exp, "arena", p.arena),
-				"item", D("market_item", p.market.Select(m => (object)D("item_type", m.Key, "amount", m.Value)).ToList(), "card_item", cardItems),
+				"item", D("market_item", Tables.marketItems.Keys.Select(t => (object)D("item_type", t, "amount", p.market.GetValueOrDefault(t))).ToList(), "card_item", cardItems),
 				"chest", D(
 					"free_chest", p.freeChests.Where(c => c != null).Select(c => (object)D("chest_id", c.id, "arena", c.arena, "earn_time", Seconds(c.openAt - now))).ToList(),
 					"reward_chest", p.rewardChests.Select(c => (object)D("chest_id", c.id, "arena", c.arena, "chest_type", c.type, "is_activate", c.activated ? 1 : 0, "open_time", c.activated ? Seconds(c.openAt - now) : 0)).ToList(),

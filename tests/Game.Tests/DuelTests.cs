@@ -165,8 +165,8 @@ namespace Game.Tests
 		public void AnItemIsUsedOnTheCellsTappedAndTheServerCountsItOff(string slot, int type, int taps)
 		{
 			using var play = Play.Lobby();
-			// earlier play left the player without hammers (the shop lists it at 0) and with a Stone card found in a chest
-			var market = play.ChangePlayer(p => { p.market[1100001] = 0; foreach (var c in p.Card(1100013).colors) { c.slot = true; c.level = c.exp = 1; } }).market;
+			// a Stone card found in a chest; the shop offers the hammer the player has none of
+			var market = play.ChangePlayer(p => { foreach (var c in p.Card(1100013).colors) { c.slot = true; c.level = c.exp = 1; } }).market;
 			if (type == 1100001)
 			{
 				play.Do("tap marketItemList/childRoot/003.item/purchase");
