@@ -166,12 +166,15 @@ namespace GameServer
 			return OpponentGone(d, s) ? R(4000, D("block_check", 2)) : R(4000, D("block_check", 1));
 		}
 
+		// An item used against the AI (sent once a duel for each item): one is counted off, or with none
+		// left (bought by auto-buy) its table price is charged. The result's item list counts nothing again.
 		Reply AutomatchItem(Dictionary<string, object> r)
 		{
 			var p = P(r);
 			if (p == null) return NoUser;
-			int t = ToInt(Str(r, "used_item_id"));
-			if (p.market.ContainsKey(t) && p.market[t] > 0) p.market[t]--;
+			int t = ToInt(Str(r, "used_item_id")), price;
+			if (p.market.GetValueOrDefault(t) > 0) p.market[t]--;
+			else if (Tables.marketItems.TryGetValue(t, out price)) p.gold = Math.Max(0, p.gold - price);
 			return R(6800);
 		}
 
@@ -260,11 +263,6 @@ namespace GameServer
 			int s;
 			var d = Touch(r, p, out s);
 			if (d == null) { d = NewDuel(p, null, new List<object>(), null, false, 0); s = 0; }
-			foreach (var used in List(r, "market_item"))
-			{
-				int t = ToInt(used);
-				if (Tables.marketItems.ContainsKey(t) && p.market.ContainsKey(t) && p.market[t] > 0) p.market[t]--;
-			}
 			Decide(d, s, Int(r, "my_score"), Int(r, "opponent_score"));
 			return R(4400, ResultJson(d, s));
 		}

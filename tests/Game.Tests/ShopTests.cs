@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using GameServer;
 using Xunit;
@@ -401,13 +402,13 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AutoBuyIsKeptAndBuysAMissingItemAtMatchStartWhenGoldAllows()
+		public void AutoBuyIsKeptAndAMissingItemIsPaidOnceWhenUsed()
 		{
 			using var play = Lobby();
-			play.ChangePlayer(p => { p.market[1100011] = 0; p.gold = 100; });
-			play.Do("tap marketItemList/childRoot/000.item/autoPurchase");
-			Assert.Contains("toggle " + Gui + "marketItemList/childRoot/000.item/autoPurchase: on", play.Do("show"));
-			Assert.True(LocalPropertyManager.GetAutoPurchase(1100011));
+			play.Do("tap marketItemList/childRoot/003.item/autoPurchase");   // the hammer, none left
+			Assert.Contains("toggle " + Gui + "marketItemList/childRoot/003.item/autoPurchase: on", play.Do("show"));
+			Assert.True(LocalPropertyManager.GetAutoPurchase(1100001));
+			play.ChangePlayer(p => p.gold = 50);
 			play.Do("tap MatchManager.StartOnlineGame");
 			play.Do("wait 1");
 			var show = play.Do("show");
@@ -416,10 +417,29 @@ namespace Game.Tests
 			Assert.Empty(play.server.waiting);
 			play.Do("tap OkButton");
 
-			play.ChangePlayer(p => p.gold = 1000);
+			// against the AI the hammer is paid for when used, the eraser counted off, each once
+			var player = play.ChangePlayer(p => p.gold = 1000);
+			play.Do("tap MatchManager.StartSingleGame");
+			foreach (var slot in new[] { "Slot1", "Slot3" })
+			{
+				Assert.True(play.Until(() => Play.myTurn, 120));
+				play.Do("tap MyItems/marketItems/childRoot/" + slot + "/button");
+				var cell = play.Do("show").Split('\n').Single(l => l.StartsWith("UseItems:")).Split(' ')[1].Split(',');
+				play.Do($"swipe {cell[0]} {cell[1]} {cell[0]} {cell[1]}");
+				Assert.True(play.Until(() => !Play.myTurn, 10));
+			}
+			Assert.True(play.Until(() => play.Do("show").Contains("popups: UI Root/InGameGUIManager/resultPopup"), 900));
+			int gold = 900 + play.server.duels.Values.Single().goldDiff[0];
+			Assert.Equal((gold, 0, 2), (player.gold, player.market.GetValueOrDefault(1100001), player.market[1100011]));
+
+			// a search buys it at the start
+			play.Do("tap resultPopup/closeButton");
+			Assert.True(play.Until(() => play.scene == "LobbyScene", 30));
+			play.Do("wait 3");
 			play.Do("tap MatchManager.StartOnlineGame");
 			play.Do("wait 1");
-			Assert.Contains(1100011L, play.server.waiting.Single().items.Select(Convert.ToInt64));
+			Assert.Contains(1100001L, play.server.waiting.Single().items.Select(Convert.ToInt64));
+			Assert.Equal((gold - 100, 1), (player.gold, player.market[1100001]));
 		}
 
 		[Fact]
