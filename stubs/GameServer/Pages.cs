@@ -669,14 +669,11 @@ namespace GameServer
 				"ranking_reward", Tables.rankingReward.Cast<object>().ToList()));
 		}
 		// Ends the ranking season: every ranked player with a reward gets it waiting for RankingReward.
-		public void EndSeason()
+		void EndSeason()
 		{
-			lock (this)
-			{
-				var ranked = Ranked();
-				for (int i = 0; i < ranked.Count; i++)
-					ranked[i].seasonReward = new SeasonReward { trophy = ranked[i].trophy, rank = i + 1, reward = RankReward(i + 1), state = RankReward(i + 1) > 0 ? 1 : 0 };
-			}
+			var ranked = Ranked();
+			for (int i = 0; i < ranked.Count; i++)
+				ranked[i].seasonReward = new SeasonReward { trophy = ranked[i].trophy, rank = i + 1, reward = RankReward(i + 1), state = RankReward(i + 1) > 0 ? 1 : 0 };
 		}
 		Reply RankingRewardCheck(Dictionary<string, object> r)
 		{

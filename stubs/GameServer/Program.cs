@@ -1,5 +1,6 @@
 // Stand-in for the game's servers: console start. Usage: --port N (0 = a free port), --assets DIR,
-// --version X.Y.Z, --ai-wait SECONDS, --tutorial N (new accounts' tutorial progress), --server-down.
+// --version X.Y.Z, --ai-wait SECONDS, --tutorial N (new accounts' tutorial progress), --server-down,
+// --season-end SECONDS (the ranking season ends, rewards by rank).
 // Listens on 127.0.0.1 only; Enter or Ctrl+C stops it.
 using System;
 using System.Threading;
@@ -23,6 +24,7 @@ namespace GameServer
 				case "--ai-wait": server.aiWaitSeconds = double.Parse(next, System.Globalization.CultureInfo.InvariantCulture); i++; break;
 				case "--tutorial": server.startTutorialProgress = int.Parse(next); i++; break;
 				case "--server-down": server.serverCondition = false; break;
+				case "--season-end": server.seasonSeconds = double.Parse(next, System.Globalization.CultureInfo.InvariantCulture); i++; break;
 				default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
 				}
 			}

@@ -38,6 +38,7 @@ namespace GameServer
 		public double opponentTimeoutSeconds = 60;     // a duel player silent this long counts as disconnected
 		public int startTutorialProgress = 0;          // 4 (Finish) skips the tutorial for new accounts
 		public int[] chestWeights = (int[])Tables.chestWeights.Clone();   // a won duel's reward chest odds, over Tables.chestRange
+		public double seasonSeconds = -1;              // the ranking season ends this long after Start (-1: never)
 		public TextWriter log;                         // request log, null = silent
 
 		const int FriendlyReadySeconds = 30;           // limit_time after a challenge is accepted
@@ -60,6 +61,8 @@ namespace GameServer
 		public Player Player(int idx) { lock (this) { Player p; players.TryGetValue(idx, out p); return p; } }
 
 		HttpListener listener;
+		DateTime started;
+		bool seasonEnded;
 		readonly Random random = new Random();
 		int nextIdx = 1000;
 		static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
@@ -74,6 +77,7 @@ namespace GameServer
 				probe.Stop();
 			}
 			Port = port;
+			started = Now;
 			listener = new HttpListener();
 			listener.Prefixes.Add(Address);
 			listener.Prefixes.Add("http://localhost:" + port + "/");   // still loopback only
@@ -152,6 +156,8 @@ namespace GameServer
 			Reply reply;
 			lock (this)
 			{
+				// The season ends at the first request after its time: the ranking is still as it stood then.
+				if (!seasonEnded && seasonSeconds >= 0 && (Now - started).TotalSeconds >= seasonSeconds) { seasonEnded = true; EndSeason(); }
 				if (!Pages().TryGetValue(Path.GetFileName(page), out handler)) reply = R(-9999);
 				else
 				{

@@ -231,7 +231,7 @@ namespace Game.Tests
 		{
 			using var play = Lobby(out var me, 4, "222");
 			lock (play.server) play.server.players.Values.Single(p => p.socialId == "222").SetTrophy(300);
-			play.server.EndSeason();
+			play.server.seasonSeconds = 0;   // the season ends now
 			play.Do("tap NewFriendNotificationPopup.Close");
 			play.Do("tap NoticePopup.Close");
 			var gems = me.gems;
