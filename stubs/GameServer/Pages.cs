@@ -70,6 +70,7 @@ namespace GameServer
 			for (int i = 0; i < 3; i++) p.freeChests[i] = NewChest(Tables.Wood, p.arena, Now);
 			p.blockChest = new BlockChest { id = "b" + nextChest++, arena = p.arena, resetAt = Now.Date.AddDays(1) };
 			p.gifts.Add(new Gift { idx = nextGift++, type = "gold", code = 0, amount = 500 });
+			foreach (var g in newAccountGifts) p.gifts.Add(new Gift { idx = nextGift++, type = g.type, code = g.code, amount = g.amount });
 			players[p.idx] = p;
 			Daily(p);
 			return p;
@@ -623,15 +624,6 @@ namespace GameServer
 			return R(6400, D("status", 1));
 		}
 
-		public Gift AddGift(int userIdx, string type, int code, int amount)
-		{
-			lock (this)
-			{
-				var g = new Gift { idx = nextGift++, type = type, code = code, amount = amount };
-				players[userIdx].gifts.Add(g);
-				return g;
-			}
-		}
 		Reply RequestGift(Dictionary<string, object> r)
 		{
 			var p = P(r);

@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: console start. Usage: --port N (0 = a free port), --assets DIR,
 // --version X.Y.Z, --ai-wait SECONDS, --tutorial N (new accounts' tutorial progress), --server-down,
-// --season-end SECONDS (the ranking season ends, rewards by rank).
+// --season-end SECONDS (the ranking season ends, rewards by rank), --gift TYPE:CODE:AMOUNT (repeatable:
+// a gift for each new account; TYPE gold, gem, card or market_item).
 // Listens on 127.0.0.1 only; Enter or Ctrl+C stops it.
 using System;
 using System.Threading;
@@ -25,6 +26,7 @@ namespace GameServer
 				case "--tutorial": server.startTutorialProgress = int.Parse(next); i++; break;
 				case "--server-down": server.serverCondition = false; break;
 				case "--season-end": server.seasonSeconds = double.Parse(next, System.Globalization.CultureInfo.InvariantCulture); i++; break;
+				case "--gift": var g = next.Split(':'); server.newAccountGifts.Add(new Gift { type = g[0], code = int.Parse(g[1]), amount = int.Parse(g[2]) }); i++; break;
 				default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
 				}
 			}

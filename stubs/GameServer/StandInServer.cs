@@ -39,6 +39,7 @@ namespace GameServer
 		public int startTutorialProgress = 0;          // 4 (Finish) skips the tutorial for new accounts
 		public int[] chestWeights = (int[])Tables.chestWeights.Clone();   // a won duel's reward chest odds, over Tables.chestRange
 		public double seasonSeconds = -1;              // the ranking season ends this long after Start (-1: never)
+		public readonly List<Gift> newAccountGifts = new List<Gift>();   // each new account gets these besides the welcome gold
 		public TextWriter log;                         // request log, null = silent
 
 		const int FriendlyReadySeconds = 30;           // limit_time after a challenge is accepted

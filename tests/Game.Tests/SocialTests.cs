@@ -268,11 +268,10 @@ namespace Game.Tests
 		public void GiftsAreReceivedOneByOne()
 		{
 			using var play = new Play("--google", "g111", "--facebook", "111");
-			var me = play.Account("111", "Me");
-			play.server.AddGift(me.idx, "gold", 0, 500);
-			play.server.AddGift(me.idx, "gem", 0, 20);
-			play.server.AddGift(me.idx, "market_item", 1100011, 2);
-			play.server.AddGift(me.idx, "card", 11000032, 3);
+			play.server.newAccountGifts.AddRange(new[] { new GameServer.Gift { type = "gem", amount = 20 },
+				new GameServer.Gift { type = "market_item", code = 1100011, amount = 2 }, new GameServer.Gift { type = "card", code = 11000032, amount = 3 } });
+			var me = play.server.NewPlayer();   // a new account: the welcome gold, then the gifts above
+			lock (play.server) { me.socialId = "111"; me.nickname = "Me"; me.tutorial = 4; }
 			int gold = me.gold, gems = me.gems, erasers = me.market[1100011], cards = me.Card(1100003).colors[2].exp;
 			play.Do("wait 6");
 			play.Do("tap AuthenticateManager.OnSocialLogin(true)");
