@@ -1,5 +1,5 @@
-// Stand-in for the game's servers: one handler per page of PROTOCOL.md, each computed from the
-// request and the in-memory state. Codes and keys follow the client's request classes in src/.
+// Stand-in for the game's servers: one handler per page of PROTOCOL.md that the client sends, each
+// computed from the request and the in-memory state. Codes and keys follow the client's request classes in src/.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,16 +17,16 @@ namespace GameServer
 				{ "jbn_activate_chest.php", ActivateChest }, { "jbn_open_chest.php", OpenChest }, { "norratia_reward_open.php", RewardOpen },
 				{ "jbn_levelup_card.php", LevelupCard }, { "jbn_equip_card.php", EquipCard }, { "jbn_purchase_market_item.php", PurchaseMarketItem },
 				{ "jbn_shop_card_list.php", ShopCardList }, { "jbn_purchase_card.php", r => PurchaseCard(r, false) }, { "jbn_purchase_slot.php", r => PurchaseCard(r, true) },
-				{ "jbn_purchase_gold.php", PurchaseGold }, { "jbn_purchase_gem.php", PurchaseGem }, { "jbn_purchase.php", PurchaseId },
+				{ "jbn_purchase_gold.php", PurchaseGold }, { "jbn_purchase.php", PurchaseId },
 				{ "norratia_receipt.php", Receipt }, { "jbn_purchaseok.php", PurchaseOk }, { "jbn_purchasefail.php", PurchaseFail },
 				{ "jbn_ranking_reward_check.php", RankingRewardCheck }, { "jbn_match.php", FindOpponent }, { "jbn_match_wait.php", WaitOpponent },
 				{ "jbn_match_cancel.php", CancelFindOpponent }, { "jbn_duel_start.php", DuelStart }, { "jbn_duel_input.php", DuelInput },
 				{ "jbn_duel_output.php", DuelOutput }, { "norratia_duel_validation.php", Validation }, { "jbn_duel_result.php", DuelResult },
 				{ "jbn_automatch_result.php", AutoMatchResult }, { "jbn_automatch_item.php", AutomatchItem }, { "jbn_change_automatch.php", ChangeAutoMatch },
 				{ "jbn_complete_tutorial.php", CompleteTutorial }, { "jbn_adtrophy.php", AdTrophy }, { "jbn_admarket.php", AdMarket },
-				{ "jbn_adchest.php", AdChest }, { "jbn_friends.php", Friends }, { "jbn_give_card.php", GiveCard }, { "jbn_request_card.php", RequestCard },
+				{ "jbn_adchest.php", AdChest }, { "jbn_friends.php", Friends }, { "jbn_request_card.php", RequestCard },
 				{ "jbn_friends_gold_give.php", GoldGive }, { "jbn_friends_gold_take.php", GoldTake }, { "jbn_friends_gold_take_all.php", GoldTakeAll },
-				{ "jbn_invite_reward.php", InviteReward }, { "jbn_invite_count.php", InviteCount }, { "norratia_update_social.php", UpdateSocial },
+				{ "jbn_invite_count.php", InviteCount },
 				{ "jbn_lookup_friendly_match.php", LookupFriendlyMatch }, { "jbn_friendly_match.php", RequestFriendlyMatch },
 				{ "norratia_friendly_match_contact_wait.php", WaitContact }, { "jbn_friendly_match_contact.php", Contact },
 				{ "jbn_friendly_match_ready.php", ReadyFriendlyMatch }, { "jbn_friendly_match_ok.php", FriendlyMatchOk },
@@ -34,7 +34,6 @@ namespace GameServer
 				{ "jbn_gift.php", RequestGift }, { "jbn_gift_get.php", ReceiveGift }, { "jbn_ranking.php", RankList },
 				{ "jbn_ranking_reward.php", RankingReward }, { "jbn_nickname.php", Nickname }, { "jbn_quit.php", QuitUser },
 				{ "norratia_survey_check.php", SurveyCheck }, { "norratia_survey.php", Survey }, { "jbn_push_gcm.php", PushToken },
-				{ "norratia_crash.php", r => R(0) },
 			});
 		}
 
@@ -195,7 +194,7 @@ namespace GameServer
 					"block_chest", D("chest_id", b.id, "arena", b.arena, "reset_time", Seconds(b.resetAt - now), "blocks", b.blocks, "req_block", b.reqBlocks, "is_opened", b.opened ? 1 : 0)),
 				"statistic", D("record", p.record, "win", p.win, "perfect_win", p.perfectWin, "found_card", foundCards, "max_card", Tables.cards.Length * Tables.Colors, "highest_trophy", p.highestTrophy),
 				"tutorial_progress", p.tutorial, "social_id", p.socialId ?? "",
-				"request_card", p.requestCardId == null ? null : D("card_id", p.requestCardId, "amount", p.requestAmount, "max_amount", p.requestMax),
+				"request_card", p.requestCardId == null ? null : D("card_id", p.requestCardId, "amount", 0, "max_amount", p.requestMax),
 				"ad_count", p.adCount.Cast<object>().ToList());
 		}
 
@@ -216,14 +215,6 @@ namespace GameServer
 			if (p == null) return R(4300, D("status", 0));
 			players.Remove(p.idx);
 			return R(4300, D("status", 1));
-		}
-
-		Reply UpdateSocial(Dictionary<string, object> r)
-		{
-			var p = P(r);
-			if (p == null) return NoUser;
-			p.socialId = Str(r, "social_id");
-			return R(2400, D("status", 1));
 		}
 
 		Reply PushToken(Dictionary<string, object> r)
@@ -466,7 +457,6 @@ namespace GameServer
 			if (bundle != null && p.SpendGems((int)bundle[2])) { p.gold += (int)bundle[1]; status = 1; }
 			return R(1600, D("status", status, "gold", p.gold, "cash_gem", p.cashGem, "free_gem", p.freeGem));
 		}
-		Reply PurchaseGem(Dictionary<string, object> r) { var p = P(r); return p == null ? NoUser : R(1700, D("status", 0, "cash_gem", p.cashGem)); }
 		Reply PurchaseId(Dictionary<string, object> r)
 		{
 			var p = P(r);
@@ -590,32 +580,10 @@ namespace GameServer
 			if (!Tables.ParseCardId(id, out type, out color)) return R(2600, D("status", 0));
 			int max = Tables.RequestMax(Tables.FindCard(type).grade);
 			if (max <= 0) return R(2610, D("status", 0));
-			p.requestCardId = id; p.requestAmount = 0; p.requestMax = max;
+			p.requestCardId = id; p.requestMax = max;
 			return R(2600, D("status", 1, "max_amount", max));
 		}
-		Reply GiveCard(Dictionary<string, object> r)
-		{
-			var p = P(r);
-			if (p == null) return NoUser;
-			Player q;
-			int type, color;
-			if (!players.TryGetValue(Int(r, "friend_id"), out q) || q.requestCardId == null || !Tables.ParseCardId(q.requestCardId, out type, out color)) return R(2710, D("status", 0));
-			int grade = Tables.FindCard(type).grade;
-			var mine = p.Card(type).colors[color];
-			if (mine.exp <= 0) return R(2720, D("status", 0));
-			if (q.requestAmount >= q.requestMax) return R(2730, D("status", 0));
-			mine.exp--; q.Card(type).colors[color].exp++; q.requestAmount++;
-			p.gold += Tables.GiveValue(grade); p.AddUserExp(Tables.GiveExp(grade));
-			return R(2700, D("status", 1, "available_give_amount", q.requestMax - q.requestAmount, "available_give_total_grade", grade));
-		}
 
-		Reply InviteReward(Dictionary<string, object> r)
-		{
-			var p = P(r);
-			if (p == null) return NoUser;
-			p.gold += 100;
-			return R(4500, D("status", 1, "user_exp", 0, "gold", 100, "gem", 0, "jackpot", 0));
-		}
 		Reply InviteCount(Dictionary<string, object> r)
 		{
 			var p = P(r);

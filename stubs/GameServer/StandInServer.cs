@@ -1,6 +1,6 @@
-// Stand-in for the game's servers (the lobby/duel/purchase/notification pages of PROTOCOL.md, the
-// version/condition/banner files and the asset-bundle download). Plain HTTP on 127.0.0.1 only; players
-// live in memory. Request body: "<json>&<length>"; reply: "<code>&<json>&<length of code&json>".
+// Stand-in for the game's servers (the lobby/duel/purchase/notification pages of PROTOCOL.md that the
+// client sends, the version/condition/banner files and the asset-bundle download). Plain HTTP on 127.0.0.1
+// only; players live in memory. Request body: "<json>&<length>"; reply: "<code>&<json>&<length of code&json>".
 // In-process use: new StandInServer().Start(0); server.Address; server.players; server.Stop().
 using System;
 using System.Collections.Generic;
@@ -59,7 +59,6 @@ namespace GameServer
 		public int Port { get; private set; }
 		public string Address { get { return "http://127.0.0.1:" + Port + "/"; } }
 		public DateTime Now { get { return DateTime.Now; } }
-		public Player Player(int idx) { lock (this) { Player p; players.TryGetValue(idx, out p); return p; } }
 
 		HttpListener listener;
 		DateTime started;

@@ -26,7 +26,7 @@ namespace GameServer
 		public Chest[] freeChests = new Chest[3];
 		public List<Chest> rewardChests = new List<Chest>();
 		public BlockChest blockChest;
-		public string requestCardId; public int requestAmount, requestMax;
+		public string requestCardId; public int requestMax;
 		public int[] adCount = new int[3];
 		public DateTime adDay, shopDay, lastSeen;
 		public List<Deal> deals = new List<Deal>();

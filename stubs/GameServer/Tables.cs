@@ -57,14 +57,14 @@ namespace GameServer
 		public static readonly object[][] gemBundles = { new object[] { "4", 80, 99 }, new object[] { "5", 500, 499 }, new object[] { "6", 1200, 999 }, new object[] { "7", 2500, 1999 }, new object[] { "8", 6500, 4999 } };
 		public static readonly Dictionary<int, int> shopChestPrices = new Dictionary<int, int> { { ShopEmerald, 200 }, { ShopSapphire, 450 }, { ShopDiamond, 900 } };
 
-		// Per grade: card level table (cards needed, gold, user exp per level), shop prices, slot value, gift value/exp, request max.
+		// Per grade: card level table (cards needed, gold, user exp per level), shop prices, slot value, request max.
 		static readonly int[] levelCards = { 2, 4, 10, 20, 50, 100, 200, 400, 800, 1000 };
 		static readonly int[] levelGold = { 5, 20, 50, 150, 400, 1000, 2000, 4000, 8000, 20000 };
 		static readonly int[] levelUserExp = { 4, 5, 6, 10, 25, 50, 100, 200, 400, 800 };
 		static readonly int[] gradeDivisor = { 50, 20, 5, 1 };      // fewer cards per level for rarer grades
 		static readonly int[] gradeStart = { 7, 5, 2, 0 };          // rarer grades start at a higher level row
 		static readonly int[] slotValue = { 1000, 250, 50, 10 };
-		static readonly int[] giveValue = { 0, 100, 25, 5 }, giveExp = { 0, 10, 5, 1 }, requestMax = { 1, 1, 4, 40 };
+		static readonly int[] requestMax = { 1, 1, 4, 40 };
 
 		public static int MaxLevel(int grade) { return levelCards.Length - gradeStart[grade]; }
 		public static void LevelRow(int grade, int level, out int cards, out int gold, out int userExp)
@@ -82,8 +82,6 @@ namespace GameServer
 			return Enumerable.Range(1, count).Select(i => basePrice * i).ToArray();
 		}
 		public static int SlotValue(int grade) { return slotValue[grade]; }
-		public static int GiveValue(int grade) { return giveValue[grade]; }
-		public static int GiveExp(int grade) { return giveExp[grade]; }
 		public static int RequestMax(int grade) { return requestMax[grade]; }
 
 		public static Card FindCard(int type) { return cards.FirstOrDefault(c => c.type == type); }
@@ -180,7 +178,7 @@ namespace GameServer
 			}
 			return new Dictionary<string, object> {
 				{ "item_type", c.type }, { "grade", c.grade }, { "require_table", levels }, { "slot_value", SlotValue(c.grade) },
-				{ "shop_value", ShopPrices(c.grade).Cast<object>().ToList() }, { "give_value", GiveValue(c.grade) }, { "give_exp", GiveExp(c.grade) } };
+				{ "shop_value", ShopPrices(c.grade).Cast<object>().ToList() } };
 		}
 		static Card C(int type, int grade) { return new Card { type = type, grade = grade }; }
 		static Arena A(int id, int turnLimit, int trophy, params int[] newCards) { return new Arena { id = id, turnLimit = turnLimit, trophy = trophy, newCards = newCards }; }
