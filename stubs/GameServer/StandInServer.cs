@@ -1,6 +1,6 @@
-// Stand-in for the game's servers (the lobby/duel/purchase/notification pages of PROTOCOL.md, the
-// version/condition/banner files and the asset-bundle download). Plain HTTP on 127.0.0.1 only; players
-// live in memory. Request body: "<json>&<length>"; reply: "<code>&<json>&<length of code&json>".
+// Stand-in for the game's servers (the lobby/duel/purchase/notification pages of PROTOCOL.md that the
+// client sends, the version/condition/banner files and the asset-bundle download). Plain HTTP on 127.0.0.1
+// only; players live in memory. Request body: "<json>&<length>"; reply: "<code>&<json>&<length of code&json>".
 // In-process use: new StandInServer().Start(0); server.Address; server.players; server.Stop().
 using System;
 using System.Collections.Generic;
@@ -38,6 +38,8 @@ namespace GameServer
 		public double opponentTimeoutSeconds = 60;     // a duel player silent this long counts as disconnected
 		public int startTutorialProgress = 0;          // 4 (Finish) skips the tutorial for new accounts
 		public int[] chestWeights = (int[])Tables.chestWeights.Clone();   // a won duel's reward chest odds, over Tables.chestRange
+		public double seasonSeconds = -1;              // the ranking season ends this long after Start (-1: never)
+		public readonly List<Gift> newAccountGifts = new List<Gift>();   // each new account gets these besides the welcome gold
 		public TextWriter log;                         // request log, null = silent
 
 		const int FriendlyReadySeconds = 30;           // limit_time after a challenge is accepted
@@ -57,9 +59,10 @@ namespace GameServer
 		public int Port { get; private set; }
 		public string Address { get { return "http://127.0.0.1:" + Port + "/"; } }
 		public DateTime Now { get { return DateTime.Now; } }
-		public Player Player(int idx) { lock (this) { Player p; players.TryGetValue(idx, out p); return p; } }
 
 		HttpListener listener;
+		DateTime started;
+		bool seasonEnded;
 		readonly Random random = new Random();
 		int nextIdx = 1000;
 		static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
@@ -74,6 +77,7 @@ namespace GameServer
 				probe.Stop();
 			}
 			Port = port;
+			started = Now;
 			listener = new HttpListener();
 			listener.Prefixes.Add(Address);
 			listener.Prefixes.Add("http://localhost:" + port + "/");   // still loopback only
@@ -152,6 +156,8 @@ namespace GameServer
 			Reply reply;
 			lock (this)
 			{
+				// The season ends at the first request after its time: the ranking is still as it stood then.
+				if (!seasonEnded && seasonSeconds >= 0 && (Now - started).TotalSeconds >= seasonSeconds) { seasonEnded = true; EndSeason(); }
 				if (!Pages().TryGetValue(Path.GetFileName(page), out handler)) reply = R(-9999);
 				else
 				{
