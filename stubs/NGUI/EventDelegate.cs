@@ -12,26 +12,21 @@ public class EventDelegate
 
 	public MonoBehaviour target;
 	public string methodName;
-	public bool oneShot;
 	// Arguments for a method found by name that takes parameters (missing ones get default values).
 	public object[] parameters;
 
 	[NonSerialized] Callback mCallback;
 
 	public EventDelegate() { }
-	public EventDelegate(Callback call) { Set(call); }
-	public EventDelegate(MonoBehaviour target, string methodName) { Set(target, methodName); }
-
-	public void Set(Callback call)
+	public EventDelegate(Callback call)
 	{
 		mCallback = call;
 		target = call == null ? null : call.Target as MonoBehaviour;
 		methodName = call == null ? null : call.Method.Name;
 	}
 
-	public void Set(MonoBehaviour target, string methodName)
+	public EventDelegate(MonoBehaviour target, string methodName)
 	{
-		mCallback = null;
 		this.target = target;
 		this.methodName = methodName;
 	}
@@ -60,19 +55,16 @@ public class EventDelegate
 		foreach (var del in list.ToArray())
 		{
 			if (del == null) continue;
-			if (del.oneShot) list.Remove(del);
 			del.Execute();
 		}
 	}
 
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
-
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
+	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
 	{
 		if (list == null) return null;
 		var existing = list.Find(d => d != null && d.mCallback == callback);
 		if (existing != null) return existing;
-		var del = new EventDelegate(callback) { oneShot = oneShot };
+		var del = new EventDelegate(callback);
 		list.Add(del);
 		return del;
 	}

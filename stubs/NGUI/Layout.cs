@@ -269,7 +269,7 @@ public class UIPanel : UIRect
 
 	public override float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
 	public int depth { get { return mDepth; } set { mDepth = value; } }
-	public Clipping clipping { get { return mClipping; } set { mClipping = value; } }
+	public Clipping clipping { get { return mClipping; } }
 
 	public Vector2 clipOffset
 	{
@@ -354,17 +354,15 @@ public class UIScrollView : MonoBehaviour
 
 	/// <summary>Pulls the content back so it does not leave the clip region where it can be
 	/// helped; returns whether it moved.</summary>
-	public bool RestrictWithinBounds(bool instant) { return RestrictWithinBounds(instant, true, true); }
-
-	public bool RestrictWithinBounds(bool instant, bool horizontal, bool vertical)
+	public bool RestrictWithinBounds(bool instant)
 	{
 		var p = panel;
 		if (p == null || p.clipping == UIPanel.Clipping.None) return false;
 		Bounds b = bounds;
 		Vector4 r = p.finalClipRegion;
 		Vector3 offset = Vector3.zero;
-		if (horizontal && canMoveHorizontally) offset.x = Constrain(b.min.x, b.max.x, r.x - r.z * 0.5f, r.x + r.z * 0.5f, true);
-		if (vertical && canMoveVertically) offset.y = Constrain(b.min.y, b.max.y, r.y - r.w * 0.5f, r.y + r.w * 0.5f, false);
+		if (canMoveHorizontally) offset.x = Constrain(b.min.x, b.max.x, r.x - r.z * 0.5f, r.x + r.z * 0.5f, true);
+		if (canMoveVertically) offset.y = Constrain(b.min.y, b.max.y, r.y - r.w * 0.5f, r.y + r.w * 0.5f, false);
 		if (offset.sqrMagnitude < 0.0001f) return false;
 		if (instant) MoveRelative(offset);
 		else SpringPanel.Begin(gameObject, transform.localPosition + offset, 13f);

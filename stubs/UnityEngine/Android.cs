@@ -18,12 +18,10 @@ namespace UnityEngine
 	{
 		internal static readonly Dictionary<string, Func<string, object[], object>> s_StandIns = new Dictionary<string, Func<string, object[], object>>();
 		private protected struct ClassMarker { }
-		readonly string m_ClassName;
 		internal Func<string, object[], object> m_Handler;
 
 		private protected AndroidJavaObject(string className, ClassMarker isClass)
 		{
-			m_ClassName = className;
 			if (!s_StandIns.TryGetValue(className ?? "", out m_Handler))
 				throw new AndroidJavaException("java.lang.ClassNotFoundException: " + className);
 		}

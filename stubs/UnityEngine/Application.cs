@@ -7,8 +7,8 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
-	public enum SystemLanguage { English = 10, Indonesian = 20, Korean = 23, Portuguese = 28, Spanish = 34, Thai = 36, Unknown = 42 }
+	public enum LogType { Exception = 4 }
+	public enum SystemLanguage { English = 10, Indonesian = 20, Korean = 23, Portuguese = 28, Spanish = 34, Thai = 36 }
 
 	public static class Application
 	{
@@ -32,11 +32,10 @@ namespace UnityEngine
 			}
 			set { s_Persistent = value; PlayerPrefs.Unload(); }
 		}
-		public static string dataPath { get; set; } = AppContext.BaseDirectory;
-		public static string temporaryCachePath => Path.Combine(persistentDataPath, "cache");
+		public static string dataPath { get; } = AppContext.BaseDirectory;
 		public static string version { get; set; } = "1.0.0";
 		public static bool isPlaying => true;
-		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+		public static SystemLanguage systemLanguage { get; } = SystemLanguage.English;
 		public static int targetFrameRate { get; set; } = -1;
 		public static void Quit() { EngineHost.RequestQuit(); }
 		public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); Console.Out.Flush(); }
@@ -45,9 +44,9 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string deviceUniqueIdentifier { get; set; } = "standin-device-0001";
-		public static string deviceModel { get; set; } = "StandIn Phone";
-		public static string deviceName { get; set; } = "standin";
-		public static string operatingSystem { get; set; } = "Android OS 7.0 / API-24";
+		public static string deviceModel { get; } = "StandIn Phone";
+		public static string deviceName { get; } = "standin";
+		public static string operatingSystem { get; } = "Android OS 7.0 / API-24";
 	}
 
 	public static class SleepTimeout
@@ -58,8 +57,8 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width { get; set; } = 720;
-		public static int height { get; set; } = 1280;
+		public static int width { get; } = 720;
+		public static int height { get; } = 1280;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 	}
 
@@ -68,7 +67,7 @@ namespace UnityEngine
 		public static int vSyncCount { get; set; } = 1;
 	}
 
-	/// <summary>Kept in persistentDataPath/playerprefs.json: a JSON object of key -> number or string; written on each change.</summary>
+	/// <summary>Kept in persistentDataPath/playerprefs.json: a JSON object of key -> int or string; written on each change.</summary>
 	public static class PlayerPrefs
 	{
 		static Dictionary<string, object> s_Data;
@@ -89,8 +88,7 @@ namespace UnityEngine
 							foreach (var p in doc.RootElement.EnumerateObject())
 							{
 								if (p.Value.ValueKind == JsonValueKind.String) s_Data[p.Name] = p.Value.GetString();
-								else if (p.Value.ValueKind == JsonValueKind.Number)
-									s_Data[p.Name] = p.Value.GetRawText().IndexOfAny(new[] { '.', 'e', 'E' }) < 0 && p.Value.TryGetInt32(out var i) ? (object)i : (float)p.Value.GetDouble();
+								else if (p.Value.ValueKind == JsonValueKind.Number) s_Data[p.Name] = p.Value.GetInt32();
 							}
 				}
 				catch (Exception e) { Console.Error.WriteLine("PlayerPrefs: " + e.Message); }
@@ -107,11 +105,6 @@ namespace UnityEngine
 				if (!first) sb.Append(','); first = false;
 				sb.Append(JsonSerializer.Serialize(kv.Key)).Append(':');
 				if (kv.Value is int i) sb.Append(i);
-				else if (kv.Value is float f)
-				{
-					var t = float.IsFinite(f) ? f.ToString("R", System.Globalization.CultureInfo.InvariantCulture) : "0";
-					sb.Append(t.IndexOfAny(new[] { '.', 'E' }) < 0 ? t + ".0" : t);
-				}
 				else sb.Append(JsonSerializer.Serialize((string)kv.Value));
 			}
 			sb.Append('}');

@@ -220,10 +220,10 @@ namespace UnityEngine
 		public override int GetHashCode() => (int)(m_u32_0 ^ m_u32_1 ^ m_u32_2 ^ m_u32_3);
 	}
 
-	/// <summary>The download cache used by WWW.LoadFromCacheOrDownload (a folder under temporaryCachePath).</summary>
+	/// <summary>The download cache used by WWW.LoadFromCacheOrDownload (a folder under persistentDataPath).</summary>
 	public static class Caching
 	{
-		internal static string CacheFolder => Path.Combine(Application.temporaryCachePath, "bundles");
+		internal static string CacheFolder => Path.Combine(Application.persistentDataPath, "cache", "bundles");
 		public static int expirationDelay { get; set; } = 150 * 24 * 60 * 60;
 		public static long maximumAvailableDiskSpace { get; set; } = long.MaxValue;
 	}

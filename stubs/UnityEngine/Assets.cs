@@ -28,8 +28,8 @@ namespace UnityEngine
 	public class Texture : Object
 	{
 		[SerializeField] protected int m_Width = 2, m_Height = 2;
-		public virtual int width { get => m_Width; set => m_Width = value; }
-		public virtual int height { get => m_Height; set => m_Height = value; }
+		public virtual int width => m_Width;
+		public virtual int height => m_Height;
 	}
 
 	public class Texture2D : Texture
@@ -74,7 +74,7 @@ namespace UnityEngine
 
 	public sealed class Font : Object
 	{
-		public Material material { get; set; }
+		public Material material { get; }
 	}
 
 	public sealed class Shader : Object
@@ -95,8 +95,8 @@ namespace UnityEngine
 
 	public sealed class Mesh : Object
 	{
-		public Vector3[] vertices { get; set; } = new Vector3[0];
-		public int[] triangles { get; set; } = new int[0];
+		public Vector3[] vertices { get; } = new Vector3[0];
+		public int[] triangles { get; } = new int[0];
 		public int vertexCount => vertices.Length;
 	}
 

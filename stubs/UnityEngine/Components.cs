@@ -65,8 +65,7 @@ namespace UnityEngine
 		public void SetBool(string name, bool v) => m_Params[StringToHash(name)] = v;
 		public void SetBool(int id, bool v) => m_Params[id] = v;
 		public void SetInteger(int id, int v) => m_Params[id] = v;
-		public void Play(string stateName) => Play(stateName, -1, 0f);
-		public void Play(string stateName, int layer, float normalizedTime) { }
+		public void Play(string stateName) { }
 		public void Play(int stateNameHash, int layer, float normalizedTime) { }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo();
 	}
@@ -94,11 +93,7 @@ namespace UnityEngine
 		public void Stop() { }
 	}
 
-	public sealed class ParticleSystem : Component
-	{
-		public void Play() { }
-		public void Stop() { }
-	}
+	public sealed class ParticleSystem : Component { }
 
 	public class Renderer : Component
 	{
@@ -108,14 +103,13 @@ namespace UnityEngine
 		public Material material
 		{
 			get { if (m_Material == null) m_Material = new Material(Shader.Find("Standard")); return m_Material; }
-			set => m_Material = value;
 		}
 	}
 	public sealed class SpriteRenderer : Renderer
 	{
 		[SerializeField] public Sprite sprite;
 		[SerializeField] public Color color = Color.white;
-		[SerializeField] public bool flipX, flipY;
+		[SerializeField] public bool flipY;
 	}
 	public sealed class SkinnedMeshRenderer : Renderer
 	{
@@ -145,5 +139,5 @@ namespace UnityEngine
 		public static int NameToID(string name) => string.IsNullOrEmpty(name) || name == "Default" ? 0 : Animator.StringToHash(name);
 	}
 
-	public class MissingReferenceException : Exception { public MissingReferenceException() { } public MissingReferenceException(string message) : base(message) { } }
+	public class MissingReferenceException : Exception { }
 }

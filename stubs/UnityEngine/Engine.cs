@@ -16,7 +16,6 @@ namespace UnityEngine
 		internal static readonly List<GameObject> roots = new List<GameObject>();
 		internal static readonly List<ScriptableObject> scriptables = new List<ScriptableObject>();
 		internal static readonly List<Object> pendingDestroys = new List<Object>();
-		internal static readonly List<(Object obj, float at)> delayedDestroys = new List<(Object, float)>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
 		internal static readonly List<WWW> pendingWww = new List<WWW>();
@@ -26,7 +25,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			roots.Clear(); scriptables.Clear(); pendingDestroys.Clear(); delayedDestroys.Clear();
+			roots.Clear(); scriptables.Clear(); pendingDestroys.Clear();
 			coroutines.Clear(); invokes.Clear();
 			lock (pendingWww) pendingWww.Clear();
 			pendingScene = null; suspend = 0; buildingAsset = 0;
@@ -320,8 +319,6 @@ namespace UnityEngine
 
 		internal static void EndOfFrameWork()
 		{
-			foreach (var d in delayedDestroys.ToArray())
-				if (Time.time >= d.at) { delayedDestroys.Remove(d); Object.Destroy(d.obj); }
 			for (int guard = 0; pendingDestroys.Count > 0 && guard < 100; guard++)
 			{
 				var batch = pendingDestroys.ToArray();

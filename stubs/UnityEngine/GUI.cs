@@ -5,7 +5,6 @@ namespace UnityEngine
 	public class GUIContent
 	{
 		public string text { get; set; } = "";
-		public GUIContent() { }
 		public GUIContent(string text) { this.text = text ?? ""; }
 	}
 
@@ -27,13 +26,13 @@ namespace UnityEngine
 
 	public sealed class GUISkin : ScriptableObject
 	{
-		public GUIStyle label { get; set; } = new GUIStyle();
+		public GUIStyle label { get; } = new GUIStyle();
 	}
 
 	public static class GUI
 	{
 		static GUISkin s_Skin;
-		public static GUISkin skin { get => s_Skin ?? (s_Skin = ScriptableObject.CreateInstance<GUISkin>()); set => s_Skin = value; }
+		public static GUISkin skin => s_Skin ?? (s_Skin = ScriptableObject.CreateInstance<GUISkin>());
 		public static void Label(Rect position, string text, GUIStyle style) { }
 	}
 

@@ -33,16 +33,13 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) => IsAlive(o);
 
 		// ---- Destroy ----
-		public static void Destroy(Object obj) => Destroy(obj, 0f);
-		public static void Destroy(Object obj, [Internal.DefaultValue("0.0F")] float t)
+		public static void Destroy(Object obj)
 		{
-			if (!IsAlive(obj)) return;
-			if (t > 0f) { Engine.delayedDestroys.Add((obj, Time.time + t)); return; }
-			if (obj.m_DestroyPending) return;
+			if (!IsAlive(obj) || obj.m_DestroyPending) return;
 			obj.m_DestroyPending = true;
 			Engine.pendingDestroys.Add(obj);
 		}
-		public static void DestroyObject(Object obj) => Destroy(obj, 0f);
+		public static void DestroyObject(Object obj) => Destroy(obj);
 		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 		public static void DontDestroyOnLoad(Object target)
 		{

@@ -5,7 +5,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single = 0, Additive = 1 }
+	public enum LoadSceneMode { Single = 0 }
 
 	public struct Scene
 	{
@@ -28,7 +28,6 @@ namespace UnityEngine.SceneManagement
 		}
 
 		public static Scene GetActiveScene() => new Scene(s_Active);
-		public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-		public static void LoadScene(string sceneName, LoadSceneMode mode) { Engine.pendingScene = sceneName; }
+		public static void LoadScene(string sceneName) { Engine.pendingScene = sceneName; }
 	}
 }

@@ -14,8 +14,8 @@ namespace UnityEngine
 		public static float unscaledDeltaTime => s_UnscaledDelta;
 		public static float realtimeSinceStartup => EngineHost.virtualClock ? s_Unscaled : (float)s_Real.Elapsed.TotalSeconds;
 		public static float timeScale { get; set; } = 1f;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
+		public static float fixedDeltaTime { get; } = 0.02f;
+		public static float maximumDeltaTime { get; } = 0.3333333f;
 		public static int frameCount => s_Frame;
 
 		internal static void Reset() { s_Time = s_Unscaled = s_Delta = s_UnscaledDelta = 0f; s_Frame = 0; timeScale = 1f; s_Real.Restart(); }

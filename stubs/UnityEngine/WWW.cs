@@ -1,8 +1,7 @@
 // Stand-in for the Unity engine's WWW: real HTTP through System.Net.Http, started at construction.
-// GET without body, POST of bytes (form content type unless headers say otherwise). assetBundle reads the
-// response as a zip (see AssetBundle.cs). LoadFromCacheOrDownload keeps a copy under temporaryCachePath.
+// GET without body, POST of bytes (form content type). assetBundle reads the response as a zip
+// (see AssetBundle.cs). LoadFromCacheOrDownload keeps a copy in Caching's folder.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Text;
@@ -18,27 +17,25 @@ namespace UnityEngine
 		volatile bool m_Done;
 		byte[] m_Bytes;
 		string m_Error;
-		Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
 		AssetBundle m_Bundle;
 		string m_CacheFile;
 		long m_Expected = -1, m_Received;
 
-		public WWW(string url) : this(url, null, null) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		public WWW(string url) : this(url, (byte[])null) { }
+		public WWW(string url, byte[] postData)
 		{
 			m_Url = url;
-			Start(postData, headers);
+			Start(postData);
 		}
 		WWW(string url, string cacheFile)
 		{
 			m_Url = url;
 			m_CacheFile = cacheFile;
 			if (File.Exists(cacheFile)) { m_Bytes = File.ReadAllBytes(cacheFile); m_Done = true; return; }
-			Start(null, null);
+			Start(null);
 		}
 
-		void Start(byte[] postData, Dictionary<string, string> headers)
+		void Start(byte[] postData)
 		{
 			lock (Engine.pendingWww) Engine.pendingWww.Add(this);
 			m_Task = Task.Run(async () =>
@@ -46,22 +43,13 @@ namespace UnityEngine
 				try
 				{
 					var req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, m_Url);
-					string contentType = "application/x-www-form-urlencoded";
-					if (postData != null) req.Content = new ByteArrayContent(postData);
-					if (headers != null)
-						foreach (var kv in headers)
-						{
-							if (kv.Key.Equals("Content-Type", StringComparison.OrdinalIgnoreCase)) contentType = kv.Value;
-							else req.Headers.TryAddWithoutValidation(kv.Key, kv.Value);
-						}
-					if (req.Content != null) req.Content.Headers.TryAddWithoutValidation("Content-Type", contentType);
+					if (postData != null)
+					{
+						req.Content = new ByteArrayContent(postData);
+						req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+					}
 					using (var resp = await s_Client.SendAsync(req, HttpCompletionOption.ResponseHeadersRead))
 					{
-						var hs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-						hs["STATUS"] = "HTTP/1.1 " + (int)resp.StatusCode + " " + resp.ReasonPhrase;
-						foreach (var h in resp.Headers) hs[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-						foreach (var h in resp.Content.Headers) hs[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-						m_ResponseHeaders = hs;
 						m_Expected = resp.Content.Headers.ContentLength ?? -1;
 						var ms = new MemoryStream();
 						using (var s = await resp.Content.ReadAsStreamAsync())
@@ -92,8 +80,7 @@ namespace UnityEngine
 			});
 		}
 
-		public static WWW LoadFromCacheOrDownload(string url, Hash128 hash) => LoadFromCacheOrDownload(url, hash, 0);
-		public static WWW LoadFromCacheOrDownload(string url, Hash128 hash, uint crc)
+		public static WWW LoadFromCacheOrDownload(string url, Hash128 hash)
 		{
 			var key = Uri.EscapeDataString(url) + "_" + hash;
 			return new WWW(url, Path.Combine(Caching.CacheFolder, key));
@@ -125,12 +112,11 @@ namespace UnityEngine
 		}
 		public void Dispose() { }
 
-		public static string EscapeURL(string s) => EscapeURL(s, Encoding.UTF8);
-		public static string EscapeURL(string s, Encoding e)
+		public static string EscapeURL(string s)
 		{
 			if (s == null) return null;
 			var sb = new StringBuilder();
-			foreach (var b in e.GetBytes(s))
+			foreach (var b in Encoding.UTF8.GetBytes(s))
 			{
 				char c = (char)b;
 				if ((c >= 'a' && c <= 'z') || (c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9') || c == '-' || c == '_' || c == '.' || c == '*') sb.Append(c);
