@@ -100,27 +100,19 @@ public class AssetBundleManager
 
 	/// <summary>
 	/// The names an asset may be stored under in its bundle, for each extension (or none): the path
-	/// from the top folder ("Sound/Sound Archive.asset"), the path inside the bundle's folder, and
-	/// the bare file name.
+	/// from the top folder ("Sound/Sound Archive.asset"), then the bare file name, which finds an asset
+	/// kept in another folder of the bundle (a colourless block's "Block/other/DestroyNormal").
 	/// </summary>
 	private static IEnumerable<string> AssetNames(string path, string[] extensions)
 	{
 		if (extensions == null || extensions.Length == 0)
 			extensions = new string[] { string.Empty };
 
-		int slash = path.IndexOf('/');
 		int lastSlash = path.LastIndexOf('/');
 		foreach (string extension in extensions)
 		{
 			yield return path + extension;
-			if (slash < 0)
-			{
-				// A path without a folder names the bundle's folder: "ControlPanel" is ControlPanel/ControlPanel.
-				yield return path + "/" + path + extension;
-				continue;
-			}
-			yield return path.Substring(slash + 1) + extension;
-			if (lastSlash != slash)
+			if (lastSlash >= 0)
 				yield return path.Substring(lastSlash + 1) + extension;
 		}
 	}
