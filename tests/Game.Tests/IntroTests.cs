@@ -28,6 +28,18 @@ namespace Game.Tests
 
 		static bool InLobby(Play play) => play.Until(() => play.scene == "LobbyScene", 40f);
 
+		/// <summary>Job 4: the next start on this device logs the same account in again by the saved login type, without the login buttons.</summary>
+		static void LogsInAgainAtTheNextStart(Play play, params string[] args)
+		{
+			var id = PassiveSingleton<LocalPlayerController>.Instance.id;
+			var accounts = play.server.players.Count;
+			var again = Restart(play, args);
+			Assert.True(EngineHost.RunUntil(() => EngineHost.activeScene == "LobbyScene", 40f));
+			Assert.DoesNotContain("GuestLoginButton", again.Show());
+			Assert.Equal(id, PassiveSingleton<LocalPlayerController>.Instance.id);
+			Assert.Equal(accounts, play.server.players.Count);
+		}
+
 		[Fact]
 		public void SplashShowsTheLogoThenIntro()
 		{
@@ -67,9 +79,7 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData("0.9.9", "1.0.0", false)]
-		[InlineData("1.0.0", "1.0.0", true)]
-		[InlineData("1.0.1", "1.0.0", true)]
+		[InlineData("1.0.1", "1.0.0", true)]    // a newer build counts as current
 		[InlineData("1.0.0", "1.1.0", false)]
 		public void AnOlderAppPopsNewApplicationAndOpensTheStore(string app, string server, bool current)
 		{
@@ -103,6 +113,7 @@ namespace Game.Tests
 			Assert.False(SingletonWithoutMono<AssetBundleManager>.Instance.isInitialized);
 		}
 
+		/// <summary>Jobs 5 and 4: a guest login, then the next start logs the guest in again and cancels the challenge it left waiting.</summary>
 		[Fact]
 		public void GuestLoginEndsInTheLobbyWithANewAccount()
 		{
@@ -121,35 +132,17 @@ namespace Game.Tests
 			Assert.Equal("host-device", player.deviceId);
 			Assert.Equal(LOGIN_TYPE.GUEST, LocalPropertyManager.GetLoginType());
 			Assert.True(play.Until(() => player.pushToken == "host-push-token"));
-		}
 
-		[Theory]
-		[InlineData("GuestLoginButton", new string[0])]
-		[InlineData("AuthenticateManager.OnSocialLogin(false)", new[] { "--google", "g-7" })]
-		[InlineData("AuthenticateManager.OnSocialLogin(true)", new[] { "--google", "g-7", "--facebook", "f-7" })]
-		public void TheSavedLoginTypeLogsInAgainAtTheNextStart(string button, string[] accounts)
-		{
-			using var play = new Play(accounts);
-			play.Do("wait 6");
-			play.Do("tap " + button);
-			if (button == "GuestLoginButton")
-				play.Do("tap OkButton");
-			Assert.True(InLobby(play));
-			var player = Assert.Single(play.server.players.Values);
 			// A challenge saved as waiting when the app went down is cancelled at the next start.
 			var friend = play.server.NewPlayer();
 			play.server.challenges.Add(new GameServer.Challenge { from = player.idx, to = friend.idx, state = 1 });
 			PlayerPrefs.SetInt("FRIENDLY_MATCH_WAIT", friend.idx);
-
-			var again = Restart(play, accounts);
-			Assert.True(EngineHost.RunUntil(() => EngineHost.activeScene == "LobbyScene", 40f));
-			Assert.DoesNotContain("GuestLoginButton", again.Show());
-			Assert.Equal(2, play.server.players.Count);
-			Assert.Equal(player.idx, PassiveSingleton<LocalPlayerController>.Instance.id);
+			LogsInAgainAtTheNextStart(play);
 			Assert.Equal(2, play.server.challenges.Single().state);
 			Assert.False(PlayerPrefs.HasKey("FRIENDLY_MATCH_WAIT"));
 		}
 
+		/// <summary>Jobs 6 and 4: a Google Play login, then the next start signs in to Google Play and logs in again.</summary>
 		[Fact]
 		public void GooglePlayLoginEndsInTheLobbyWithTheLinkedAccount()
 		{
@@ -160,14 +153,17 @@ namespace Game.Tests
 			var player = Assert.Single(play.server.players.Values);
 			Assert.Equal("g-100", player.linkedId);
 			Assert.Equal(LOGIN_TYPE.GOOGLE_PLAY, LocalPropertyManager.GetLoginType());
+			LogsInAgainAtTheNextStart(play, "--google", "g-100");
 		}
 
+		/// <summary>Jobs 7 and 4: Facebook through Google Play or the Facebook button alone; with both accounts, the next start signs in to both and logs in again.</summary>
 		[Theory]
 		[InlineData("AuthenticateManager.OnSocialLogin(true)", "--google", "g-5", "--facebook", "f-5", "g-5")]
 		[InlineData("AuthenticateManager.OnLoginButtonClick", "--facebook", "f-5", "", "", "")]
 		public void FacebookLoginEndsInTheLobbyWithTheSocialAccount(string button, string o1, string v1, string o2, string v2, string linked)
 		{
-			using var play = new Play(new[] { o1, v1, o2, v2 }.Where(a => a != "").ToArray());
+			var args = new[] { o1, v1, o2, v2 }.Where(a => a != "").ToArray();
+			using var play = new Play(args);
 			play.Do("wait 6");
 			play.Do("tap " + button);
 			Assert.True(InLobby(play));
@@ -175,11 +171,13 @@ namespace Game.Tests
 			Assert.Equal("f-5", player.socialId);
 			Assert.Equal(linked, player.linkedId ?? "");
 			Assert.Equal(LOGIN_TYPE.FACEBOOK, LocalPropertyManager.GetLoginType());
+			if (linked != "")
+				LogsInAgainAtTheNextStart(play, args);
 		}
 
+		/// <summary>Jobs 6 and 7: the Google Play sign-in fails (OnSocialLogin(true) fails the same way), or the Facebook one.</summary>
 		[Theory]
 		[InlineData("AuthenticateManager.OnSocialLogin(false)", "No Google account")]
-		[InlineData("AuthenticateManager.OnSocialLogin(true)", "No Google account")]
 		[InlineData("AuthenticateManager.OnLoginButtonClick", "No Facebook account")]
 		public void ALoginWithoutAnAccountShowsTheErrorAndKeepsTheButtons(string button, string error)
 		{

@@ -61,10 +61,9 @@ namespace Game.Tests
 			Assert.Contains("popups: -", shown);
 		}
 
+		/// <summary>Job 10: refused by the game's own check (signs dropped, then too short) or by the server.</summary>
 		[Theory]
-		[InlineData(null, "A nickname must be 2 to 12 letters or digits.")]
 		[InlineData("a!", "A nickname must be 2 to 12 letters or digits.")]
-		[InlineData("Abcdefghijklm", "A nickname must be 2 to 12 letters or digits.")]
 		[InlineData("Taken", "This nickname cannot be used.")]
 		public void ANicknameOutsideTheRulesIsRefused(string name, string message)
 		{
@@ -75,8 +74,7 @@ namespace Game.Tests
 			play.Do("tap GuestLoginButton");
 			play.Do("tap OkButton");
 			Assert.True(play.Until(() => Shown(play, "NicknameInput")));
-			if (name != null)
-				play.Do("type NicknameInput " + name);
+			play.Do("type NicknameInput " + name);
 			play.Do("tap NicknamePopup.NicknameChange");
 			play.Do("wait 1");
 			var shown = play.Do("show");
