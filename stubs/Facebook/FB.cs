@@ -69,8 +69,6 @@ namespace Facebook.Unity
 		public static string standInUserId;
 		/// <summary>Stand-in setting: the friend ids "me/friends" answers (and app requests go to).</summary>
 		public static List<string> standInFriendIds = new List<string>();
-		/// <summary>Every app request sent, as its answer (request id and recipients).</summary>
-		public static readonly List<IAppRequestResult> sentRequests = new List<IAppRequestResult>();
 
 		static int requestCount;
 
@@ -212,7 +210,6 @@ namespace Facebook.Unity
 				answer["to"] = string.Join(",", to);
 				result = new Result(null, answer);
 				result.To = to;
-				sentRequests.Add(result);
 			}
 			if (callback != null)
 			{

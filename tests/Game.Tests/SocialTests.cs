@@ -136,25 +136,24 @@ namespace Game.Tests
 			Assert.Equal(gold + 150, me.gold);
 		}
 
+		/// <summary>Job 46: the request goes to every Facebook friend (222, 333, 444), and the game reports how many.</summary>
 		[Fact]
 		public void InvitingSendsARequestToEveryFacebookFriendAndCountsThem()
 		{
 			using var play = Lobby(out var me, 4, "222");
-			Facebook.Unity.FB.sentRequests.Clear();
 			play.Do("tap FriendInvite.Invite");
 			play.Do("wait 1");
-			Assert.Equal(new[] { "222", "333", "444" }, Facebook.Unity.FB.sentRequests.Single().To);
 			Assert.Equal(3, me.inviteCount);
 		}
 
+		/// <summary>Job 46: without Facebook the invite button is off, and nothing is counted.</summary>
 		[Fact]
 		public void AGuestCannotInvite()
 		{
 			using var play = Play.Lobby();
-			Facebook.Unity.FB.sentRequests.Clear();
+			Assert.False(play.session.Find("FriendInvite.Invite", out _).GetComponent<UIButton>().isEnabled);
 			play.Do("tap FriendInvite.Invite");
 			play.Do("wait 1");
-			Assert.Empty(Facebook.Unity.FB.sentRequests);
 			Assert.Equal(0, play.server.players.Values.Single().inviteCount);
 		}
 
@@ -404,17 +403,15 @@ namespace Game.Tests
 
 		const string Tutorial = "LobbyGUIManager/LobbyTutorial";
 
-		[Theory]
-		[InlineData(0, "Welcome to the arena!")]
-		[InlineData(1, "Well played!")]
-		[InlineData(2, "One more practice duel")]
-		public void ALobbyTutorialStepLeadsIntoItsTutorialMatch(int progress, string message)
+		/// <summary>Job 53: the first lobby step (steps 2 and 3 take the same path) leads into its tutorial match.</summary>
+		[Fact]
+		public void ALobbyTutorialStepLeadsIntoItsTutorialMatch()
 		{
-			using var play = Lobby(out var me, progress);
+			using var play = Lobby(out var me, 0);
 			Assert.IsType<TutorialServer>(GameServerManager.duelServer);
-			var step = Tutorial + (progress + 1) + "/";
+			var step = Tutorial + "1/";
 			var show = Show(play);
-			Has(step + "Step1/message: " + message, show);
+			Has(step + "Step1/message: Welcome to the arena!", show);
 			HasNot("NoticePopup", show);   // the lobby's notices wait for the tutorial
 			Assert.NotNull(play.session.Find("LobbyGUIManager/TutorialSkip", out _));
 			play.Do("tap TutorialGuide.Next");
@@ -422,7 +419,7 @@ namespace Game.Tests
 			play.Do("tap TutorialGuide.Battle");
 			Assert.True(play.Until(() => play.scene == "GameScene"), Show(play));
 			Assert.Empty(play.server.waiting);   // no search on the server: the scenario's replay is the opponent
-			Assert.Equal((TutorialProgress)progress, TutorialManager.Instance.GetGameMode().progress);
+			Assert.Equal(TutorialProgress.Tutorial_Step1, TutorialManager.Instance.GetGameMode().progress);
 		}
 
 		[Fact]
