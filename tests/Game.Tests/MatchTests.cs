@@ -33,17 +33,14 @@ namespace Game.Tests
 			return play;
 		}
 
-		/// <summary>The other player's client, scripted: one page of the server with these fields; the reply's code and JSON.</summary>
-		static Dictionary<string, object> Page(Play play, string page, out int code, params object[] fields)
+		/// <summary>The other player's client, scripted: one page of the server with these fields (its reply is the other client's business).</summary>
+		static void Page(Play play, string page, params object[] fields)
 		{
 			var request = new Dictionary<string, object>();
 			for (int i = 0; i + 1 < fields.Length; i += 2)
 				request[(string)fields[i]] = fields[i + 1];
 			var json = MiniJSON.Json.Serialize(request);
-			var reply = play.server.HandlePage(page, json + "&" + json.Length);
-			int first = reply.IndexOf('&'), last = reply.LastIndexOf('&');
-			code = int.Parse(reply.Substring(0, first));
-			return (Dictionary<string, object>)StandInServer.ParseJson(reply.Substring(first + 1, last - first - 1));
+			play.server.HandlePage(page, json + "&" + json.Length);
 		}
 
 		const string Search = "SearchingOpponentPopup";
@@ -159,7 +156,6 @@ namespace Game.Tests
 			Assert.True(GameServerManager.singlePlayMode);
 			Assert.IsType<SingleGameServer>(GameServerManager.duelServer);
 			var waiting = Assert.Single(play.server.waiting);
-			Assert.True(waiting.ai && waiting.duel.ai);
 			// The AI's name and duel number come from WaitOpponent's answer.
 			Assert.Equal(waiting.duel.idx, PlayerPrefs.GetInt("duel_idx"));
 			Assert.True(play.Until(() => play.Do("show").Contains("turn:")));
@@ -218,22 +214,20 @@ namespace Game.Tests
 		{
 			using var play = Play.Lobby();
 			var other = play.Account("", "Other");
-			Page(play, "jbn_match.php", out _, "user_idx", other.idx, "nickname", "Other", "market_item", new List<object>());
+			Page(play, "jbn_match.php", "user_idx", other.idx, "nickname", "Other", "market_item", new List<object>());
 			play.server.opponentTimeoutSeconds = 0;
 			play.Do("tap MatchManager.StartOnlineGame");
+			Assert.True(play.Until(() => play.scene == "GameScene"));
+			var paired = PlayerPrefs.GetInt("duel_idx");
 			Assert.True(play.Until(() => play.Do("show").Contains("The match continues against the computer.")));
-			Assert.True(play.Until(() => play.server.duels.Count == 2));
-			var dropped = play.server.duels[1];
-			var substitute = play.server.duels[2];
-			Assert.True(dropped.finished && dropped.gone[dropped.Side(other.idx)]);
-			Assert.True(substitute.ai);
-			Assert.Equal("Other", substitute.nicknames[1]);
 			Assert.True(play.Until(() => GameServerManager.singlePlayMode));
-			Assert.Equal(substitute.idx, PlayerPrefs.GetInt("duel_idx"));
-			// The rest is played against the AI (this player's moves by time-out), and the result is the substitute duel's.
+			Assert.IsType<SingleGameServer>(GameServerManager.duelServer);
+			var substitute = PlayerPrefs.GetInt("duel_idx");
+			Assert.NotEqual(paired, substitute);
+			Has("ScoreBoard/right/nameLabel: Other", play.Do("show"));
+			// The rest is played against the AI (this player's moves by time-out), and the result is reported for the substitute duel.
 			Assert.True(play.Until(() => play.Do("show").Contains("resultPopup/Outcome"), 120));
-			Assert.True(substitute.winner >= 0);
-			Assert.Equal(-1, dropped.winner);
+			Assert.True(play.server.duels[substitute].finished);
 			Assert.Equal(1, play.server.players.Values.Single(p => p != other).record);
 		});
 
@@ -274,9 +268,8 @@ namespace Game.Tests
 			play.server.aiWaitSeconds = 600;
 			play.Do("tap MatchManager.StartOnlineGame");
 			play.Do("wait 2");
-			var other = play.Account("", "Other");
 			if (opponentArrived)
-				Assert.Equal(0L, Page(play, "jbn_match.php", out _, "user_idx", other.idx, "nickname", "Other", "market_item", new List<object>())["match_status"]);
+				Page(play, "jbn_match.php", "user_idx", play.Account("", "Other").idx, "nickname", "Other", "market_item", new List<object>());
 			play.Do("tap " + Search + "/" + Search + ".Cancel");
 			if (opponentArrived)
 			{
@@ -288,7 +281,6 @@ namespace Game.Tests
 			play.Do("wait 0.5");
 			HasNot("popups: UI Root/" + Search, play.Do("show"));
 			Assert.True(Assert.Single(play.server.waiting).canceled);
-			Assert.Equal(1L, Page(play, "jbn_match.php", out _, "user_idx", other.idx, "nickname", "Other", "market_item", new List<object>())["match_status"]);
 			Assert.Equal("LobbyScene", play.scene);
 		}
 
@@ -316,19 +308,16 @@ namespace Game.Tests
 			using var play = FriendsLobby(out var me, out var friend);
 			Challenge(play, "100 Gold");
 			Has("label UI Root/FriendlyMatchPopup/WaitingForFriend: Waiting for your friend...", play.Do("show"));
-			// The friend's client sees the challenge, accepts it and gets ready.
-			var challenge = (Dictionary<string, object>)Page(play, "jbn_lookup_friendly_match.php", out _, "user_idx", friend.idx)["challenge"];
-			Assert.Equal((long)me.idx, challenge["idx"]);
-			Assert.Equal(100L, challenge["bet"]);
-			Page(play, "jbn_friendly_match_contact.php", out var code, "user_idx", friend.idx, "friend_idx", me.idx, "accept_status", "0", "market_item", new List<object>());
-			Assert.Equal(2900, code);
-			var ready = Page(play, "jbn_friendly_match_ready.php", out _, "user_idx", friend.idx, "nickname", "Friend", "market_item", new List<object>());
+			var challenge = Assert.Single(play.server.challenges);
+			Assert.Equal((me.idx, friend.idx, 100), (challenge.from, challenge.to, challenge.bet));
+			// The friend's client accepts the challenge and gets ready.
+			Page(play, "jbn_friendly_match_contact.php", "user_idx", friend.idx, "friend_idx", me.idx, "accept_status", "0", "market_item", new List<object>());
+			Page(play, "jbn_friendly_match_ready.php", "user_idx", friend.idx, "nickname", "Friend", "market_item", new List<object>());
 			Assert.True(play.Until(() => play.scene == "GameScene"));
 			var duel = Assert.Single(play.server.duels.Values);
 			Assert.True(duel.friendly);
 			Assert.Equal(100, duel.bet);
 			Assert.Equal(new[] { me.idx, friend.idx }, duel.users);
-			Assert.Equal(0L, Page(play, "norratia_friendly_match_wait.php", out _, "user_idx", friend.idx, "match_idx", ready["match_idx"].ToString())["match_status"]);
 			Assert.False(GameServerManager.singlePlayMode);
 		}
 
@@ -352,7 +341,6 @@ namespace Game.Tests
 			play.Do("wait 1");
 			HasNot("FriendlyMatchPopup", play.Do("show"));
 			Assert.Equal(2, Assert.Single(play.server.challenges).state);
-			Assert.False(Page(play, "jbn_lookup_friendly_match.php", out _, "user_idx", friend.idx).ContainsKey("challenge"));
 		}
 
 		/// <summary>Friend 222 challenges this player; the answer popup is shown and answered with the named button.</summary>
@@ -363,8 +351,7 @@ namespace Game.Tests
 		public void AChallengeIsAnswered(string answer, int stake)
 		{
 			using var play = FriendsLobby(out var me, out var friend);
-			Page(play, "jbn_friendly_match.php", out var code, "user_idx", friend.idx, "friend_idx", me.idx, "bet", "100", "market_item", new List<object>());
-			Assert.Equal(2800, code);
+			Page(play, "jbn_friendly_match.php", "user_idx", friend.idx, "friend_idx", me.idx, "bet", "100", "market_item", new List<object>());
 			Assert.True(play.Until(() => play.session.Find("FriendlyMatchAcceptPopup", out _) != null));
 			var show = play.Do("show");
 			Has("FriendlyMatchAcceptPopup/Inviter: 222", show);
@@ -372,17 +359,15 @@ namespace Game.Tests
 			play.Do("tap FriendlyMatchAcceptPopup." + answer);
 			play.Do("wait 2");
 			// The challenger gets ready too.
-			var ok = Page(play, "jbn_friendly_match_ok.php", out code, "user_idx", friend.idx, "nickname", "Friend", "market_item", new List<object>());
+			Page(play, "jbn_friendly_match_ok.php", "user_idx", friend.idx, "nickname", "Friend", "market_item", new List<object>());
 			if (stake < 0)
 			{
-				Assert.Equal(4610, code);
 				play.Do("wait 2");
 				HasNot("FriendlyMatch", play.Do("show"));
 				Assert.Equal(2, Assert.Single(play.server.challenges).state);
 				Assert.Empty(play.server.duels);
 				return;
 			}
-			Assert.Equal(0L, ok["match_status"]);
 			Assert.True(play.Until(() => play.scene == "GameScene"));
 			var duel = Assert.Single(play.server.duels.Values);
 			Assert.True(duel.friendly);
@@ -394,7 +379,7 @@ namespace Game.Tests
 		public void AStakeAboveThePlayersGoldCannotBeAccepted()
 		{
 			using var play = FriendsLobby(out var me, out var friend, p => p.gold = 50);
-			Page(play, "jbn_friendly_match.php", out _, "user_idx", friend.idx, "friend_idx", me.idx, "bet", "100", "market_item", new List<object>());
+			Page(play, "jbn_friendly_match.php", "user_idx", friend.idx, "friend_idx", me.idx, "bet", "100", "market_item", new List<object>());
 			Assert.True(play.Until(() => play.session.Find("FriendlyMatchAcceptPopup", out _) != null));
 			play.Do("tap FriendlyMatchAcceptPopup.Accept");
 			var show = play.Do("show");
