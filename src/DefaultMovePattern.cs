@@ -21,11 +21,12 @@ public class DefaultMovePattern : DefaultPattern, PossibleMovePattern {
         }
 
         // 移動可能な方向を抽出する
-        movableDirection = ParseDirection(symbol);
+        BoardCoordinate direction = ParseDirection(symbol);
         // Zero means the symbol was not a direction digit, so select stays unchanged.
-        if(movableDirection == BoardCoordinate.zero) {
+        if(direction == BoardCoordinate.zero) {
             return false;
         }
+        movableDirection = direction;
         select = new BoardCoordinate(x, y);
 
         return true;

@@ -23,32 +23,29 @@ namespace Game.Tests
 			return play;
 		}
 
-		/// <summary>A swap of two neighbouring plain blocks that lines up three of a colour (matching) or lines up none.</summary>
+		/// <summary>A move the game's own hint offers on the board (a match), or a swap of two neighbouring plain blocks of
+		/// different colours that none of the hint's possible moves makes (no match).</summary>
 		static (BoardCoordinate from, BoardCoordinate to) FindMove(bool matching)
 		{
+			if (matching)
+			{
+				var hint = UnityEngine.Object.FindObjectOfType<GamePlayManager>()?.GiveHint(false) ?? UnityEngine.Object.FindObjectOfType<PracticePlayManager>().GiveHint(false);
+				return (hint.GetSelectPosition(), hint.GetSelectPosition() + hint.GetMoveDirection());
+			}
 			var b = board;
-			int Colour(int x, int y) => x < 0 || y < 0 || x >= b.width || y >= b.height || b.tiles[x, y].block == null
-				|| b.tiles[x, y].block.type != Block.Type.NORMAL ? -1 : b.tiles[x, y].block.color;
-			for (int x = 0; x < b.width; x++)
-				for (int y = 0; y < b.height; y++)
-					foreach (var (dx, dy) in new[] { (1, 0), (0, 1) })
-					{
-						int x2 = x + dx, y2 = y + dy;
-						if (x2 >= b.width || y2 >= b.height || Colour(x, y) < 0 || Colour(x2, y2) < 0)
-							continue;
-						int At(int cx, int cy) => cx == x && cy == y ? Colour(x2, y2) : cx == x2 && cy == y2 ? Colour(x, y) : Colour(cx, cy);
-						bool Line(int cx, int cy)
-						{
-							int c = At(cx, cy), h = 1, v = 1;
-							for (int i = 1; At(cx - i, cy) == c; i++) h++;
-							for (int i = 1; At(cx + i, cy) == c; i++) h++;
-							for (int i = 1; At(cx, cy - i) == c; i++) v++;
-							for (int i = 1; At(cx, cy + i) == c; i++) v++;
-							return h >= 3 || v >= 3;
-						}
-						if ((Line(x, y) || Line(x2, y2)) == matching)
-							return (new BoardCoordinate(x, y), new BoardCoordinate(x2, y2));
-					}
+			var possible = new System.Collections.Generic.HashSet<(BoardCoordinate, BoardCoordinate)>();
+			foreach (var found in new PatternFinder<PossibleMovePattern>(b).FindList(PossibleMoveArchive.possiblePatterns))
+			{
+				var move = new PossibleMove(found.position, found.pattern);
+				BoardCoordinate from = move.GetSelectPosition(), to = from + move.GetMoveDirection();
+				possible.Add((from, to));
+				possible.Add((to, from));
+			}
+			BlockLookup At(BoardCoordinate c) => c.x < b.width && c.y < b.height && b.tiles[c.x, c.y].block?.type == Block.Type.NORMAL ? b.tiles[c.x, c.y].block : null;
+			foreach (var tile in b.tiles)
+				foreach (var next in new[] { tile.position + BoardCoordinate.right, tile.position + BoardCoordinate.up })
+					if (At(tile.position) != null && At(next) != null && At(tile.position).color != At(next).color && !possible.Contains((tile.position, next)))
+						return (tile.position, next);
 			throw new InvalidOperationException("no such move on the board");
 		}
 
@@ -135,6 +132,13 @@ namespace Game.Tests
 			// the AI's move comes and the turn returns
 			Assert.True(play.Until(() => myTurn, 60));
 			Assert.DoesNotContain("turns left 20", play.Do("show"));
+		}
+
+		/// <summary>Job 55: each move the hint can offer swaps a block with its neighbour (a pattern's "0" only marks the cell moved into).</summary>
+		[Fact]
+		public void EveryHintPatternSwapsWithANeighbour()
+		{
+			Assert.All(PossibleMoveArchive.possiblePatterns.OfType<DefaultMovePattern>(), p => Assert.Equal(1, p.movableDirection.manhattanDistance));
 		}
 
 		[Fact]
