@@ -25,13 +25,7 @@ namespace Host
 			chestPopup.activateButton = Trigger("ActivateChestToUnlock", chestPopup);
 			chestPopup.openButton = Trigger("OpenChestWithGem", chestPopup);
 			chestPopup.adButton = Button("AdsChestDecrease", chestPopup, chestPopup, "AdsChestDecrease");
-			for (int i = 0; i < 4; i++)
-			{
-				var slot = Child<RewardChestSlot>("RewardChest" + i, gui);
-				slot.index = i;
-				slot.popup = chestPopup;
-				slot.gameObject.AddComponent<UILabel>();
-			}
+			Template<RewardChestPresenter>(b, b.Make<RewardChestListPresenter>("RewardChests", gui), "OnButtonClicked").popup = chestPopup;
 			Template<DisplayedChestPresenter>(b, b.Make<ChestShelf>("ChestShelf", gui), "OnButtonClicked");
 			var reward = Popup<RewardPopup>(b, "RewardPopup", gui);
 			reward.golds = Labels(Child<CurrencyRewardPresenter>("golds", reward));
@@ -224,34 +218,5 @@ namespace Host
 		public void Show(bool v) => Set(v ? "on" : "off");
 		public void Show(float v, float max) => Set(v + "/" + max);
 		public void Show(TimeSpan v) => Set((int)v.TotalHours + ":" + v.Minutes.ToString("00") + ":" + v.Seconds.ToString("00"));
-	}
-
-	/// <summary>Host only: one reward chest slot of the lobby; the label tells the chest, a click shows it in ChestOpenPopup.
-	/// (The scene's slot presenter is not among the game's files; ChestOpenPopup.Show(RewardChestInfo) is what it calls.)</summary>
-	public class RewardChestSlot : MonoBehaviour
-	{
-		public int index;
-		public ChestOpenPopup popup;
-
-		RewardChestInfo chest
-		{
-			get
-			{
-				var chests = LocalPlayer.Lobby.rewardChests;
-				return chests != null && index < chests.Count ? chests[index] : null;
-			}
-		}
-
-		void Update()
-		{
-			var c = chest;
-			GetComponent<UILabel>().text = c == null ? "empty" : c.type + (c.isActivated ? " opens in " + (int)c.timeToOpen.TotalSeconds + "s" : " locked");
-		}
-
-		void OnClick()
-		{
-			if (chest != null)
-				popup.Show(chest, transform.position);
-		}
 	}
 }

@@ -10,6 +10,7 @@ namespace Game.Tests
 	{
 		const string Gui = "UI Root/LobbyGUIManager/";
 		const string NotEnoughGems = "label UI Root/Notification Popup/message: You don't have enough gems.";
+		const string Slot0 = "RewardChests/childRoot/000.item", Slot1 = "RewardChests/childRoot/001.item";
 
 		/// <summary>The lobby of a new player, with the start's gift taken and the notices closed.</summary>
 		static Play Lobby()
@@ -93,17 +94,20 @@ namespace Game.Tests
 			using var play = Lobby();
 			play.ChangePlayer(p => { RewardChest(p, Tables.SilverChest); RewardChest(p, Tables.GoldChest); });
 			var show = play.Do("show");
-			Assert.Equal("Silver locked", Label(show, "RewardChest0"));
-			play.Do("tap RewardChest0");
+			Assert.Equal("on", Label(show, Slot0 + "/onLocked"));
+			Assert.Equal(Tables.SilverChest.ToString(), Label(show, Slot0 + "/presentChestType"));
+			play.Do("tap " + Slot0);
 			show = play.Do("show");
 			Assert.Contains("popups: " + Gui + "ChestOpenPopup", show);
 			Assert.Equal("3:00:00", Label(show, "ChestOpenPopup/presentRequireToOpen"));
 			play.Do("tap ActivateChestToUnlock");
 			play.Do("wait 1");
 			Assert.True(play.player.rewardChests[0].activated);
-			Assert.StartsWith("Silver opens in 107", Label(play.Do("show"), "RewardChest0"));
+			show = play.Do("show");
+			Assert.Equal("on", Label(show, Slot0 + "/onUnlocking"));
+			Assert.StartsWith("2:59:", Label(show, Slot0 + "/presentTimeToOpen"));
 
-			play.Do("tap RewardChest1");
+			play.Do("tap " + Slot1);
 			show = play.Do("show");
 			Assert.Equal("on", Label(show, "ChestOpenPopup/onOtherInProgress"));
 			Assert.Equal("48", Label(show, "ChestOpenPopup/presentCost"));   // 8 hours, a gem for each 10 minutes
@@ -114,7 +118,7 @@ namespace Game.Tests
 		{
 			using var play = Lobby();
 			play.ChangePlayer(p => RewardChest(p, Tables.SilverChest, activated: true, secondsLeft: 1500));
-			play.Do("tap RewardChest0");
+			play.Do("tap " + Slot0);
 			Assert.Equal("3", Label(play.Do("show"), "ChestOpenPopup/presentCost"));
 			play.Do("tap OpenChestWithGem");
 			play.Do("wait 1");
@@ -125,7 +129,16 @@ namespace Game.Tests
 			Assert.Empty(play.player.rewardChests);
 			var show = play.Do("show");
 			Assert.Equal("97", Label(show, "FrameTop/Gems"));
-			Assert.Equal("empty", Label(show, "RewardChest0"));
+			Assert.Equal("on", Label(show, Slot0 + "/onEmpty"));
+
+			// a chest whose time is up shows as ready and opens on a tap, for nothing
+			play.ChangePlayer(p => RewardChest(p, Tables.GoldChest, activated: true, secondsLeft: -6));
+			Assert.Equal("on", Label(play.Do("show"), Slot0 + "/onReady"));
+			play.Do("tap " + Slot0);
+			play.Do("wait 1");
+			Assert.Contains("popups: " + Gui + "RewardPopup", play.Do("show"));
+			Assert.Empty(play.player.rewardChests);
+			Assert.Equal(97, play.player.gems);
 		}
 
 		[Fact]
@@ -133,7 +146,7 @@ namespace Game.Tests
 		{
 			using var play = Lobby();
 			play.ChangePlayer(p => { RewardChest(p, Tables.GoldChest); p.freeGem = 40; });
-			play.Do("tap RewardChest0");
+			play.Do("tap " + Slot0);
 			play.Do("tap OpenChestWithGem");
 			play.Do("wait 1");
 			var show = play.Do("show");
@@ -164,19 +177,19 @@ namespace Game.Tests
 			using var play = Lobby();
 			play.ChangePlayer(p => { RewardChest(p, Tables.SilverChest, activated: true, secondsLeft: 3600); RewardChest(p, Tables.GoldChest); });
 			var openAt = play.player.rewardChests[0].openAt;
-			play.Do("tap RewardChest1");
+			play.Do("tap " + Slot1);
 			Assert.DoesNotContain("AdsChestDecrease", play.Do("show"));
 			play.Do("tap ChestOpenPopup/CloseButton");
 			// the ad network is picked at random; one whose video is still loading shows nothing, so the player asks again
 			for (int i = 0; i < 8 && play.player.adCount[1] == 0; i++)
 			{
-				play.Do("tap RewardChest0");
+				play.Do("tap " + Slot0);
 				play.Do("tap AdsChestDecrease");
 				play.Do("wait 3");
 			}
 			Assert.Equal(1, play.player.adCount[1]);
 			Assert.Equal(openAt.AddMinutes(-30), play.player.rewardChests[0].openAt);
-			Assert.StartsWith("Silver opens in 17", Label(play.Do("show"), "RewardChest0"));
+			Assert.StartsWith("0:29:", Label(play.Do("show"), Slot0 + "/presentTimeToOpen"));
 		}
 
 		// ---- 33-35, 42: cards ----
