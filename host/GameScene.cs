@@ -49,6 +49,7 @@ namespace Host
 			var input = b.Make<TouchInput>("TouchInput");
 			input.isPractice = typeof(T) == typeof(PracticePlayManager);
 			b.Make<SaveReplayButton>("SaveReplayButton", gui);
+			Rewards(b, gui);   // ResultPopup.rewardPopup, opened by OpenChestEvent
 			if (Object.FindObjectOfType<AdsManager>() == null)   // kept from an earlier scene when one was made there
 				b.Make<AdsManager>("AdsManager").transform.SetParent(null);
 			var manager = b.Make<T>(typeof(T).Name);

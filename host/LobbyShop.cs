@@ -27,13 +27,7 @@ namespace Host
 			chestPopup.adButton = Button("AdsChestDecrease", chestPopup, chestPopup, "AdsChestDecrease");
 			Template<RewardChestPresenter>(b, b.Make<RewardChestListPresenter>("RewardChests", gui), "OnButtonClicked").popup = chestPopup;
 			Template<DisplayedChestPresenter>(b, b.Make<ChestShelf>("ChestShelf", gui), "OnButtonClicked");
-			var reward = Popup<RewardPopup>(b, "RewardPopup", gui);
-			reward.golds = Labels(Child<CurrencyRewardPresenter>("golds", reward));
-			reward.gems = Labels(Child<CurrencyRewardPresenter>("gems", reward));
-			reward.cardTemplate = Labels(Child<CardRewardPresenter>("card", reward));
-			reward.cardTemplate.presentCardInfo = Labels(Child<CardItemInfoPresenter>("info", reward.cardTemplate));
-			reward.cardTemplate.presentCardInfo.cardSprite = Labels(reward.cardTemplate.presentCardInfo.gameObject.AddComponent<CardItemSprite>());
-			reward.cardTemplate.gameObject.SetActive(false);
+			Rewards(b, gui);
 
 			// cards: the deck, the card list and the card popups
 			var inventory = b.Make<LobbyCardInventoryPresenter>("CardInventory", gui);
@@ -124,6 +118,19 @@ namespace Host
 			t.gameObject.SetActive(false);
 			SetField(list, "template", t);
 			return t;
+		}
+
+		/// <summary>The popup showing an opened chest's rewards (the lobby's and GameScene's): gold, gems and the card template.</summary>
+		static RewardPopup Rewards(SceneBuilder b, Component parent)
+		{
+			var reward = Popup<RewardPopup>(b, "RewardPopup", parent);
+			reward.golds = Labels(Child<CurrencyRewardPresenter>("golds", reward));
+			reward.gems = Labels(Child<CurrencyRewardPresenter>("gems", reward));
+			reward.cardTemplate = Labels(Child<CardRewardPresenter>("card", reward));
+			reward.cardTemplate.presentCardInfo = Labels(Child<CardItemInfoPresenter>("info", reward.cardTemplate));
+			reward.cardTemplate.presentCardInfo.cardSprite = Labels(reward.cardTemplate.presentCardInfo.gameObject.AddComponent<CardItemSprite>());
+			reward.cardTemplate.gameObject.SetActive(false);
+			return reward;
 		}
 
 		static CardInDeck DeckCard(CardInDeck c)

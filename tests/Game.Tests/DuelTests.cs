@@ -116,6 +116,11 @@ namespace Game.Tests
 				play.Do("tap ResultPopup.OpenChestEvent");
 				Assert.True(play.Until(() => duel.chestOpened[0], 5));
 				Assert.Equal((200 - gems, chests - 1), (player.cashGem, player.rewardChests.Count));
+				// the rewards are read in the game's RewardPopup, closed by its button
+				Assert.True(play.Until(() => play.Do("show").Contains("/RewardPopup/golds/presentIncrements: "), 5));
+				Assert.Contains("label UI Root/InGameGUIManager/RewardPopup/presentChestType: " + chest, play.Do("show"));
+				play.Do("tap RewardPopup/CloseButton");
+				Assert.DoesNotContain("RewardPopup", play.Do("show").Split('\n')[1]);
 			}
 		}
 
