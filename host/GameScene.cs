@@ -64,7 +64,7 @@ namespace Host
 				practice.board = board;
 				practice.localInput = input;
 				practice.aiInput = ai;
-				Btn("PracticePlayManager.Surrender", practice.Surrender, b.rootObject.transform);   // not b.Button: empty UIButton fields would point at it
+				Btn("PracticePlayManager.Surrender", practice.Surrender, b.rootObject.transform);
 			}
 			b.Finish();
 			// what the scene's animations and labels do with the interface's events

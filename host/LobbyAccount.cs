@@ -56,11 +56,8 @@ namespace Host
 			languages.textLabel = Child<UILabel>("Selected", languages);
 			languages.isLocalized = true;
 			foreach (var key in languageKeys)
-			{
 				languages.AddItem(key);
-				// The list's menu rows: a click selects that language.
-				Btn(key, () => languages.value = key, languages);
-			}
+			Menu(languages);
 			languages.onChange.Add(new EventDelegate(setting.LanguageChange));
 			setting.version = AccountLocalized<UILocalizeWithParam>("Version", setting, "UI_VERSION{0}");
 			setting.serviceId = AccountLocalized<UILocalizeWithParam>("ServiceId", setting, "UI_SERVICE_ID{0}");

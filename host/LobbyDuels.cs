@@ -24,7 +24,7 @@ namespace Host
 			var betting = b.Make<BettingPopup>("BettingPopup");
 			betting.list = Child<UIPopupList>("BetList", betting);
 			betting.list.textLabel = Child<UILabel>("Selected", betting.list);
-			Click(betting.list, () => DuelMenu(betting.list));
+			Menu(betting.list);
 			betting.confirm = Child<UIButton>("ConfirmButton", betting);
 			Btn("BettingPopup.Close", betting.Close, betting);
 
@@ -47,17 +47,6 @@ namespace Host
 			Num(ref popup.presentRemaindTimes, "RemainedSeconds", popup);
 			popup.showCancelButton = Shows(Btn(popup.GetType().Name + ".Cancel", popup.Cancel, popup).gameObject);
 			popup.showReadyForStart = Shows(Label("OpponentFound", popup, "Opponent found!").gameObject);
-		}
-
-		/// <summary>A click on a popup list opens its menu: one button a item, named by its text, that selects it.</summary>
-		static void DuelMenu(UIPopupList list)
-		{
-			var old = list.transform.Find("Menu");
-			if (old != null)
-				Object.DestroyImmediate(old.gameObject);
-			var menu = Child("Menu", list).transform;
-			foreach (var item in list.items)
-				Btn(item, () => { list.value = item; menu.gameObject.SetActive(false); }, menu);
 		}
 	}
 }

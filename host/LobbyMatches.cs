@@ -9,8 +9,8 @@ namespace Host
 		static partial void LobbyMatches(SceneBuilder b)
 		{
 			var match = b.Make<MatchManager>("MatchManager");
-			b.Button("MatchManager.StartSingleGame", match.StartSingleGame);
-			b.Button("MatchManager.PracticeGame", match.PracticeGame);
+			Btn("MatchManager.StartSingleGame", match.StartSingleGame, b.rootObject.transform);
+			Btn("MatchManager.PracticeGame", match.PracticeGame, b.rootObject.transform);
 		}
 	}
 }

@@ -19,34 +19,35 @@ namespace Host
 			var gui = lobbyGui;
 
 			// chests: free, block and reward chests, the chest popup, the shop's chests
-			Template<FreeChestPresenter>(b, b.Make<FreeChestListPresenter>("FreeChests", gui), "OnButtonClicked");
-			Template<BlockChestPresenter>(b, b.Make<BlockChestListPresenter>("BlockChest", gui), "OnButtonClicked");
+			Labels(Template<FreeChestPresenter>(b, b.Make<FreeChestListPresenter>("FreeChests", gui), t => t.OnButtonClicked));
+			Labels(Template<BlockChestPresenter>(b, b.Make<BlockChestListPresenter>("BlockChest", gui), t => t.OnButtonClicked));
 			var chestPopup = Popup<ChestOpenPopup>(b, "ChestOpenPopup", gui);
 			chestPopup.activateButton = Trigger("ActivateChestToUnlock", chestPopup);
 			chestPopup.openButton = Trigger("OpenChestWithGem", chestPopup);
-			chestPopup.adButton = Button("AdsChestDecrease", chestPopup, chestPopup, "AdsChestDecrease");
-			Template<RewardChestPresenter>(b, b.Make<RewardChestListPresenter>("RewardChests", gui), "OnButtonClicked").popup = chestPopup;
-			Template<DisplayedChestPresenter>(b, b.Make<ChestShelf>("ChestShelf", gui), "OnButtonClicked");
+			chestPopup.adButton = Btn("AdsChestDecrease", chestPopup.AdsChestDecrease, chestPopup);
+			Labels(Template<RewardChestPresenter>(b, b.Make<RewardChestListPresenter>("RewardChests", gui), t => t.OnButtonClicked)).popup = chestPopup;
+			Labels(Template<DisplayedChestPresenter>(b, b.Make<ChestShelf>("ChestShelf", gui), t => t.OnButtonClicked));
 			Rewards(b, gui);
 
 			// cards: the deck, the card list and the card popups
 			var inventory = b.Make<LobbyCardInventoryPresenter>("CardInventory", gui);
 			inventory.deck = b.Make<CardDeckPresenter>("Deck", inventory);
-			DeckCard(Template<CardInDeck>(b, inventory.deck, "OnButtonClicked"));
+			DeckCard(Labels(Template<CardInDeck>(b, inventory.deck, t => t.OnButtonClicked)));
 			inventory.wholeCards = b.Make<CardItemListPresenter>("Cards", inventory);
-			inventory.wholeCards.cardItemTemplate = Template<CardItemPresenter>(b, inventory.wholeCards, "OnButtonClicked");
+			inventory.wholeCards.cardItemTemplate = Labels(Template<CardItemPresenter>(b, inventory.wholeCards, t => t.OnButtonClicked));
 			inventory.wholeCards.cardItemTemplate.sprite = Labels(inventory.wholeCards.cardItemTemplate.gameObject.AddComponent<CardItemSprite>());
 			inventory.cardInfoPopup = Popup<CardItemInfoPopup>(b, "CardItemInfoPopup", gui);
-			Button("ShowLevelUpInfo", inventory.cardInfoPopup, inventory.cardInfoPopup, "ShowLevelUpInfo");
+			Btn("ShowLevelUpInfo", inventory.cardInfoPopup.ShowLevelUpInfo, inventory.cardInfoPopup);
 			var info = inventory.cardInfoPopup.presenter = b.Make<CardItemInfoPresenter>("presenter", inventory.cardInfoPopup);
-			info.equipButton = Button("Equip", info, null, null);
+			info.equipButton = Btn("Equip", null, info);
 			info.cardSprite = Labels(Child<CardItemSprite>("card", info));
-			info.IndividualCardPresenterTemplate = Template<IndividualCardPresenter>(b, info, "OnButtonClicked");
+			info.IndividualCardPresenterTemplate = Labels(Template<IndividualCardPresenter>(b, info, t => t.OnButtonClicked));
 			var levelInfo = inventory.cardInfoPopup.levelUpInfoPopup = Popup<CardLevelUpInfoPopup>(b, "CardLevelUpInfoPopup", gui);
-			levelInfo.prevButton = Button("PrevLevel", levelInfo, levelInfo, "PrevLevel");
-			levelInfo.nextButton = Button("NextLevel", levelInfo, levelInfo, "NextLevel");
+			levelInfo.prevButton = Btn("PrevLevel", levelInfo.PrevLevel, levelInfo);
+			levelInfo.nextButton = Btn("NextLevel", levelInfo.NextLevel, levelInfo);
 			levelInfo.level = Child<UILabel>("level", levelInfo);
-			Button("LevelUp", Popup<CardLevelUpPopup>(b, "CardLevelUpPopup", gui), null, "OnButtonClicked");
+			var levelUp = Popup<CardLevelUpPopup>(b, "CardLevelUpPopup", gui);
+			Btn("LevelUp", levelUp.OnButtonClicked, levelUp);
 			inventory.equipCardPopup = SelectPopup(b, "EquipCardPopup", gui);
 			inventory.selectSlotPopup = SelectPopup(b, "SelectSlotPopup", gui);
 			Popup<PlayerLevelUpPopup>(b, "PlayerLevelUpPopup", gui);
@@ -63,7 +64,7 @@ namespace Host
 					var arena = card.gameObject.AddComponent<ArenaCardItem>();
 					arena.popup = arenaCard;
 					card.presentType.AddListener(arena.SetType);
-					Click(arena, "OnClickEvent");
+					Click(arena, arena.OnClickEvent);
 				}
 			});
 			var request = b.Make<RequestCardButton>("RequestCardButton", gui);
@@ -73,8 +74,8 @@ namespace Host
 			// shop: deal cards, gold, gems, market items, the ad for gems
 			var cards = b.Make<CardShelf>("CardShelf", gui);
 			Labels(cards);
-			Button("CardShelf.OnShow", gui, cards, "OnShow");
-			Template<DisplayedCardPresenter>(b, cards, "OnButtonClicked");
+			Btn("CardShelf.OnShow", cards.OnShow, gui);
+			Labels(Template<DisplayedCardPresenter>(b, cards, t => t.OnButtonClicked));
 			cards.popup = Popup<CardPurchasePopup>(b, "CardPurchasePopup", gui);
 			Labels(cards.popup.GetComponent<DisplayedCardPresenter>());
 			cards.popup.purchaseButtons = new[] { PurchaseButton(b, cards.popup, "BuyOne", 1), PurchaseButton(b, cards.popup, "BuyAll", 0) };
@@ -84,40 +85,30 @@ namespace Host
 			var enough = Popup<EnoughGoldPopup>(b, "EnoughGoldPopup", gui);
 			enough.amountLabel = Child<UILabel>("amount", enough);
 			enough.amount = enough.amountLabel.gameObject.AddComponent<NumberPresenter>();
-			Button("ConfirmBuy", enough, enough, "ConfirmBuy");
+			Btn("ConfirmBuy", enough.ConfirmBuy, enough);
 			var money = Popup<MoneyPurchasePopup>(b, "MoneyPurchasePopup", gui);
 			money.stringPrice = Child<UILabel>("stringPrice", money);
-			Button("Buy", money, money, "OnClickBuyButton");
+			Btn("Buy", money.OnClickBuyButton, money);
 			foreach (var shelf in new MonoBehaviour[] { b.Make<GoldShelf>("GoldShelf", gui), b.Make<GemShelf>("GemShelf", gui) })
 			{
-				var bundle = Template<DisplayedMoneyBundlePresenter>(b, shelf, "OnButtonClicked");
+				var bundle = Labels(Template<DisplayedMoneyBundlePresenter>(b, shelf, t => t.OnButtonClicked));
 				bundle.popup = money;
 				bundle.stringPrice = Child<UILabel>("stringPrice", bundle);
 			}
-			Button("GemShelf.OnShow", gui, gui.GetComponentInChildren<GemShelf>(), "OnShow");
+			Btn("GemShelf.OnShow", gui.GetComponentInChildren<GemShelf>().OnShow, gui);
 			var market = gui.marketItemList = b.Make<MarketItemListPresenter>("marketItemList", gui);
 			market.focuser = Child<ScrollViewFocuser>("focuser", market);
 			market.focuser.targets = new GameObject[] { market.gameObject, null };
-			var item = Template<MarketItemPresenter>(b, market, null);
+			var item = Labels(Template<MarketItemPresenter>(b, market));
 			item.autoPurchase = Child<UIToggle>("autoPurchase", item);
 			item.purchase = Trigger("purchase", item);
-			Button("Buy", Popup<MarketItemPurchasePopup>(b, "MarketItemPurchasePopup", gui), null, "OnClickBuyButton");
+			var itemPurchase = Popup<MarketItemPurchasePopup>(b, "MarketItemPurchasePopup", gui);
+			Btn("Buy", itemPurchase.OnClickBuyButton, itemPurchase);
 			if (Object.FindObjectOfType<AdsManager>() == null)   // kept from an earlier scene when one was made there
 				b.Make<AdsManager>("AdsManager").transform.SetParent(null);
 			var ad = b.Make<AdGemPresenter>("AdGem", gui);
 			ad.presentAmount = Num("amount", ad);
-			ad.adButton = Button("AdsShow", ad, ad, "OnButtonClicked");
-		}
-
-		/// <summary>A list's element template under list (inactive), its events shown as labels, a click calling method.</summary>
-		static T Template<T>(SceneBuilder b, Component list, string method) where T : MonoBehaviour
-		{
-			var t = Labels(b.Make<T>("template", list));
-			if (method != null)
-				Click(t, method);
-			t.gameObject.SetActive(false);
-			SetField(list, "template", t);
-			return t;
+			ad.adButton = Btn("AdsShow", ad.OnButtonClicked, ad);
 		}
 
 		/// <summary>The popup showing an opened chest's rewards (the lobby's and GameScene's): gold, gems and the card template.</summary>
@@ -143,7 +134,7 @@ namespace Host
 		static T Popup<T>(SceneBuilder b, string name, Component parent) where T : MonoBehaviour
 		{
 			var p = Labels(b.Make<T>(name, parent));
-			Button("CloseButton", p, p.GetComponent<UIPopupBase>(), "Close");
+			Btn("CloseButton", p.GetComponent<UIPopupBase>().Close, p);
 			return p;
 		}
 
@@ -152,7 +143,7 @@ namespace Host
 			var popup = Popup<SelectCardPopup>(b, name, parent);
 			var card = Labels(Child<SelectableCard>("card", popup));
 			card.gameObject.AddComponent<BoxCollider>();
-			Click(card, "OnButtonClicked");
+			Click(card, card.OnButtonClicked);
 			card.itemImage = DeckCard(Labels(card.gameObject.AddComponent<CardInDeck>()));
 			card.gameObject.SetActive(false);
 			popup.buttonTemplate = card;
@@ -164,35 +155,11 @@ namespace Host
 			var button = Labels(Child<CardPurchaseButton>(name, popup));
 			button.maxAmount = maxAmount;
 			button.popup = popup;
-			Click(button, "OnButtonClicked");
-			return button;
-		}
-
-		/// <summary>A button object under parent whose click calls target.method (none when target is null).</summary>
-		static UIButton Button(string name, Component parent, MonoBehaviour target, string method)
-		{
-			var button = Child<UIButton>(name, parent);
-			if (method != null)
-				button.onClick.Add(new EventDelegate(target ?? parent as MonoBehaviour, method));
+			Click(button, button.OnButtonClicked);
 			return button;
 		}
 
 		static UIEventTrigger Trigger(string name, Component parent) => Child<UIEventTrigger>(name, parent);
-
-		static void Click(MonoBehaviour target, string method)
-		{
-			var button = target.GetComponent<UIButton>() ?? target.gameObject.AddComponent<UIButton>();
-			button.onClick.Add(new EventDelegate(target, method));
-		}
-
-		static void SetField(object o, string name, object value)
-		{
-			for (var t = o.GetType(); t != null; t = t.BaseType)
-			{
-				var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) { f.SetValue(o, value); return; }
-			}
-		}
 
 		/// <summary>Every empty event field of c gets a child label (named after the field) that shows the values it passes,
 		/// as the scene wires these events to its widgets.</summary>

@@ -221,7 +221,7 @@ namespace Host
 			Btn("SurveyPopup.Close", survey.Close, survey);
 		}
 
-		/// <summary>A popup list of prefix1..prefixN with a button for each choice, named after it.</summary>
+		/// <summary>A popup list of prefix1..prefixN, its menu opened by a click.</summary>
 		static UIPopupList Choices(string name, string prefix, int count, EventDelegate.Callback onChange, Component parent)
 		{
 			var list = Child<UIPopupList>(name, parent);
@@ -229,11 +229,8 @@ namespace Host
 			list.isLocalized = true;
 			list.onChange.Add(new EventDelegate(onChange));
 			for (int i = 1; i <= count; i++)
-			{
-				var item = prefix + i;
-				list.items.Add(item);
-				Btn(item, () => list.value = item, list);
-			}
+				list.items.Add(prefix + i);
+			Menu(list);
 			return list;
 		}
 
@@ -273,16 +270,5 @@ namespace Host
 			Click(skip, skip.TutorialFinish);
 			return b.rootObject;
 		}
-
-		// ---- helpers (the shared ones are in Scenes.cs) ----
-
-		/// <summary>A list's element template (inactive, found by the list's empty template field).</summary>
-		static T Template<T>(SceneBuilder b, Component list) where T : Component
-		{
-			var template = b.Make<T>("template", list);
-			template.gameObject.SetActive(false);
-			return template;
-		}
-
 	}
 }

@@ -17,9 +17,9 @@ namespace Host
 			var popup = b.Root<NotificationPopup>();
 			popup.oneButton = Scenes.Child("oneButton", b.rootObject.transform);
 			popup.twoButtons = Scenes.Child("twoButtons", b.rootObject.transform);
-			popup.singleButtonLabel = b.Button("OkButton", popup.Close, popup.oneButton.transform).gameObject.AddComponent<UILocalize>();
-			popup.leftButtonLabel = b.Button("OkButton", popup.Close, popup.twoButtons.transform).gameObject.AddComponent<UILocalize>();
-			popup.rightButtonLabel = b.Button("CancelButton", popup.Cancel, popup.twoButtons.transform).gameObject.AddComponent<UILocalize>();
+			popup.singleButtonLabel = Scenes.Btn("OkButton", popup.Close, popup.oneButton.transform).gameObject.AddComponent<UILocalize>();
+			popup.leftButtonLabel = Scenes.Btn("OkButton", popup.Close, popup.twoButtons.transform).gameObject.AddComponent<UILocalize>();
+			popup.rightButtonLabel = Scenes.Btn("CancelButton", popup.Cancel, popup.twoButtons.transform).gameObject.AddComponent<UILocalize>();
 			foreach (var label in b.rootObject.GetComponentsInChildren<UILocalize>(true))
 				label.gameObject.AddComponent<UILabel>();
 			return b.Finish();

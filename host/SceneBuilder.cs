@@ -42,14 +42,6 @@ namespace Host
 			return c;
 		}
 
-		/// <summary>A button named name that calls handler on a click (a scene button wired to a handler).</summary>
-		public UIButton Button(string name, EventDelegate.Callback handler, Component parent = null)
-		{
-			var button = Make<UIButton>(name, parent);
-			button.onClick.Add(new EventDelegate(handler));
-			return button;
-		}
-
 		/// <summary>Fills every made object's empty serialized references; call once after the explicit lines.</summary>
 		public GameObject Finish()
 		{
@@ -92,9 +84,9 @@ namespace Host
 			if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(type) && !type.IsAbstract)
 				return Activator.CreateInstance(type);
 			if (type == typeof(GameObject))
-				return depth < MaxDepth ? Child(name, owner).gameObject : null;
+				return depth < MaxDepth ? Scenes.Child(name, owner) : null;
 			if (type == typeof(Transform))
-				return depth < MaxDepth ? Child(name, owner) : null;
+				return depth < MaxDepth ? Scenes.Child(name, owner).transform : null;
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				var existing = made.FirstOrDefault(m => type.IsInstanceOfType(m) && m.GetType().Assembly == typeof(UIPopupBase).Assembly);
@@ -102,7 +94,7 @@ namespace Host
 					return existing;
 				if (type.IsAbstract || depth >= MaxDepth)
 					return null;
-				var go = Child(name, owner).gameObject;
+				var go = Scenes.Child(name, owner);
 				var c = go.AddComponent(type);
 				if (c is UILocalize)
 					go.AddComponent<UILabel>();
@@ -114,13 +106,6 @@ namespace Host
 			if (type.IsClass && !type.IsAbstract && type.IsSerializable && type.GetConstructor(Type.EmptyTypes) != null && !typeof(UnityEngine.Object).IsAssignableFrom(type))
 				return Activator.CreateInstance(type);
 			return null;
-		}
-
-		static Transform Child(string name, Component owner)
-		{
-			var go = new GameObject(name);
-			go.transform.SetParent(owner.transform, false);
-			return go.transform;
 		}
 	}
 }

@@ -107,11 +107,13 @@ namespace Game.Tests
 			var log = new StringWriter();
 			play.server.log = log;
 			play.Do("tap SettingPopup.Open");
+			play.Do("tap LanguageList");
 			play.Do("tap LANGUAGE_ENGLISH");   // the language already used: nothing reloads
 			play.Do("wait 1");
 			Assert.True(Shown(play, "SettingPopup.Close"));
 			Assert.DoesNotContain("jbn_push_gcm.php", log.ToString());
 
+			play.Do("tap LanguageList");
 			play.Do("tap LANGUAGE_KOREAN");
 			play.Do("wait 3");
 			Assert.False(Shown(play, "SettingPopup.Close"));
@@ -122,6 +124,7 @@ namespace Game.Tests
 			Assert.Equal("Korean", Localization.language);
 			Assert.Contains("jbn_push_gcm.php", log.ToString());
 
+			play.Do("tap LanguageList");
 			play.Do("tap LANGUAGE_THAI");
 			play.Do("wait 3");
 			Assert.Equal(2, play.player.langType);

@@ -389,11 +389,13 @@ namespace Game.Tests
 			play.Do("wait 1");
 			Has("popups: UI Root/LobbyGUIManager/SurveyPopup", Show(play));
 			play.Do("tap SurveyPopup/female");
+			play.Do("tap SurveyPopup/age");
 			play.Do("tap AGE_TYPE_3");
 			// Not yet complete: refused without asking the server.
 			play.Do("tap SurveyPopup.Submit");
 			play.Do("wait 1");
 			Assert.Null(me.surveyAnswers);
+			play.Do("tap SurveyPopup/frequency");
 			play.Do("tap FREQUENCY_TYPE_2");
 			play.Do("tap SurveyPopup.Submit");
 			play.Do("wait 1");
