@@ -63,7 +63,7 @@ public class FriendsListPresenter : MonoBehaviour, FriendLoader.Listener {
 		}
 
 		takeGoldAllBtn.isEnabled = isExistTakeGold();
-		giveGoldCount.SetParams(LocalPlayerController.Instance.availableGiveCount, 10);
+		giveGoldCount.SetParams(LocalPlayerController.hasInstance ? LocalPlayerController.Instance.availableGiveCount : 0, 10);
 
 		UpdateGrid();
 

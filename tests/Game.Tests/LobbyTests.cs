@@ -302,6 +302,8 @@ namespace Game.Tests
 			play.Do("tap BlockMessageButton");
 			Assert.Contains("popups: UI Root/LobbyGUIManager/SettingPopup\n", play.Do("show"));
 			Assert.False(LocalPropertyManager.IsAvailableKakaoMsg());
+			var exceptions = 0;
+			Application.logMessageReceived += (message, stack, type) => exceptions += type == LogType.Exception ? 1 : 0;
 			play.Do("tap SnsLogoutButton");
 			Assert.False(Facebook.Unity.FB.IsLoggedIn);
 			Assert.False(GenericSingleton<SocialPlatformService>.Instance.IsAuthenticated());
@@ -309,6 +311,7 @@ namespace Game.Tests
 			Assert.True(play.Until(() => play.scene == "IntroScene" && play.Do("show").Contains("GuestLoginButton")));
 			Assert.False(PlayerPrefs.HasKey("LoginType"));
 			Assert.Equal("fb1", play.player.socialId);   // the account itself stays linked
+			Assert.Equal(0, exceptions);   // the lobby's presenters outlive the player they showed
 		}
 
 		[Fact]
