@@ -113,7 +113,7 @@ public class IXVONOServer : MonoBehaviour, LobbyServerInterface, DuelServerInter
     }
 
     public Coroutine Login(Action<Dictionary<string, object>> onSuccess, ErrorResponse onError) {
-        return StartCoroutine(LoginAux(onSuccess, onError + ReportServerError));
+        return StartCoroutine(LoginAux(onSuccess, onError));
     }
     /// <summary>
     /// The client hash is produced asynchronously. The login request must wait for it, or it would
@@ -580,6 +580,8 @@ public class IXVONOServer : MonoBehaviour, LobbyServerInterface, DuelServerInter
         if(!error.isServerSideError) {
             return;
         }
+
+        SendException(error.code + ": " + error, string.Empty);
     }
 
     /// <summary>

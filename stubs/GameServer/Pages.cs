@@ -34,6 +34,7 @@ namespace GameServer
 				{ "jbn_gift.php", RequestGift }, { "jbn_gift_get.php", ReceiveGift }, { "jbn_ranking.php", RankList },
 				{ "jbn_ranking_reward.php", RankingReward }, { "jbn_nickname.php", Nickname }, { "jbn_quit.php", QuitUser },
 				{ "norratia_survey_check.php", SurveyCheck }, { "norratia_survey.php", Survey }, { "jbn_push_gcm.php", PushToken },
+				{ "norratia_crash.php", Crash },
 			});
 		}
 
@@ -233,6 +234,13 @@ namespace GameServer
 			p.surveyDone = true;
 			p.surveyAnswers = new List<int> { Int(r, "a1"), Int(r, "a2"), Int(r, "a3") };
 			return R(5600, D("status", 1));
+		}
+
+		// A crash report: its message and player go to the log.
+		Reply Crash(Dictionary<string, object> r)
+		{
+			if (log != null) lock (log) log.WriteLine("crash report from user " + Int(r, "userId") + ": " + Str(r, "message"));
+			return R(0);
 		}
 
 		// ---- chests ----

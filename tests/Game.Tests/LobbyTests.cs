@@ -349,6 +349,45 @@ namespace Game.Tests
 			Assert.False(play.session.quit);
 		}
 
+		static string[] CrashReports(StringWriter log) => log.ToString().Split('\n').Where(l => l.StartsWith("crash report")).ToArray();
+
+		/// <summary>Job 63: an exception in the lobby goes to the server once, also after logging out and in again.</summary>
+		[Fact]
+		public void AnExceptionInTheLobbyIsReportedToTheServerOnce()
+		{
+			using var play = FacebookLobby();
+			var log = new StringWriter();
+			play.server.log = log;
+			play.Do("tap SettingPopup.Open");
+			play.Do("tap SnsLogoutButton");
+			Assert.True(play.Until(() => play.Do("show").Contains("AuthenticateManager.OnSocialLogin(true)")));
+			play.Do("tap AuthenticateManager.OnSocialLogin(true)");
+			Assert.True(play.Until(() => play.scene == "LobbyScene"));
+			play.Do("wait 3");
+			LobbyGUIManager.Instance.StartCoroutine(Throw());
+			play.Do("wait 2");
+			Assert.Equal(new[] { "crash report from user " + play.player.idx + ": InvalidOperationException: lobby fault" }, CrashReports(log));
+		}
+
+		static System.Collections.IEnumerator Throw()
+		{
+			yield return null;
+			throw new InvalidOperationException("lobby fault");
+		}
+
+		/// <summary>Job 63: a lobby request that the server answers with its own error code is reported once.</summary>
+		[Fact]
+		public void AServerSideErrorOfALobbyRequestIsReportedOnce()
+		{
+			using var play = Play.Lobby();
+			var log = new StringWriter();
+			play.server.log = log;
+			play.server.players.Clear();   // the account is gone: the card shop's list is answered with -9999
+			play.Do("tap CardShelf.OnShow");
+			play.Do("wait 2");
+			Assert.Equal(new[] { "crash report from user 1000: -9999: A communication error occurred." }, CrashReports(log));
+		}
+
 		[Fact]
 		public void BackInTheLobbyAsksToQuit()
 		{
