@@ -100,6 +100,7 @@ public class AuthenticateManager : MonoBehaviour
 			sns.Login(true, OnLoginError);
 			while(!sns.IsAuthenticated())
 				yield return new WaitForSeconds(0.5f);
+			yield break;
 		}
 		
 		switch (loginType) 

@@ -33,8 +33,10 @@ namespace Game.Tests
 		{
 			var id = PassiveSingleton<LocalPlayerController>.Instance.id;
 			var accounts = play.server.players.Count;
+			play.server.log = new StringWriter();
 			var again = Restart(play, args);
 			Assert.True(EngineHost.RunUntil(() => EngineHost.activeScene == "LobbyScene", 40f));
+			Assert.Single(play.server.log.ToString().Split('\n'), line => line.Contains(" jbn_request_id.php "));
 			Assert.DoesNotContain("GuestLoginButton", again.Show());
 			Assert.Equal(id, PassiveSingleton<LocalPlayerController>.Instance.id);
 			Assert.Equal(accounts, play.server.players.Count);
