@@ -81,10 +81,10 @@ public class BoardBackground : MonoBehaviour
 					statue2pAnim.SetTrigger( "OnTurn" );
 				}
 
-				// This assumes that when the 2p statue exists the 1p statue does too, and the
-				// other branch assumes the reverse. A one-sided arena would hit a null renderer.
+				// The other side's statue is optional, so it is greyed only when it exists.
+				// The other branch does the same for the 2p statue.
 				statue2pRenderer.color = Color.white;
-				statue1pRenderer.color = Color.gray;
+				if( statue1p != null ) statue1pRenderer.color = Color.gray;
 			}
 		}
 		else
@@ -98,7 +98,7 @@ public class BoardBackground : MonoBehaviour
 				}
 
 				statue1pRenderer.color = Color.white;
-				statue2pRenderer.color = Color.gray;
+				if( statue2p != null ) statue2pRenderer.color = Color.gray;
 			}
 		}
 
