@@ -75,7 +75,7 @@ public static class EffectAreaParser
         /// <summary>
         /// The digits are a range such as "R3". With no digits the range is unlimited.
         /// </summary>
-        public string pattern { get { return @"^([LRUDVH])([1-9]+)?$"; } }
+        public string pattern { get { return @"^([LRUDVH])([1-9][0-9]*)?$"; } }
 
         public IEnumerable<EffectAreaNode> Parse(Match match, BoardCoordinate filter)
         {
