@@ -119,9 +119,9 @@ public class FishLollipop : UseLollipop
                 return null;
             } else {
                 string[] strs = extraParams.Split(',');
-                // float.Parse uses the current culture and throws on malformed entries, so a bad
+                // float.Parse uses the invariant culture and throws on malformed entries, so a bad
                 // table fails the constructor.
-                return System.Array.ConvertAll(strs, float.Parse);
+                return System.Array.ConvertAll(strs, s => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture));
             }
         }
 
