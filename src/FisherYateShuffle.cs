@@ -39,10 +39,9 @@ public class FisherYateShuffle
 			indices[a] = a;
 		for (int i = indices.Length - 1; i > 0; i--)
 		{
-			// The upper bound is passed as i. With an exclusive-max random such as Unity's int
-			// Random.Range, slot i is never picked for itself, which makes this a Sattolo-style
-			// draw rather than a uniform one.
-			var randomIndex = random(0, i);
+			// The upper bound is passed as i + 1. With an exclusive-max random such as Unity's int
+			// Random.Range, slot i can be picked for itself, which keeps the draw uniform.
+			var randomIndex = random(0, i + 1);
 			yield return indices[randomIndex];
 			// Moving the drawn index to the tail keeps it out of later draws, because the range
 			// shrinks by one each round.
