@@ -44,7 +44,8 @@ public class FriendlyMatchOk : PollingRequestHandler, RequestHandler {
         // become Drop and 0.
         var success = ParseResponse(response, out currentStatus, out waitingNumber);
         if(!success) {
-            onFail( new GameServerError( GameServerError.Defined.PARSE_ERROR, code ) );
+            SaveError( new GameServerError( GameServerError.Defined.PARSE_ERROR, code ) );
+            onFail( error );
         }
         else {
             switch(currentStatus) {
@@ -56,7 +57,8 @@ public class FriendlyMatchOk : PollingRequestHandler, RequestHandler {
                     break;
                 case MatchStatus.Drop:
                 default:
-                    onFail( new GameServerError( GameServerError.Defined.CANNOT_FIND_OPPONENT, code ) );
+                    SaveError( new GameServerError( GameServerError.Defined.CANNOT_FIND_OPPONENT, code ) );
+                    onFail( error );
                     break;
             }
         }
