@@ -491,9 +491,10 @@ public class GamePlayManager : MonoBehaviour
             && SingletonWithoutMono<DuelManager>.Instance.IsFriendlyMatch == false)
         {
             StartCoroutine(ChangeAutoMatch(error));
+            return;
         }
-		// This always runs, even when ChangeAutoMatch was started just above. It stops all
-		// coroutines, including that one, and shows the error popup.
+		// This runs only when ChangeAutoMatch was not started above. It stops all
+		// coroutines and shows the error popup.
 		EndAuxForServerConnectionError(error);
 	}
 	
