@@ -8,6 +8,7 @@ using UnityEngine;
 public class HighlightableObject : MonoBehaviour
 {
 	List<Highlighter> highlighters;
+	Dictionary<Highlighter, int> onCount = new Dictionary<Highlighter, int>();
 
 	void Awake ()
 	{
@@ -44,6 +45,9 @@ public class HighlightableObject : MonoBehaviour
 		});
 		foreach( var i in found ) {
 			i.DoEnable(enable,param);
+			int n;
+			onCount.TryGetValue(i, out n);
+			onCount[i] = enable ? n + 1 : Mathf.Max(n - 1, 0);
 		}
 	}
 
@@ -69,7 +73,10 @@ public class HighlightableObject : MonoBehaviour
 		if (highlighters == null) return;
 		StopAllCoroutines();
 		foreach ( var i in highlighters ) {
-			i.DoEnable(false,null);
+			int n;
+			onCount.TryGetValue(i, out n);
+			do { i.DoEnable(false,null); } while (--n > 0);
 		}
+		onCount.Clear();
 	}
 }
