@@ -397,7 +397,7 @@ public class IXVONOServer : MonoBehaviour, LobbyServerInterface, DuelServerInter
         if (usedItem == null) {
             // Duplicates are skipped by string equality. A null itemId for an unknown item is
             // still added once.
-            if (!saveUsedItem.Exists(d => d.Equals(command.itemId))) {
+            if (!saveUsedItem.Exists(d => string.Equals(d, command.itemId))) {
                 saveUsedItem.Add(command.itemId);
             }
         }
