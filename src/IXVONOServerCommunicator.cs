@@ -43,7 +43,11 @@ public class IXVONOServerCommunicator
 			string sChecksum = serializedString.Substring (sepIndex + 1);
 			string body = serializedString.Substring (0, sepIndex);
 
-			int checksum = Convert.ToInt32 (sChecksum);
+			int checksum;
+			if (!int.TryParse (sChecksum, out checksum)) {
+				messageBody = null;
+				return false;
+			}
 			int calcChecksum = CalculateCheckSum (body);
 
 			if (checksum == calcChecksum) {
