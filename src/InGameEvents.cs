@@ -34,6 +34,7 @@ public static class InGameEvents
     public static void Reset()
     {
         onGameStart = (duelManager) => { };
+        onGameEnd = () => { };
         onShuffle = () => { };
         onCreateSpecialBlock = () => { };
         onUseCardItem = () => { };
