@@ -62,7 +62,7 @@ public class InitialTiles
 		
 		public StringParser( string rawData )
 		{
-			this.splits = rawData.Split( '\n' );
+			this.splits = rawData.TrimEnd( '\n' ).Split( '\n' );
 		}
 		
 		public int width
