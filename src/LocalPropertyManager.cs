@@ -334,7 +334,20 @@ public static class LocalPropertyManager
 		if ((unityCount + tapjoyCount + admobCount) <= 0)
 		{
 			ResetAdsCount();
-			return GetAdsType( ignoreType );
+			if ((ignoreType != ADS_TYPE.UNITY_ADS && PlayerPrefs.GetInt(ADS_UNITY_MAX_COUNT, 0) > 0)
+				|| (ignoreType != ADS_TYPE.TAPJOY && PlayerPrefs.GetInt(ADS_TAPJOY_MAX_COUNT, 0) > 0)
+				|| (ignoreType != ADS_TYPE.ADMOB && PlayerPrefs.GetInt(ADS_ADMOB_MAX_COUNT, 0) > 0))
+				return GetAdsType( ignoreType );
+
+			// No refill amount for the remaining networks, so pick one of them at random.
+			List<ADS_TYPE> fallbackList = new List<ADS_TYPE>();
+			if (ignoreType != ADS_TYPE.UNITY_ADS)
+				fallbackList.Add(ADS_TYPE.UNITY_ADS);
+			if (ignoreType != ADS_TYPE.TAPJOY)
+				fallbackList.Add(ADS_TYPE.TAPJOY);
+			if (ignoreType != ADS_TYPE.ADMOB)
+				fallbackList.Add(ADS_TYPE.ADMOB);
+			return fallbackList[UnityEngine.Random.Range(0, fallbackList.Count)];
 		}
 
 		List<ADS_TYPE> typeList = new List<ADS_TYPE>();
