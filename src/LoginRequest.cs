@@ -62,7 +62,7 @@ public class LoginRequest : RequestHandler {
         datas = Json.Deserialize(response) as Dictionary<string, object>;
 
         if(datas == null) {
-            return true;
+            return false;
         }
         // The login data needs all four lists. If any one is missing or is not a JSON array, the
         // reply counts as a parse error.
