@@ -68,9 +68,9 @@ public class NotificationTokenRegister : MonoBehaviour
             dependencyStatus = task.Result;
             if (dependencyStatus == DependencyStatus.Available)
             {
-                // Automatic registration at startup is turned off before the handlers are
+                // Automatic registration at startup is turned on before the handlers are
                 // attached.
-                Firebase.Messaging.FirebaseMessaging.TokenRegistrationOnInitEnabled = false; ;
+                Firebase.Messaging.FirebaseMessaging.TokenRegistrationOnInitEnabled = true; ;
                 Firebase.Messaging.FirebaseMessaging.MessageReceived += OnMessageReceived;
                 Firebase.Messaging.FirebaseMessaging.TokenReceived += OnTokenReceived;
             }
