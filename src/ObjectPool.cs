@@ -45,14 +45,13 @@ public class ObjectPool<T> where T : Component
 
 	public void Return(T obj)
 	{
-		this.pool.Enqueue(obj);
-
 		// An object already destroyed throws MissingReferenceException here; it is swallowed, and
-		// the object stays queued.
+		// the object is not queued.
 		try
 		{
 			obj.gameObject.SetActive(false);
 			obj.transform.parent = container;
+			this.pool.Enqueue(obj);
 		}
 		catch (MissingReferenceException)
 		{
@@ -64,7 +63,7 @@ public class ObjectPool<T> where T : Component
 		while (this.pool.Count > 0)
 		{
 			T item = this.pool.Dequeue();
-			Object.Destroy(item);
+			Object.Destroy(item.gameObject);
 		}
 	}
 }
