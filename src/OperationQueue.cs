@@ -166,7 +166,7 @@ public class OperationQueue : PassiveSingleton<OperationRequester>, OperationReq
             yield break;
         }
 
-        if (!op.swap.Undo(board))
+        if (op.swap != null && !op.swap.Undo(board))
         {
             resultCallback.Invoke(true);
             yield break;
