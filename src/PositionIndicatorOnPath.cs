@@ -72,6 +72,7 @@ public class PositionIndicatorOnPath {
         // same distance.
         coordinateOnPath = newPath.GetSyncPositionInfo(currentPath, coordinateOnPath);
         currentPath = newPath;
+        SetParent(parent);
         return true;
     }
 
