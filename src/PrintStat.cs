@@ -27,6 +27,7 @@ public class PrintStat : MonoBehaviour {
 
     private void Start() {
         StartCoroutine(UpdateFPS());
+        StartCoroutine(UpdateNumberOfPolygonAndVertex());
     }
 
     private void Update() {
@@ -167,6 +168,10 @@ public class PrintStat : MonoBehaviour {
             number = number / 10;
 
             digit++;
+        }
+
+        if (returnString != string.Empty && (digit % 3) == 0) {
+            returnString = "," + returnString;
         }
 
         returnString = number.ToString() + returnString;
