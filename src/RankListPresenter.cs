@@ -50,7 +50,10 @@ public class RankListPresenter : MonoBehaviour
     protected void ListRefresh()
     {
         // An empty list shows the calculation notice. If the request failed, rankList stays null
-        // and this throws.
+        // and nothing is refreshed.
+        if (rankList == null)
+            return;
+
         calculate.SetActive(rankList.Count == 0);
 
         if (list == null)
