@@ -85,6 +85,9 @@ public class RequestFriends : RequestHandler {
             List<object> friendDatas = JsonUtil.GetJsonNode<List<object>>(node, "friends");
             
             List<GameFriend> friends = ParseFriends(friendDatas, friendProfiles);
+            if (friends == null) {
+                return null;
+            }
             
             Result result = new Result();
             result.availableGiveCount = availableGiveCount;
