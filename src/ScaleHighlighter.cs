@@ -40,6 +40,8 @@ public class ScaleHighlighter : Highlighter
 
 	protected override void OnDeactive()
 	{
+		// Only a running pulse has a scale to restore; oldScale is captured when one starts.
+		if (!isActive) return;
 		transform.localScale = oldScale;
 		isActive = false;
 	}
