@@ -15,6 +15,7 @@ public class SearchingOpponentPopup : UIPopupBase
     public ToggleEvent showReadyForStart;
     protected int waitingNumber;
     protected Status status;
+    private System.IDisposable cancelInputBlock;
 
     public void StartGame(bool singlePlay)
     {
@@ -138,13 +139,16 @@ public class SearchingOpponentPopup : UIPopupBase
 
     private IEnumerator OnCancelSearchAux()
     {
-        using (GenericSingleton<LobbyGUIManager>.Instance.BlockInputs())
+        var inputBlock = GenericSingleton<LobbyGUIManager>.Instance.BlockInputs();
+        cancelInputBlock = inputBlock;
+        using (inputBlock)
         {
             // Status goes to Cancel before the request, so the polling loop stops sending waits
             // during it.
             status = Status.Cancel;
             yield return GameServerManager.lobbyServer.CancelFindOpponent(waitingNumber, OnCancelResponse, OnError);
         }
+        cancelInputBlock = null;
         // OnCancelResponse sets Search on failure, and then the player is told the cancel failed.
         if (status == Status.Cancel)
         {
@@ -179,6 +183,12 @@ public class SearchingOpponentPopup : UIPopupBase
         // Stops the polling and countdown coroutines before resetting, so none can reopen the
         // flow.
         StopAllCoroutines();
+        var block = cancelInputBlock;
+        cancelInputBlock = null;
+        if (block != null)
+        {
+            block.Dispose();
+        }
         this.Close();
         status = Status.Idle;
         GameServerManager.singlePlayMode = false;

@@ -284,6 +284,20 @@ namespace Game.Tests
 			Assert.Equal("LobbyScene", play.scene);
 		}
 
+		/// <summary>A cancel that cannot reach the server closes the search and leaves the lobby open to input.</summary>
+		[Fact]
+		public void ACancelThatFailsFreesTheLobby()
+		{
+			using var play = Play.Lobby();
+			play.server.aiWaitSeconds = 600;
+			play.Do("tap MatchManager.StartOnlineGame");
+			play.Do("wait 2");
+			play.server.Stop();
+			play.Do("tap " + Search + "/" + Search + ".Cancel");
+			Assert.True(play.Until(() => !play.Do("show").Contains("popups: UI Root/" + Search), 60));
+			Assert.False(UnityEngine.Object.FindObjectOfType<LobbyGUIManager>().inputBlocker.activeSelf);
+		}
+
 		// ---- jobs 26-28: friendly matches ----
 
 		const string Row = "FriendsList/grid/001.item/";
