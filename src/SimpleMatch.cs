@@ -144,6 +144,7 @@ public class SimpleMatch : EraseOperation
     /// </summary>
     private void DeleteObstacles (MatchedBlocks match, BoardController board)
     {
+        var damaged = new HashSet<BoardCoordinate>();
         foreach (BoardCoordinate position in match) {
             foreach (BoardCoordinate dir in directions) {
                 BoardCoordinate next = position + dir;
@@ -156,6 +157,10 @@ public class SimpleMatch : EraseOperation
 
                 bool blockIsObstacle = Block.IsObstacle(block.type);
                 if (!blockIsObstacle) {
+                    continue;
+                }
+
+                if (!damaged.Add(next)) {
                     continue;
                 }
 
