@@ -178,11 +178,13 @@ public class SocialPlatformService : GenericSingleton<SocialPlatformService>, Sn
         if (FB.IsLoggedIn)
         {
             List<SnsFriend> list = new List<SnsFriend>();
+            bool done = false;
 
             FB.API("/me/friends", HttpMethod.GET, delegate (IGraphResult data)
             {
-                // The friend list is assigned only inside the async callback; the coroutine ends
-                // at once, so friends may still be empty or unset when it returns.
+                done = true;
+                // The friend list is assigned only inside the async callback; the coroutine waits
+                // until the callback has run before it returns.
                 var friendData = Json.Deserialize(data.RawResult) as Dictionary<string, object>;
                 if (null != friendData)
                 {
@@ -205,6 +207,11 @@ public class SocialPlatformService : GenericSingleton<SocialPlatformService>, Sn
                 {
                 }
             }, null);
+
+            while (!done)
+            {
+                yield return null;
+            }
         }
         
         yield break;
