@@ -17,7 +17,7 @@ public class SoundController : MonoBehaviour
     }
 
     /// <summary>
-    /// Without a clip nothing plays and onComplete never fires; volume is not applied here.
+    /// Without a clip nothing plays and onComplete never fires.
     /// </summary>
     public void Play(bool looping, float volume, bool mute, OnPlayCompleted onComplete)
     {
@@ -28,6 +28,7 @@ public class SoundController : MonoBehaviour
 
         audio.loop = looping;
         audio.mute = mute;
+        audio.volume = volume;
 
         audio.Play();
 
