@@ -65,6 +65,8 @@ public class SoundManager : GenericSingleton<SoundManager>
 
         SoundController soundController = sound.GetComponent<SoundController>();
         soundController.GetComponent<AudioSource>().Stop();
+        if ( this.loopList.ContainsKey( name ) && this.loopList[ name ] == sound.gameObject )
+            this.loopList.Remove( name );
         SingletonWithoutMono<SoundPool>.Instance.PoolObject( sound.gameObject );
     }
 
