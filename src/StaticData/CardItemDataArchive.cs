@@ -27,7 +27,7 @@ namespace StaticData
         /// </summary>
         public static bool IsActivateCard(int type)
         {
-            return datas.ContainsKey(type);
+            return datas != null && datas.ContainsKey(type);
         }
 
         /// <summary>
