@@ -95,7 +95,7 @@ public class CsvRow
 
 	/// <summary>
 	/// An empty cell reads as 0; any other text that is not an integer throws FormatException, which
-	/// CsvUtil.ParseCsvData treats as the end of the table.
+	/// CsvUtil.ParseCsvData passes on to its caller.
 	/// </summary>
 	public int GetInt(int column)
 	{

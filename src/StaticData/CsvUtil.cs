@@ -12,8 +12,8 @@ namespace StaticData
         public delegate T ParseCsvRow<T>( CsvRow row );
 
         /// <summary>
-        /// Any exception while reading stops parsing and keeps the rows read so far, so a bad row
-        /// silently truncates the table.
+        /// Any exception while reading stops parsing and is rethrown to the caller, so a bad row
+        /// never yields a silently truncated table.
         /// </summary>
         public static T[] ParseCsvData<T>( string fileName, ParseCsvRow<T> parseRowFunc )
         {
@@ -31,6 +31,8 @@ namespace StaticData
             }
             catch (Exception)
             {
+                Debug.LogError( "Failed to parse csv row in : " + fileName );
+                throw;
             }
             return products.ToArray();
         }
