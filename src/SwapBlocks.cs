@@ -45,13 +45,13 @@ public class SwapBlocks : SwapOperation {
 			BoardCoordinate target = targets[i];
 			board.SetHighlight(Highlighter.Event.Swap, target, 0.0f, endTime);
 			// Effects that were not supplied, or fall past the end of the list, are spawned here
-			// so every target gets one.
+			// so every target that can spawn one gets one.
 			SwapEffect effect = GetEffect(i);
 			if (effect == null) {
 				var block = board.GetBlock(target);
 				effect = SwapEffect.Spawn(block, i);
 			}
-			effect.Stop(endTime);
+			if (effect != null) { effect.Stop(endTime); }
 		}
 	}
 	private SwapEffect GetEffect(int index) {
