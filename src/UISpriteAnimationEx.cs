@@ -112,7 +112,7 @@ public class UISpriteAnimationEx : MonoBehaviour
     /// </summary>
     void FinishAnim()
     {
-        if (animLoop == null) return;
+        if (animLoop == null || loop) return;
         while (animLoop.MoveNext());
     }
 
