@@ -28,14 +28,13 @@ public class VersionCheck : RequestHandler
     {
         Dictionary<string, object> dic = Json.Deserialize(response) as Dictionary<string, object>;
         Regex rgx = new Regex("[^0-9]");
-        // Parsing runs before the success check, so a non-numeric or empty version throws even on
-        // failed responses.
-        int current = int.Parse(rgx.Replace(Application.version, string.Empty));
-        int target = int.Parse(rgx.Replace(MiniJSON.JsonUtil.GetStringValue(dic, "version", "0"), string.Empty));
+        // Parsing runs before the success check, so it runs on failed responses too. Each run of
+        // digits is one part of the version.
+        int[] current = ParseVersion(rgx, Application.version);
+        int[] target = ParseVersion(rgx, MiniJSON.JsonUtil.GetStringValue(dic, "version", "0"));
         // Comparison is greater-or-equal, so a build newer than the server's version also counts
-        // as current. Digits are joined without separators, so "1.2.10" becomes 1210 and "1.3.0"
-        // becomes 130, making 1.2.10 compare as newer.
-        bool isEqual = current >= target;
+        // as current. Each numeric part is compared in order, so "1.3.0" is newer than "1.2.10".
+        bool isEqual = CompareVersion(current, target) >= 0;
 
         if (isSuccess)
         {
@@ -45,5 +44,32 @@ public class VersionCheck : RequestHandler
         {
             onFailed.Invoke(new GameServerError(code));
         }
+    }
+
+    private static int[] ParseVersion(Regex rgx, string version)
+    {
+        List<int> parts = new List<int>();
+        foreach (string part in rgx.Split(version))
+        {
+            if (part.Length > 0)
+            {
+                parts.Add(int.Parse(part));
+            }
+        }
+        return parts.ToArray();
+    }
+
+    private static int CompareVersion(int[] a, int[] b)
+    {
+        for (int i = 0; i < Math.Max(a.Length, b.Length); i++)
+        {
+            int x = i < a.Length ? a[i] : 0;
+            int y = i < b.Length ? b[i] : 0;
+            if (x != y)
+            {
+                return x.CompareTo(y);
+            }
+        }
+        return 0;
     }
 }

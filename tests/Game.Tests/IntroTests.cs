@@ -83,6 +83,7 @@ namespace Game.Tests
 		[Theory]
 		[InlineData("1.0.1", "1.0.0", true)]    // a newer build counts as current
 		[InlineData("1.0.0", "1.1.0", false)]
+		[InlineData("1.2.10", "1.3.0", false)]  // each part counts as a number
 		public void AnOlderAppPopsNewApplicationAndOpensTheStore(string app, string server, bool current)
 		{
 			using var play = new Play("--version", app);
