@@ -73,7 +73,7 @@ public class WrappedFishLollipop : UseLollipop {
 
 		// ExplodeOperation
 		int explosionLevel = GetExplosionLevel(applyLevel);
-		FireProjectile.ExplodeOperation explodeOp = getExplode(tileOwner, explosionLevel, targetColor);
+		FireProjectile.ExplodeOperation explodeOp = getExplode != null ? getExplode(tileOwner, explosionLevel, targetColor) : null;
 
 		return null;
 	}
