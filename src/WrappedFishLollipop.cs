@@ -146,7 +146,7 @@ public class WrappedFishLollipop : UseLollipop {
 			if (string.IsNullOrEmpty(extraParams)) { return null; }
 
 			string[] strTable = extraParams.Split(',');
-			return Array.ConvertAll(strTable, float.Parse);
+			return Array.ConvertAll(strTable, s => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture));
 		}
 		private static float CalculateDefaultNumberOfProjectile(IList<float> table) {
 			return table[0];
