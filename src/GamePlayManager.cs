@@ -599,10 +599,10 @@ public class GamePlayManager : MonoBehaviour
 		if (focus && isPause)
 		{			
 			isPause = false;
-			TimeSpan timegolf = DateTime.Now - pauseTime;
+			TimeSpan pausedDuration = DateTime.Now - pauseTime;
 			// A pause longer than 20 s outside the tutorial ends the duel and returns to the
 			// splash scene. Setting duelEnd first keeps EndGameAux from requesting a result later.
-			if (SingletonWithoutMono<DuelManager>.Instance.GetGameMode() != GameType.Tutorial && timegolf.TotalSeconds > 20 && !duelEnd)
+			if (SingletonWithoutMono<DuelManager>.Instance.GetGameMode() != GameType.Tutorial && pausedDuration.TotalSeconds > 20 && !duelEnd)
 			{
 				//서버 검증을 받지 않은 접속 시 검증에 실패해 종료되었을 경우의 단위 20초 이상
 				duelEnd = true;

@@ -122,7 +122,7 @@ public static class GameServerManager
     }
 
 
-    static Action asf;
+    static Action restoreOnlineServer;
 
     public static void SetTutorial(TutorialMode tutorial)
     {
@@ -133,14 +133,14 @@ public static class GameServerManager
         }
         duelServer = new TutorialServer(tutorial, ixvonoServer, singleServer);
 
-        if (asf == null)
+        if (restoreOnlineServer == null)
         {
-            asf = delegate
+            restoreOnlineServer = delegate
             {
                 duelServer = ixvonoServer;
             };
         }
-        InGameEvents.onGameEnd += asf;
+        InGameEvents.onGameEnd += restoreOnlineServer;
     }
 
     public static void SkipTutorial()

@@ -581,13 +581,13 @@ public class LocalPlayer : PassiveSingleton<LocalPlayerController>, LocalPlayerC
 
         if (result.rewardSlots != null)
         {
-            IList<KeyValuePair<CardId, int>> cloneSlots = result.rewardSlots;
+            IList<KeyValuePair<CardId, int>> rewardSlots = result.rewardSlots;
             // Slots the player already has are zeroed in the result list itself, which callers may
             // read later through the same result object. New slots are added with a count of 0 so
             // only the slot is granted.
-            for (int i = 0; i < cloneSlots.Count; i++)
+            for (int i = 0; i < rewardSlots.Count; i++)
             {
-                var slot = cloneSlots[i];
+                var slot = rewardSlots[i];
                 CardId slotCardId = slot.Key;
                 if (!HasSlot(slotCardId))
                 {
@@ -601,7 +601,7 @@ public class LocalPlayer : PassiveSingleton<LocalPlayerController>, LocalPlayerC
                 {
                     /* destroy the slot;
                      */
-                    cloneSlots[i] = new KeyValuePair<CardId, int>(slotCardId, 0);
+                    rewardSlots[i] = new KeyValuePair<CardId, int>(slotCardId, 0);
                 }
             }
         }

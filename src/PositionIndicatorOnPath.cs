@@ -168,10 +168,10 @@ public class PositionIndicatorOnPath {
 
     // protected function
     protected virtual bool AdjustCoordinate() {
-        bool callback = currentPath.AdjustPositionInfo(ref coordinateOnPath);
+        bool adjusted = currentPath.AdjustPositionInfo(ref coordinateOnPath);
 
-        noMorePath = callback ? false : true;
-        return callback;
+        noMorePath = adjusted ? false : true;
+        return adjusted;
     }
 
     public float GetDistanceFromPathStart() {

@@ -211,7 +211,7 @@ public class PossibleMoveFinder {
     private List<MoveData> CalculateMatch(List<PossibleMove> matchList, Tile.Owner player) {
         // The snapshot is built once for all moves, so every move is judged against the same
         // board.
-        BoardSnapshot BS = new BoardSnapshot(board, new BlockTypeMask(false, new Block.Type[] { Block.Type.UNWRAPPED }));
+        BoardSnapshot snapshot = new BoardSnapshot(board, new BlockTypeMask(false, new Block.Type[] { Block.Type.UNWRAPPED }));
         // 各ブロックがどの所有物かで分けていく
         List<MoveData> returnValue = new List<MoveData>();
         foreach (PossibleMove data in matchList) {
@@ -225,9 +225,9 @@ public class PossibleMoveFinder {
                 // neighbour in the move direction. Example: select (2,0) moving down reads the
                 // block at (2,0)+down.
                 if(pos.Equals(data.GetSelectPosition())) {
-                    block = BS.GetBlock(pos + data.GetMoveDirection());
+                    block = snapshot.GetBlock(pos + data.GetMoveDirection());
                 } else {
-                    block = BS.GetBlock(pos);
+                    block = snapshot.GetBlock(pos);
                 } 
                 // One ally block is enough to mark the whole match as ally, even when most of its
                 // blocks belong to others.

@@ -31,10 +31,10 @@ public class SelectableCard : MonoBehaviour
 		// data. The price output is not used.
 		if (individualCardInfo == null)
 		{
-			int value = 0;
-			int value2 = 0;
-			StaticData.CardItemDataArchive.GetExpAndPrice(type, 1, out value, out value2);
-			presentAmount.Invoke(0f, value);
+			int requireExp = 0;
+			int price = 0;
+			StaticData.CardItemDataArchive.GetExpAndPrice(type, 1, out requireExp, out price);
+			presentAmount.Invoke(0f, requireExp);
 		}
 		else
 		{

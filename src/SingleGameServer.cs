@@ -19,8 +19,8 @@ public class SingleGameServer : MonoBehaviour, LobbyServerInterface, DuelServerI
     {
         // Only item ids that are not default commands count. Each one is recorded once per duel in
         // usedItem, which the match result later receives.
-        var trashCheck = DefaultCommandArchive.Find(command.itemId, Tile.Owner.My);
-        if(trashCheck == null && !usedItem.Exists(d => string.Equals(d, command.itemId)))
+        var defaultCommand = DefaultCommandArchive.Find(command.itemId, Tile.Owner.My);
+        if(defaultCommand == null && !usedItem.Exists(d => string.Equals(d, command.itemId)))
         {
             usedItem.Add(command.itemId);
             // The item is reported to ixvonoServer only in GameScene and outside the tutorial.
