@@ -307,7 +307,7 @@ public class LocalPlayer : PassiveSingleton<LocalPlayerController>, LocalPlayerC
                 {
                     if (item.timeToEarn > TimeSpan.Zero)
                     {
-                        Manager.SendNotification(idx, TimeSpan.FromTicks(item.timeToEarn.Ticks), Localization.Get("FreeChestPushTitle"), Localization.Get("FreeChestPushText"));
+                        Manager.SendNotification(idx, item.timeToEarn, Localization.Get("FreeChestPushTitle"), Localization.Get("FreeChestPushText"));
                         idx++;
                     }
                 }
@@ -321,7 +321,7 @@ public class LocalPlayer : PassiveSingleton<LocalPlayerController>, LocalPlayerC
                     // skipped even if it reports a remaining time.
                     if (item.isActivated && item.timeToOpen > TimeSpan.Zero)
                     {
-                        Manager.SendNotification(idx, TimeSpan.FromTicks(item.timeToOpen.Ticks), Localization.Get("RewardChestPushTitle"), Localization.Get("RewardChestPushText"));
+                        Manager.SendNotification(idx, item.timeToOpen, Localization.Get("RewardChestPushTitle"), Localization.Get("RewardChestPushText"));
                         idx++;
                     }
                 }

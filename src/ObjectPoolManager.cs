@@ -26,7 +26,7 @@ public class ObjectPoolManager {
 
     static public void Reset() {
         foreach (KeyValuePair<string, LinkedList<GameObject>> keyValue in pool) {
-            LinkedList<GameObject> objectList = (LinkedList<GameObject>)keyValue.Value;
+            LinkedList<GameObject> objectList = keyValue.Value;
 
             while (objectList.Count > 0) {
                 // Destroy is deferred to the end of the frame, so the objects are only unlinked

@@ -56,7 +56,7 @@ public class OpenChest : RequestHandler {
             onFail(new GameServerError(GameServerError.Defined.PARSE_ERROR, code));
             return;
         }
-        onSuccess((OpenChestResult)result);
+        onSuccess(result);
     }
 
     private class Result

@@ -227,7 +227,7 @@ public class PracticePlayManager : MonoBehaviour
                 nextPlayer = null;
                 nextPlayerId = null;
 
-                ReplayRecorder.Instance.Record(boardHash, (string)null);
+                ReplayRecorder.Instance.Record(boardHash, null);
             }
             else
             {

@@ -33,7 +33,7 @@ public class RankRewardPopup : UIPopupBase
                 GenericSingleton<LobbyGUIManager>.Instance.PopupNotification("RANK_NOT_JOIN");
                 break;
             case 1:
-                ranking.Invoke((int)result.final_ranking);
+                ranking.Invoke(result.final_ranking);
                 trophy.text = result.final_trophy.ToString();
                 rewardGem.text = result.final_reward.ToString();
                 this.Open();

@@ -19,7 +19,7 @@ public class TimePresenter : MonoBehaviour
     public void Set(TimeSpan duration)
     {
         var format = GetFormat();
-        var text = string.Format(format, (int)duration.TotalHours, (int)duration.Minutes, (int)duration.Seconds);
+        var text = string.Format(format, (int)duration.TotalHours, duration.Minutes, duration.Seconds);
         GetComponent<UILabel>().text = text;
     }
 

@@ -35,7 +35,7 @@ public class TutorialMode : SpreadColorMode
 	{
 		get
 		{
-			return (TutorialProgress)((int)(progress + 1));
+			return progress + 1;
 		}
 	}
 
