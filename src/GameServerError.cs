@@ -93,9 +93,7 @@ public class GameServerError
 
     public override string ToString()
     {
-        var custumMessage = Localization.Get(GetMessageKey());
-
-        return custumMessage;
+        return Localization.Get(GetMessageKey());
     }
 
     /// <summary>

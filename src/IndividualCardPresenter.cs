@@ -171,8 +171,7 @@ public class IndividualCardPresenter : MonoBehaviour
 
 		presentCardImage.Invoke(color);
 
-		var index = color;
-		onEvenIndex.Invoke((index & 1) == 0);
+		onEvenIndex.Invoke((color & 1) == 0);
 
 		RefreshGUI();
 	}

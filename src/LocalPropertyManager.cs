@@ -61,8 +61,7 @@ public static class LocalPropertyManager
 
 	public static string GetPurchaseTransaction()
 	{
-		string productId = PlayerPrefs.GetString(PURCHASE_TRANSACTION, string.Empty);
-		return productId;
+		return PlayerPrefs.GetString(PURCHASE_TRANSACTION, string.Empty);
 	}
 
 	public static void CancelPurchase()

@@ -32,8 +32,7 @@ public class LollipopItemFactory : ItemCommandFactory
         LollipopItemLevel levels = userParam.levels;
         // An item with null or zero levels yields no command, so callers must handle a null
         // return.
-        bool result = (null == levels || 0 >= levels.Count);
-        if (result)
+        if (null == levels || 0 >= levels.Count)
         {
             return null;
         }

@@ -105,8 +105,7 @@ public class OperationQueue : PassiveSingleton<OperationRequester>, OperationReq
             return null;
         }
 
-        var top = queue.Dequeue();
-        return top;
+        return queue.Dequeue();
     }
 
     public class Operation

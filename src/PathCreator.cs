@@ -52,11 +52,7 @@ public class PathCreator
 
     private static float InterpRoll(PointWithOrientation[] points, int curSegmentIndex, float ratio )
     {
-        float bankA;
-        Quaternion qA = points[curSegmentIndex].GetOrientation();
-        Vector3 qAEulerAngles = qA.eulerAngles;
-
-        bankA = qAEulerAngles.z;
+        float bankA = points[curSegmentIndex].GetOrientation().eulerAngles.z;
         var bankB = points[curSegmentIndex+1].GetOrientation().eulerAngles.z;
 
         return Mathf.LerpAngle(bankA, bankB, ratio);

@@ -61,8 +61,7 @@ public abstract class SimpleListPresenter<Data, ListElementPresenter> : MonoBeha
 				// padded the same way.
 				listElementPresenter.name = namePrefix + "_" + i.ToString("D3") + ".item";
 			}
-			ListElementPresenter listElementPresenter2 = list[i];
-			listElementPresenter2.Set(i, source[i]);
+			list[i].Set(i, source[i]);
 		}
 	}
 }

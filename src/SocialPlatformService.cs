@@ -222,9 +222,7 @@ public class SocialPlatformService : GenericSingleton<SocialPlatformService>, Sn
     //===============================================
     public string SendMessageResult()
     {
-        string replaceMsg = string.Empty;
-
-        return replaceMsg;
+        return string.Empty;
     }
 
     //===============================================

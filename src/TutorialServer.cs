@@ -154,8 +154,7 @@ public class TutorialServer : DuelServerInterface
 
     public Coroutine CompleteTutorial(TutorialProgress progress, Scores scores, Action<GameResult> onSuccess, ErrorResponse onError)
     {
-        var currentProgress = progress != nextProgress ? progress : nextProgress;
-        return duelServer.CompleteTutorial(currentProgress, scores, onSuccess, onError);
+        return duelServer.CompleteTutorial(progress, scores, onSuccess, onError);
     }
 
     // 2017-11-09 광고 보상 상자

@@ -36,8 +36,7 @@ public class WaitFriendlyMatchContact : PollingRequestHandler, RequestHandler {
         var data = new Dictionary<string, object>(2);
         data.Add("user_idx", userId);
         data.Add("friend_idx", friendId);
-        String strMessage = Json.Serialize(data);
-        return strMessage;
+        return Json.Serialize(data);
     }
 
     public void OnResponse(bool isSuccess, string response, int code) {
@@ -117,10 +116,9 @@ public class WaitFriendlyMatchContact : PollingRequestHandler, RequestHandler {
             if (JsonUtil.GetIntValue(root, "match_status", out status) == false) {
                 return null;
             }
-            var result = status;
             var limitTime = GetLimitTime(root, (MatchStatus)status);
             var ret = new WaitFriendlyMatchContact.Result();
-            ret.status = (MatchStatus)result;
+            ret.status = (MatchStatus)status;
             ret.limitTime = limitTime;
             return ret;
         }
