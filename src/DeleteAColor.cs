@@ -23,7 +23,7 @@ public class DeleteAColor : EraseOperation
         this.matchOwner = matchOwner;
         this.filter = new SelectSpecifiedColorBlocks(targetColor);
         // A clear of all colours plays the doubled sound.
-        this.useDoubleSound = (targetColor == -1);
+        this.useDoubleSound = (targetColor == SelectSpecifiedColorBlocks.AllColors);
     }
 
     public bool Apply(BoardController board)

@@ -166,7 +166,7 @@ public class IXVONOServerCommunicator
             yield break;
         }
 
-        int code = -1;
+        int code = (int)GameServerError.Defined.CANNOT_ACCESS_TO_SERVER;
         if (succeed)
         {
             succeed = ValidateResponse(response, normalCodes, out response, out code);
@@ -204,7 +204,7 @@ public class IXVONOServerCommunicator
         if(string.IsNullOrEmpty(subject))
         {
             out_string = "empty response text has returned";
-            code = -4;
+            code = (int)GameServerError.Defined.EMPTY_RESPONSE;
             return false;
         }
 
@@ -212,7 +212,7 @@ public class IXVONOServerCommunicator
         if(!CheckSum.ValidateCheckSum(subject, out payload))
         {
             out_string = "checksum validation failed : " + subject;
-            code = -2;
+            code = (int)GameServerError.Defined.CHECKSUM_VALIDATION_FAILED;
             return false;
         }
 
@@ -221,7 +221,7 @@ public class IXVONOServerCommunicator
             return false;
         }
 
-        if (code == -3)
+        if (code == (int)GameServerError.Defined.CANNOT_FIND_RESPONSE_CODE)
         {
             out_string = "Legacy response received : " + subject;
             return false;
@@ -249,7 +249,7 @@ public class IXVONOServerCommunicator
             }
             else
             {
-                code = -3;
+                code = (int)GameServerError.Defined.CANNOT_FIND_RESPONSE_CODE;
                 body = payload;
                 return true;
             }
@@ -258,7 +258,7 @@ public class IXVONOServerCommunicator
         var codeStr = payload.Substring(0, codeSepIndex);
         if(!int.TryParse(codeStr, out code))
         {
-            code = -3;
+            code = (int)GameServerError.Defined.CANNOT_FIND_RESPONSE_CODE;
             body = "Failed to tear off code from '" + payload + "'";
             return false;
         }

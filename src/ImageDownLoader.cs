@@ -28,12 +28,12 @@ public class ImageDownLoader : MonoBehaviour {
     public static void StartDownload(string urlPath,UITexture texture, bool forceDownloadEvenIfAlreadyExist,int depth=1) {
         // An ImageDownLoader already on the object is reused and reinitialised.
         var downloader = texture.gameObject.GetOrAddComponent<ImageDownLoader>();
-        downloader.Initialize("DownloadedImages/", urlPath, texture,texture.localSize, forceDownloadEvenIfAlreadyExist, depth);
+        downloader.Initialize(GameConstant.DownloadedImages, urlPath, texture,texture.localSize, forceDownloadEvenIfAlreadyExist, depth);
     }
     
     public static void StartDownload(string urlPath,UITexture texture,string fileName, bool forceDownloadEvenIfAlreadyExist,int depth=1) {
         var downloader = texture.gameObject.GetOrAddComponent<ImageDownLoader>();
-        downloader.Initialize("DownloadedImages/", urlPath,fileName, texture,texture.localSize, forceDownloadEvenIfAlreadyExist,depth);
+        downloader.Initialize(GameConstant.DownloadedImages, urlPath,fileName, texture,texture.localSize, forceDownloadEvenIfAlreadyExist,depth);
     }
     
     /// <summary>

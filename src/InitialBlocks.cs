@@ -55,18 +55,18 @@ public class InitialBlocks
 	public int Get(int columnIndex)
 	{
 		if(reservations == null) {
-			return -1;
+			return randomColor;
 		}
 		
 		if(reservations.IsOutOfIndex(columnIndex)) {
-			return -1;
+			return randomColor;
 		}
 		var column = reservations[columnIndex];
 		if(column == null) {
-			return -1;
+			return randomColor;
 		}
 		if(column.Count <= 0) {
-			return -1;
+			return randomColor;
 		}
 		
 		// Each call takes one entry, so the queue for a column drains from the bottom row upward.

@@ -88,7 +88,7 @@ public class LobbyGUIManager : GenericSingleton<LobbyGUIManager>
 
 	public void PurchaseNotification(string localizedProductName, int amount)
 	{
-		NotificationPopup.Popup("{1} of {0} purchased", localizedProductName, amount);
+		NotificationPopup.Popup(PurchaseNotificationMessageKey, localizedProductName, amount);
 	}
 
 	public IList<int> GetEquipMarketItems()

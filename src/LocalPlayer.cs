@@ -102,9 +102,9 @@ public class LocalPlayer : PassiveSingleton<LocalPlayerController>, LocalPlayerC
 
     IList<MarketItemInfo> LobbyPlayerInfo.marketItems { get { return ListAdapter<MarketItemInfo, MarketItemInfoImpl>.Adapt(this.marketItems); } }
     IList<MarketItemInfoImpl> marketItems = new List<MarketItemInfoImpl>() {
-        new MarketItemInfoImpl(1100011),
-        new MarketItemInfoImpl(1100002),
-        new MarketItemInfoImpl(1100025),
+        new MarketItemInfoImpl((int)MarketType.Bomb_item_2),
+        new MarketItemInfoImpl((int)MarketType.Cut_Off),
+        new MarketItemInfoImpl((int)MarketType.Growth),
     };
 
     IList<CardItemInfo> LobbyPlayerInfo.cardItems { get { return ListAdapter<CardItemInfo, CardItemInfoImpl>.Adapt(this.cardItems); } }

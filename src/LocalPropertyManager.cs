@@ -181,7 +181,7 @@ public static class LocalPropertyManager
 
 	public static LOGIN_TYPE GetLoginType()
 	{
-		// Reads -1 when never set, which need not match any LOGIN_TYPE member.
+		// Reads -1, which is NONE, when never set.
 		return (LOGIN_TYPE)PlayerPrefs.GetInt( LocalPropertyManager.LOGIN_TYPE, -1 );
 	}
 

@@ -18,7 +18,7 @@ public class NoticeBanner : SimpleListElementPresenter<NoticeLoader.BannerData>
         // Each enable adds another downloader component, and the image is fetched for the data set
         // before enabling.
         ImageDownLoader loader = gameObject.AddComponent<ImageDownLoader>();
-        loader.Initialize("DownloadedImages/", data.imageUrl, data.imageName, bannerImage, bannerImage.localSize, false, bannerImage.depth);
+        loader.Initialize(GameConstant.DownloadedImages, data.imageUrl, data.imageName, bannerImage, bannerImage.localSize, false, bannerImage.depth);
         // Banners without a link get a disabled button.
         button.isEnabled = !string.IsNullOrEmpty(data.link);
     }

@@ -28,7 +28,7 @@ public class PaintBlocks : EraseOperation
         this.matchOwner = matchOwner;
         this.filter = new SelectSpecifiedColorBlocks(fromColor);
         this.spawner = new PetalSpawner(toColor);
-        this.useDoubleSound = (fromColor == -1);
+        this.useDoubleSound = (fromColor == SelectSpecifiedColorBlocks.AllColors);
     }
 
     public bool Apply(BoardController board)

@@ -59,7 +59,7 @@ public class SelectCardPopup : MonoBehaviour
 			// A color of -1 tells SelectableCard to hide the amount display.
 			color = -1;
 		};
-		return SelectAux("Equip card item", cards.Count, getCardData, slotCount);
+		return SelectAux(titleForEquip, cards.Count, getCardData, slotCount);
 	}
 
 	public WaitUntil Select(IList<CardId> cards)
@@ -70,7 +70,7 @@ public class SelectCardPopup : MonoBehaviour
 			type = cardId.type;
 			color = cardId.color;
 		};
-		return SelectAux("Request card item", cards.Count, getCardData);
+		return SelectAux(titleForRequest, cards.Count, getCardData);
 	}
 
 	private WaitUntil SelectAux(string title, int numCards, GetCardData getCardData)

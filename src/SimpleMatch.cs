@@ -88,7 +88,7 @@ public class SimpleMatch : EraseOperation
         if (HasAnySpecialBlock(match, board)) {
             // When the match contains a special block, its own effect plays first. Normal blocks
             // wait 0.3 s before merging and the reward spawns with the same delay.
-            delay = 0.3f;
+            delay = DestroyEffectSpawner.specialDestroyLength;
         }
 
         foreach (BoardCoordinate position in match) {

@@ -39,12 +39,12 @@ public class SingleGameServer : MonoBehaviour, LobbyServerInterface, DuelServerI
         }
         // Success is always reported one second later, whether or not the item was recorded or
         // reported.
-        return this.Invoke(() => onSuccess(), 1f);
+        return this.Invoke(() => onSuccess(), delay);
     }
 
     public Coroutine SendSubstituteMove(DuelPlayerInfo player, UserInputs command, Action onSuccess, ErrorResponse onError)
     {
-        return this.Invoke(() => onSuccess(), 1f);
+        return this.Invoke(() => onSuccess(), delay);
     }
 
     #endregion

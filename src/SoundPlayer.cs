@@ -26,11 +26,11 @@ public class SoundPlayer : MonoBehaviour
 	public void Play()
 	{
 		// Loop is inverted because Play takes a play-once flag.
-		SoundManager.Instance.Play( SoundType.EFFECT, asset, !loop );
+		SoundManager.Instance.Play( type, asset, !loop );
 	}
 
 	public void Stop()
 	{
-		SoundManager.Instance.SoundStop( SoundType.EFFECT, asset );
+		SoundManager.Instance.SoundStop( type, asset );
 	}
 }
