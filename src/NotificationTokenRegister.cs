@@ -70,7 +70,7 @@ public class NotificationTokenRegister : MonoBehaviour
             {
                 // Automatic registration at startup is turned on before the handlers are
                 // attached.
-                Firebase.Messaging.FirebaseMessaging.TokenRegistrationOnInitEnabled = true; ;
+                Firebase.Messaging.FirebaseMessaging.TokenRegistrationOnInitEnabled = true;
                 Firebase.Messaging.FirebaseMessaging.MessageReceived += OnMessageReceived;
                 Firebase.Messaging.FirebaseMessaging.TokenReceived += OnTokenReceived;
             }

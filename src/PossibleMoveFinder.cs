@@ -78,7 +78,7 @@ public class PossibleMoveFinder {
         foreach(var foundResult in finder.FindList(patterns)) {
             matchList.Add(new PossibleMove(foundResult.position, foundResult.pattern));
         }
-        return GetSpecialMatchMove(matchList, 0, Tile.Owner.My); ;
+        return GetSpecialMatchMove(matchList, 0, Tile.Owner.My);
     }
     /// <summary>
     /// Returns only 4+ block matches, ally before neutral, and never enemy or 3-block ones. When
@@ -113,7 +113,7 @@ public class PossibleMoveFinder {
         foreach(var foundResult in finder.FindList(patterns)) {
             matchList.Add(new PossibleMove(foundResult.position, foundResult.pattern));
         }
-        return GetMatchMove(matchList, 0, Tile.Owner.Opponent); ;
+        return GetMatchMove(matchList, 0, Tile.Owner.Opponent);
     }
     /// <summary>
     /// Mixes (two special blocks) rank highest, then ally 4/5+, then neutral 4/5+, then ally 3.
@@ -170,7 +170,7 @@ public class PossibleMoveFinder {
         foreach (var foundResult in finder.FindList(patterns)) {
             matchList.Add(new PossibleMove(foundResult.position, foundResult.pattern));
         }
-        return GetMatchMoveForThreeMatch(matchList, 0, player); ;
+        return GetMatchMoveForThreeMatch(matchList, 0, player);
     }
     /// <summary>
     /// Prefers plain three-block matches, in the order ally, neutral, enemy, and otherwise falls

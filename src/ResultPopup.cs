@@ -99,7 +99,7 @@ public class ResultPopup : UIPopupBase
 		if (result.hasReward)
 		{
 			chestRange.SetChestRange(result.chestRange, (int)result.chest);
-			presentChest.Invoke(((int)result.chest));
+			presentChest.Invoke((int)result.chest);
 		}
 
 		if (result.isFriendlyMatch) { friendlyMatch.Invoke(true); }
@@ -211,7 +211,7 @@ public class ResultPopup : UIPopupBase
 			{
 				purchasePopup.Show (input);
 			}
-		};
+		}
 	}
 
 	Coroutine PurchaseGems(MoneyBundle gem)
