@@ -138,9 +138,8 @@ public class AIInput : MonoBehaviour {
             }
         }
 
-        // Despite its name, this is true when at least one candidate exists.
-        var isEmpty = results.Count > 0;
-        return isEmpty ? results[Random.Range(0, results.Count)] : new BoardCoordinate(-1, -1);
+        var hasCandidates = results.Count > 0;
+        return hasCandidates ? results[Random.Range(0, results.Count)] : new BoardCoordinate(-1, -1);
     }
 }
 

@@ -17,7 +17,7 @@ public class CardFlipAnimation : MonoBehaviour
 	/// <summary>
 	/// Scale with x at 0 collapses the card edge-on horizontally while y and z stay whole.
 	/// </summary>
-	readonly static Vector3 zero = new Vector3(0, 1, 1);
+	readonly static Vector3 edgeOn = new Vector3(0, 1, 1);
 
     [ContextMenu("PlayForward")]
     public void PlayForward()
@@ -114,18 +114,18 @@ public class CardFlipAnimation : MonoBehaviour
             {
                 first.gameObject.SetActive(true);
                 second.gameObject.SetActive(false);
-                yield return StartCoroutine(Flip(CardFlipAnimation.one, zero, first, halfDuration/flipCount));
-                yield return StartCoroutine(Flip(zero, CardFlipAnimation.one, second, halfDuration/flipCount));
+                yield return StartCoroutine(Flip(CardFlipAnimation.one, edgeOn, first, halfDuration/flipCount));
+                yield return StartCoroutine(Flip(edgeOn, CardFlipAnimation.one, second, halfDuration/flipCount));
 
             }
             else
             {
                 first.gameObject.SetActive(true);
                 second.gameObject.SetActive(false);
-                yield return StartCoroutine(Flip(CardFlipAnimation.one, zero, first, halfDuration/flipCount));
+                yield return StartCoroutine(Flip(CardFlipAnimation.one, edgeOn, first, halfDuration/flipCount));
                 first.gameObject.SetActive(false);
                 second.gameObject.SetActive(true);
-                yield return StartCoroutine(Flip(zero, CardFlipAnimation.one, second, halfDuration/flipCount));
+                yield return StartCoroutine(Flip(edgeOn, CardFlipAnimation.one, second, halfDuration/flipCount));
             }
             --count;
         }
@@ -201,15 +201,15 @@ public class CardFlipAnimation : MonoBehaviour
             yield return new WaitForSeconds(waitTime);
             first.gameObject.SetActive(true);
             second.gameObject.SetActive(false);
-            yield return StartCoroutine(Flip(CardFlipAnimation.one, zero, first, halfDuration/flipCount));
+            yield return StartCoroutine(Flip(CardFlipAnimation.one, edgeOn, first, halfDuration/flipCount));
             first.gameObject.SetActive(false);
             second.gameObject.SetActive(true);
-            yield return StartCoroutine(Flip(zero, CardFlipAnimation.one, second, halfDuration/flipCount));
+            yield return StartCoroutine(Flip(edgeOn, CardFlipAnimation.one, second, halfDuration/flipCount));
             yield return new WaitForSeconds(waitTime);
-            yield return StartCoroutine(Flip(CardFlipAnimation.one, zero, second, halfDuration/flipCount));
+            yield return StartCoroutine(Flip(CardFlipAnimation.one, edgeOn, second, halfDuration/flipCount));
             first.gameObject.SetActive(true);
             second.gameObject.SetActive(false);
-            yield return StartCoroutine(Flip(zero, CardFlipAnimation.one, first, halfDuration/flipCount));
+            yield return StartCoroutine(Flip(edgeOn, CardFlipAnimation.one, first, halfDuration/flipCount));
 
         }
     }

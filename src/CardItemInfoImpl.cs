@@ -82,11 +82,11 @@ public class CardItemInfoImpl: CardItemInfo {
 	/// Dictionary.Add throws if the source yields two cards of the same colour.
 	/// </summary>
 	static IDictionary<int, IndividualCardInfoImpl> CopyIndividualCardInfos(IEnumerable<IndividualCardInfo> source) {
-		var csp = new Dictionary<int, IndividualCardInfoImpl>();
+		var copies = new Dictionary<int, IndividualCardInfoImpl>();
 		foreach(var card in source) {
-			csp.Add(card.color, Convert(card));
+			copies.Add(card.color, Convert(card));
 		}
-		return csp;
+		return copies;
 	}
 
 	public static IndividualCardInfoImpl Convert(IndividualCardInfo source) {

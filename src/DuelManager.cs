@@ -108,8 +108,8 @@ public class DuelManager : SingletonWithoutMono<DuelManager>
         
         if (duelInfo.gameMode == GameType.Tutorial)
         {
-            var inputMiddleBang = TutorialInput.Create(localInput);
-            return new LocalDuelPlayer(items, inputMiddleBang);
+            var tutorialInput = TutorialInput.Create(localInput);
+            return new LocalDuelPlayer(items, tutorialInput);
         }
         return new RemotePlayer(duelInfo.myId, string.Empty, duelInfo.opponentTrophy, Tile.Owner.My, items);
     }
@@ -270,10 +270,10 @@ public class DuelManager : SingletonWithoutMono<DuelManager>
 
     public void TutorialFinish()
     {
-        var inputMiddleBang = myInfo.controller as TutorialInput;
-        if (inputMiddleBang != null)
+        var tutorialInput = myInfo.controller as TutorialInput;
+        if (tutorialInput != null)
         {
-            inputMiddleBang.TutorialFinish();
+            tutorialInput.TutorialFinish();
         }
     }
 }

@@ -147,13 +147,13 @@ public class FishLollipop : UseLollipop
         {
             // The seed value is -1, so any level with value 0 or more replaces it. On a tie the
             // first color wins. With no levels, color 0 is returned.
-            var excworst = new LollipopItemLevel.Level(0, -1);
+            var highest = new LollipopItemLevel.Level(0, -1);
             foreach (LollipopItemLevel.Level level in itemLevels) {
-                if (level.value > excworst.value)
-                    excworst = level;
+                if (level.value > highest.value)
+                    highest = level;
             }
 
-            return excworst.color;
+            return highest.color;
         }
 
         public IEnumerable<Params> Get (int targetColor, int applyLevel)

@@ -44,7 +44,7 @@ public class FriendlyMatchReceiver : MonoBehaviour, FriendLoader.Listener {
     /// <summary>
     /// Any server error stops polling until the next friend load.
     /// </summary>
-    private void OnError(GameServerError onError) {
+    private void OnError(GameServerError error) {
         StopAllCoroutines();
     }
 
