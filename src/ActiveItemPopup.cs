@@ -17,8 +17,7 @@ public class ActiveItemPopup : MonoBehaviour
     {
         get
         {
-            var b = true;
-            return current != null && current.isCardItem == b;
+            return current != null && current.isCardItem;
         }
     }
 

@@ -40,8 +40,7 @@ public class BlockFactory
 			return pooled;
 		}
 		
-		var generated = GenerateNewBlock(modelName, color, type);
-		return generated;
+		return GenerateNewBlock(modelName, color, type);
 	}
 	
 	/// <summary>

@@ -136,9 +136,7 @@ public class BlockNameArchive : ScriptableObject, BlockNameArchiveReader
 		if(string.IsNullOrEmpty(assetName)) {
 			return null;
 		}
-		var name = Concatenate(rootPath, color, assetName);
-
-		return name;
+		return Concatenate(rootPath, color, assetName);
 	}
 
 	public string GetMergeAnim(int color)

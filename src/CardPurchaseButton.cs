@@ -78,9 +78,8 @@ public class CardPurchaseButton : MonoBehaviour
 			return;
 		}
 
-		bool hasSlot = true;
 		// A slot already owned cannot be bought twice.
-		if(targetId.isSlot && LocalPlayerController.Instance.HasSlot(targetId) == hasSlot)
+		if(targetId.isSlot && LocalPlayerController.Instance.HasSlot(targetId))
 		{
 			LobbyError.DuplicatedSlot();
 			return;

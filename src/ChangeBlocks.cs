@@ -24,7 +24,7 @@ public class ChangeBlocks : SwapOperation {
     /// </summary>
     public void Apply(BoardController board) {
         foreach(var pos in positions) {
-            var block = ((BoardLookup)board).GetBlock(pos);
+            var block = board.GetBlock(pos);
             var blockColor = block.color;
 
             var durability = GetDurability(blockColor);

@@ -29,7 +29,7 @@ public class DeleteBlocks : EraseOperation {
 
     public bool Apply(BoardController board) {
         foreach (var pos in targets) {
-            var block = ((BoardLookup)board).GetBlock(pos);
+            var block = board.GetBlock(pos);
             // Empty positions are skipped, so targets may include cells that hold no block.
             if (block == null) continue;
 

@@ -92,9 +92,8 @@ public class DualDragScrollView : MonoBehaviour
 
     private bool IsEnabled()
     {
-        bool shouldApplyDragOverride = true;
         // Also needs this object active in the hierarchy.
-        return disable == false && activeScrollView != null && NGUITools.GetActive(this) == shouldApplyDragOverride;
+        return disable == false && activeScrollView != null && NGUITools.GetActive(this);
     }
 
     /// <summary>

@@ -74,7 +74,6 @@ public class FriendlyMatchPopup : MonoBehaviour {
     }
     
     private IEnumerator ChallengeAux(SnsFriend friend, int stake) {
-        const bool Success = true;
         requester = true;
         using (GenericSingleton<LobbyGUIManager>.Instance.BlockInputs()) {
             friendId = friend.userIdx;
@@ -94,7 +93,7 @@ public class FriendlyMatchPopup : MonoBehaviour {
                 OnError(error);
                 yield break;
             }
-            var isSuccess = (result != null) && (result.isRegistered == Success);
+            var isSuccess = (result != null) && result.isRegistered;
             if (!isSuccess) {
                 Fail();
                 yield break;

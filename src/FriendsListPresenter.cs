@@ -74,8 +74,7 @@ public class FriendsListPresenter : MonoBehaviour, FriendLoader.Listener {
 	}
 
 	private static int CountGameFriend(IList<SnsFriend> friends) {
-		var list = friends.FindAll(friend => friend is GameFriend);
-		return list.Count;
+		return friends.FindAll(friend => friend is GameFriend).Count;
 	}
 
 	protected void UpdateGrid() {

@@ -51,9 +51,7 @@ namespace StaticData
 
         public static ArenaInfo Get(int id)
         {
-           ArenaInfo arenaInfo = datas.Find( item => item.id == id );
-
-            return arenaInfo;
+            return datas.Find( item => item.id == id );
         }
 
         /// <summary>
