@@ -18,7 +18,7 @@ public class AdGemPresenter : MonoBehaviour
     /// </summary>
     public void Refresh()
     {
-        int count = PassiveSingleton<LocalPlayerController>.Instance.adCount[0];
+        int count = PassiveSingleton<LocalPlayerController>.Instance.adCount[(int)ADS_REWARD_TYPE.MARKET];
 
         int maxCount = LocalPropertyManager.GetAdsMaxCount(ADS_REWARD_TYPE.MARKET);
         adCount.SetParams(maxCount - count, maxCount);

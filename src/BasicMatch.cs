@@ -255,11 +255,11 @@ public class BasicMatch : EraseOperation {
     }
 
     /// <summary>
-    /// -1 is passed as the colour, the value used here to mean every colour, not one.
+    /// AllColors is passed as the colour, meaning every colour, not one.
     /// </summary>
     static EraseOperation DeleteAll(BoardController board, SpecialCombinationTable.Inputs input,
         ScheduledTime startTime) {
-        return DeleteColor(board, input.matchOwner, input.center.position, -1, startTime);
+        return DeleteColor(board, input.matchOwner, input.center.position, SelectSpecifiedColorBlocks.AllColors, startTime);
     }
 
     /// <summary>
@@ -297,8 +297,8 @@ public class BasicMatch : EraseOperation {
 
     static EraseOperation PaintAll(BoardController board, SpecialCombinationTable.Inputs input,
         ScheduledTime startTime) {
-        // -1 as the source colour repaints every colour into the centre's colour.
-        return new PaintBlocks(input.center.position, input.matchOwner, -1, input.center.color, startTime);
+        // AllColors as the source colour repaints every colour into the centre's colour.
+        return new PaintBlocks(input.center.position, input.matchOwner, SelectSpecifiedColorBlocks.AllColors, input.center.color, startTime);
     }
 
     /// <summary>

@@ -365,7 +365,7 @@ public class Board : MonoBehaviour, BoardController,
 			return DrawRandomColor();
 		
 		int drawnColor = reservedBlocks.Get( columnIndex );
-		if ( drawnColor == -1 )
+		if ( drawnColor == InitialBlocks.randomColor )
 			return DrawRandomColor();
 		
 		return drawnColor;

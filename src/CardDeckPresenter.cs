@@ -37,9 +37,9 @@ public class CardDeckPresenter : SimpleListPresenter<int, CardInDeck> {
 		for (var i = 0; i < slot.Count; ++i)
 		{
 			if(i < availableSize) {
-				slot[i] = 0;
+				slot[i] = CardInDeck.empty;
 			} else {
-				slot[i] = -1;
+				slot[i] = CardInDeck.locked;
 			}
 		}
 	}
@@ -113,7 +113,7 @@ public class CardDeckPresenter : SimpleListPresenter<int, CardInDeck> {
 
 		// 빈 슬랏 눌렀다면, 리스트 뜨게 해달라고 요청한다.
 		var selectedCardType = slot[index];
-		if(selectedCardType == 0) {
+		if(selectedCardType == CardInDeck.empty) {
 			inventoryPresenter.OnEmptyDeckClicked(index);
 		} else {
 			inventoryPresenter.ShowDetailInfo(selectedCardType);
