@@ -99,51 +99,51 @@ public class PathSegment {
         int index = info.nodeIndex >= 0
                   ? info.nodeIndex
                   : GetNumNodes() - 1;
-        float var = info.distanceFromNodePosition;
+        float remainder = info.distanceFromNodePosition;
 
         // backward search
         // -index   means : no available point at this segment 
-        if (var < 0) {
+        if (remainder < 0) {
             // Walks back node by node, adding each gap until the remainder is non-negative;
             // running past node 0 returns false with the leftover negative distance so the caller
             // can try the previous segment.
-            while (var < 0) {
+            while (remainder < 0) {
 
                 if (index <= 0) {
                     info.nodeIndex = -1;
-                    info.distanceFromNodePosition = var;
+                    info.distanceFromNodePosition = remainder;
                     return false;
                 }
 
                 index--;
-                var += NODES[index].distanceToNextNode;
+                remainder += NODES[index].distanceToNextNode;
             } // while
         }
         else {
             // Walks forward subtracting gaps while the remainder covers the whole gap to the next
             // node.
-            while (NODES[index].distanceToNextNode <= var) {
-                var -= NODES[index].distanceToNextNode;
+            while (NODES[index].distanceToNextNode <= remainder) {
+                remainder -= NODES[index].distanceToNextNode;
                 index++;
 
                 if (index >= GetNumNodes() - 1) {
                     index = GetNumNodes() - 1;
                     // A leftover of at most 0.0001 counts as landing exactly on the last node, so
                     // rounding does not spill into the next segment.
-                    if (0.0001f >= var) {
+                    if (0.0001f >= remainder) {
                         break;
                     }
                     // Overflow resets nodeIndex to 0 and keeps the excess distance, ready to be
                     // measured from the start of the next segment.
                     info.nodeIndex = 0;
-                    info.distanceFromNodePosition = var;
+                    info.distanceFromNodePosition = remainder;
                     return false;
                 }
             }// forward search
         }
 
         info.nodeIndex = index;
-        info.distanceFromNodePosition = var;
+        info.distanceFromNodePosition = remainder;
         return true;
     }
 

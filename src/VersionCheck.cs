@@ -34,11 +34,11 @@ public class VersionCheck : RequestHandler
         int[] target = ParseVersion(rgx, MiniJSON.JsonUtil.GetStringValue(dic, "version", "0"));
         // Comparison is greater-or-equal, so a build newer than the server's version also counts
         // as current. Each numeric part is compared in order, so "1.3.0" is newer than "1.2.10".
-        bool isEqual = CompareVersion(current, target) >= 0;
+        bool isUpToDate = CompareVersion(current, target) >= 0;
 
         if (isSuccess)
         {
-            onSuccess.Invoke(isEqual);
+            onSuccess.Invoke(isUpToDate);
         }
         else
         {
