@@ -41,8 +41,7 @@ public class InviteFriend : RequestHandler {
     }
 
     private static InviteFriendResult Parse(string response) {
-        InviteFriendResult result = new InviteFriendResult(response);
-        return result;
+        return new InviteFriendResult(response);
     }
 
     string RequestHandler.pageName { get { return pageName; } }

@@ -75,8 +75,6 @@ public static class LanguageSelector
             language = DEFAULT_LANGUAGE;
         }
 
-        var asset = SingletonWithoutMono<AssetBundleManager>.Instance.GetAssetBundleData<TextAsset>(LOCALE_PATH_FROM_RESOURCE + language, false, ".txt");
-
-        return asset;
+        return SingletonWithoutMono<AssetBundleManager>.Instance.GetAssetBundleData<TextAsset>(LOCALE_PATH_FROM_RESOURCE + language, false, ".txt");
     }
 }

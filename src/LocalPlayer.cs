@@ -495,8 +495,7 @@ public class LocalPlayer : PassiveSingleton<LocalPlayerController>, LocalPlayerC
     public static T FindChest<T>(string chestId, IList<T> chests)
         where T : ChestInfo
     {
-        var result = chests.Find(SearchById<T>(chestId));
-        return result;
+        return chests.Find(SearchById<T>(chestId));
     }
 
     static Predicate<T> SearchById<T>(string chestId)

@@ -122,8 +122,7 @@ public class OpenChest : RequestHandler {
 
             var contents = JsonUtil.GetJsonNode<Dictionary<string, object>>(root, "content");
 
-            var result = new Result(chestId, status, freeGems, cashGems, contents);
-            return result;
+            return new Result(chestId, status, freeGems, cashGems, contents);
         }
 
         /// <summary>

@@ -12,8 +12,7 @@ namespace StaticData
 
         public static ItemTypeInfo Get(int id)
         {
-            var result = datas.Find(item => item.id == id);
-            return result;
+            return datas.Find(item => item.id == id);
         }
 
         public static bool Exist(int id)
