@@ -31,12 +31,11 @@ public class TileCounter : Scores
             for (int y = 0; y < yCount; y++) {
                 tile = list[x, y];
 
-                // Both branches count the effect's owner, so a None owner lands at index 3, past
-                // the three-slot array.
+                // A None owner has no slot of its own and counts as Neutral.
                 if (tile.owner != Tile.Owner.None) {
                     counts[(int)tile.owner]++;
                 } else {
-                    counts[(int)tile.owner]++;
+                    counts[(int)Tile.Owner.Neutral]++;
                 }
             }
         }
